@@ -1,0 +1,7 @@
+namespace MelleVex.Common.IO
+{
+  /// <summary>
+  /// The argument carries whatever state the sender attached to the send.
+  /// </summary>
+  public delegate void SendCompletedHandler(object o);
+}

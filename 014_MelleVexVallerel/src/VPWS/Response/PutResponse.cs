@@ -1,0 +1,4 @@
+namespace MelleVex.Vallerel.VPWS.Response {
+	public class PutResponse : ResponseBase {
+	}
+}

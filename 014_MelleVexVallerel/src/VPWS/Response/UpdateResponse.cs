@@ -1,0 +1,7 @@
+namespace MelleVex.Vallerel.VPWS.Response {
+	public class UpdateResponse : PutResponse {
+		public UpdateResponse() {
+
+		}
+	}
+}
