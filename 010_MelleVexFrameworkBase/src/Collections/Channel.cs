@@ -40,12 +40,12 @@ namespace MelleVex.FrameworkBase.Collections
 		}
 
 		/// <summary>
-		/// Appends just like Put and never waits, but always returns false.
+		/// Appends just like Put and never waits, so it always returns true.
 		/// </summary>
 		public bool Offer( T toPut, System.TimeSpan timeout )
 		{
 			_List.Add( toPut );
-			return false;
+			return true;
 		}
 
 		// Take the least recently put element off of the collection
@@ -80,6 +80,7 @@ namespace MelleVex.FrameworkBase.Collections
 				{
 					_List.Remove( obj );
 					output = (T)obj;
+					return true;
 				}
 			}
 

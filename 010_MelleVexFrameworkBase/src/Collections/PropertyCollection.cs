@@ -105,8 +105,7 @@ namespace MelleVex.FrameworkBase.Collections
 
 		/// <summary>
 		/// Only the keys of this collection are checked, so extra keys in obj do not affect the
-		/// result. Values are compared with reference equality on object, so equal boxed values
-		/// still differ.
+		/// result. Values are compared with object.Equals, so equal boxed values match.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
@@ -118,7 +117,7 @@ namespace MelleVex.FrameworkBase.Collections
 					return false;
 				}
 
-				if( propertiesToCompare[property] != _Properties[property] )
+				if( !object.Equals( propertiesToCompare[property], _Properties[property] ) )
 				{
 					return false;
 				}

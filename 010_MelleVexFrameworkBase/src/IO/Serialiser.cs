@@ -16,18 +16,7 @@ namespace MelleVex.FrameworkBase.IO
     public static class Serialiser
     {
 
-        /// <summary>
-        /// Runs once, before the first member is used. If loading the embedded Ionic.Zip.Reduced
-        /// bytes throws, the type fails to initialise and every later call throws
-        /// TypeInitializationException.
-        /// </summary>
-        static Serialiser()
-        {
-            // Load the external assembly "Ionic.Zip.Reduced" which has been embedded
-            // inside the assembly resource dictionary
-            byte[] data = EmbeddedResource.GetBytes("MelleVex.FrameworkBase.Resources.Ionic.Zip.Reduced.dll", System.Reflection.Assembly.GetExecutingAssembly());
-            System.Reflection.Assembly.Load(data);
-        }
+        // Ionic.Zip comes from the DotNetZip package reference, so no embedded copy is loaded.
 
         /// <summary>
         /// Builds a .NET object from a file. The file may be uncompressed, in which case the XML data inside will
@@ -51,7 +40,7 @@ namespace MelleVex.FrameworkBase.IO
                     {
                         // Only the first archive entry is read. Write always stores exactly one
                         // entry.
-                        zipFile.Entries[0].Extract(stream);
+                        zipFile.Entries.First().Extract(stream);
                     }
                 }
                 else
@@ -99,9 +88,9 @@ namespace MelleVex.FrameworkBase.IO
             if (compressed)
             {
                 stream = new MemoryStream();
-                using (ZipFile zipFile = ZipFile.Read(bytes))
+                using (ZipFile zipFile = ZipFile.Read(new MemoryStream(bytes)))
                 {
-                    zipFile.Entries[0].Extract(stream);
+                    zipFile.Entries.First().Extract(stream);
                 }
             }
             else
@@ -134,8 +123,8 @@ namespace MelleVex.FrameworkBase.IO
                 using (ZipFile zipFile = new ZipFile())
                 {
                     // One entry named "entry" at the archive root, which is what Read picks up as
-                    // Entries[0].
-                    zipFile.AddEntry("entry", string.Empty, stream.ToArray());
+                    // its first entry.
+                    zipFile.AddEntry("entry", stream.ToArray());
                     zipFile.Save(path);
                 }
             }
@@ -158,7 +147,7 @@ namespace MelleVex.FrameworkBase.IO
             {
                 using (ZipFile zipFile = new ZipFile())
                 {
-                    zipFile.AddEntry("entry", string.Empty, stream.ToArray());
+                    zipFile.AddEntry("entry", stream.ToArray());
                     // A new stream receives the zip output. The XML bytes were already taken out
                     // by ToArray on the line above.
                     stream = new MemoryStream();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MelleVex.FrameworkBase.IO.Serialization;
 
 namespace MelleVex.FrameworkBase.Input
 {
@@ -20,12 +19,12 @@ namespace MelleVex.FrameworkBase.Input
         private Dictionary<Type, Type> _Mappings;
 
         /// <summary>
-        /// The dataBuilder passed here is not stored. Only the two-argument constructor sets
-        /// DataBuilder and Binder.
+        /// Stores dataBuilder. Only the two-argument constructor sets Binder.
         /// </summary>
         public CommandBuilder(ICommandDataBuilder<IInputCommandData<K>, K> dataBuilder)
         {
             _Mappings = new Dictionary<Type, Type>();
+            DataBuilder = dataBuilder;
         }
         public CommandBuilder(ICommandDataBuilder<IInputCommandData<K>, K> dataBuilder, ICommandBinder<K> binder)
             : this(dataBuilder)
@@ -80,7 +79,7 @@ namespace MelleVex.FrameworkBase.Input
             {
                 K key = data.CommandType;
                 T command;
-                Type toType = _Mappings[typeof(T)];
+                Type toType = _Mappings[typeof(V)];
                 command = (T)Activator.CreateInstance(toType);
                 if (Binder.HasReceiver(key))
                 {

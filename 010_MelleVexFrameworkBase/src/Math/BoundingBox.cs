@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Xml.Serialization;
 
-using MelleVex.FrameworkBase.Physics;
 
 namespace MelleVex.FrameworkBase.Math
 {

@@ -269,7 +269,7 @@ namespace MelleVex.FrameworkBase.Math
             get { return W * W + I * I + J * J + K * K; }
             set
             {
-                float factor = value / LengthSquared;
+                float factor = (float)System.Math.Sqrt(value / LengthSquared);
                 W *= factor;
                 I *= factor;
                 J *= factor;
