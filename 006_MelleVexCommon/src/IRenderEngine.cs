@@ -161,8 +161,8 @@ namespace MelleVex.Common
     /// Converts a global position into the local space of the given element.
     /// </summary>
     Vector3 GetPositionInEntitySpace(Vector3 posInGlobalSpace, IPositionalElement e);
-    Vector3 GetOriginalSize(VisibleElement e);
-    Vector3 GetCenterOffset(VisibleElement e);
+    Vector3 GetOriginalSize(VisibleElementCollection e);
+    Vector3 GetCenterOffset(VisibleElementCollection e);
     BoundingBox GetBoundingBox(IPositionalElement element);
     /// <summary>
     /// Update loads elements already created. So if this element doesn't exist in the renderEngine. Nothing will happen.

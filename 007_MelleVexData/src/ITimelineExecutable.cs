@@ -1,5 +1,6 @@
 using System;
 using MelleVex.Data.EventArg;
+using MelleVex.FrameworkBase.ComponentModel;
 
 namespace MelleVex.Data
 {

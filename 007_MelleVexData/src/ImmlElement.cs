@@ -6,7 +6,7 @@ namespace MelleVex.Data
     /// <summary>
     /// Represents an immlElement within the infoObjectStorage
     /// </summary>
-    public class ImmlElement : BindableObject, Runtime.IRuntimeReferencable, ICloneable, IDisposable
+    public class ImmlElement : BindableObject, IRuntimeReferencable, ICloneable, IDisposable
     {
         public event EventHandler<EventArgs> FocusRequested;
         /// <summary>
@@ -82,6 +82,7 @@ namespace MelleVex.Data
         {
             _Name = other.Name;
             Parent = other.Parent;
+            _Defines = new Dictionary<string, object>(other._Defines);
         }
         /// <summary>
         /// Dispose any resources allocated.

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Runtime.CompilerServices;
 using MelleVex.Data.Exceptions;
 using MelleVex.Data.EventArg;
-using MelleVex.Data.Runtime;
 using MelleVex.Data.Collections;
 
 namespace MelleVex.Data
@@ -297,7 +296,8 @@ namespace MelleVex.Data
 
             //remove the element from the name lookup table
             _Elements[id].PropertyChanged -= new PropertyChangedEventHandler(element_PropertyChanged);
-            _NameToSystemID.Remove(_Elements[id].Name);
+            if (_NameToSystemID.ContainsKey(_Elements[id].Name))
+                _NameToSystemID.Remove(_Elements[id].Name);
 
             ImmlElement removedElement = _Elements[id];
 

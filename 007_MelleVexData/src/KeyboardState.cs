@@ -1,5 +1,4 @@
 using SlimDX;
-using SlimDX.DirectInput;
 using System;
 using MelleVex.Data.Collections;
 

@@ -63,7 +63,7 @@ namespace MelleVex.Data
                 object data = _GetData(condition.Source, element, eventData);
 
                 //evaluate trigger
-                if (condition.Type == ConditionType.Assert)
+                if (condition.Type == ConditionType.Allow)
                     result = _ExpressionEvaluatesTrue(condition.Expression, data);
                 else if (condition.Type == ConditionType.Ignore)
                     result = !_ExpressionEvaluatesTrue(condition.Expression, data);
@@ -86,7 +86,7 @@ namespace MelleVex.Data
 
             if (conditionSource == ConditionSource.Element)
                 data = element;
-            else if(conditionSource == ConditionSource.Event)
+            else if(conditionSource == ConditionSource.EventData)
                 data = eventData;
 
             return data;

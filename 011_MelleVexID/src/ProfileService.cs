@@ -4,7 +4,7 @@ using MelleVex.ID.Policy;
 
 namespace MelleVex.ID
 {
-    public class ProfileService : IProfileService
+    public class ProfileService : IProfileService, ILoginProvider
     {
         #region Fields
 
@@ -14,7 +14,8 @@ namespace MelleVex.ID
 
         #region Properties
 
-        public User User { get; private set; }
+        public User UserProfile { get; private set; }
+        public bool IsLoggedIn { get { return _ServiceConnector.IsLoggedIn; } }
         #endregion
 
         #region Initialization
@@ -32,7 +33,7 @@ namespace MelleVex.ID
         /// Set passwordHashed when the caller already holds a hash; otherwise the password is
         /// hashed here before it reaches the connector.
         /// </summary>
-        public IServiceResponse<User> Login(string username, string password, bool passwordHashed)
+        public ServiceResponse<User> Login(string username, string password, bool passwordHashed)
         {
             if(passwordHashed == false)
             {
@@ -40,18 +41,18 @@ namespace MelleVex.ID
             }
 
             var response = _ServiceConnector.Login(username, password);
-            // User is replaced with the response's Data on every call, whatever the outcome.
-            this.User = response.Data;
+            // UserProfile is replaced with the response's Data on every call, whatever the outcome.
+            this.UserProfile = response.Data;
 
             return response;
         }
 
-        public IServiceResponse<object> CreateUser(User request)
+        public ServiceResponse<object> CreateUser(ServiceRequest<User> request)
         {
-            return _ServiceConnector.CreateUser(request);
+            return _ServiceConnector.CreateUser(request.Data);
         }
 
-        public IServiceResponse<object> ResetPassword(string email, string username)
+        public ServiceResponse<object> ResetPassword(string email, string username)
         {
             return _ServiceConnector.ResetPassword(email, username);
         } 

@@ -22,7 +22,7 @@ namespace MelleVex.ID
     {
         bool IsLoggedIn { get; }
 
-        IServiceResponse<Object> CreateUser(User request);
+        ServiceResponse<Object> CreateUser(User request);
         IServiceResponse<object> Delete(IServiceItem request);
         IServiceResponse<List<IServiceItem>> Find(string request);
         IServiceResponse<List<IServiceItem>> Get(List<string> serviceItemIds);
@@ -31,14 +31,14 @@ namespace MelleVex.ID
         /// ProfileService passes the password here only after hashing it, unless the caller says it
         /// is already hashed.
         /// </summary>
-        IServiceResponse<User> Login(string username, string password);
+        ServiceResponse<User> Login(string username, string password);
         void Logout();
         IServiceResponse<Object> Put(IServiceItem request);
         /// <summary>
         /// ProfileService does not forward this member.
         /// </summary>
         IServiceResponse<object> Update(IServiceItem request);
-        IServiceResponse<object> ResetPassword(string email, string username);
+        ServiceResponse<object> ResetPassword(string email, string username);
 
         bool IsRequestValid(string uri);
     }

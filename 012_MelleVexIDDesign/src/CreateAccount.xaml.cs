@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Threading;
-using MelleVex.FrameworkBase.PackageModel;
 using MelleVex.FrameworkBase;
 using System.Collections.Generic;
 using MelleVex.FrameworkBase.Serialization;

@@ -11,7 +11,7 @@ namespace MelleVex.Plugin.Common
     /// Loads plugin descriptors into Blueprint objects, validating against the schema embedded in
     /// this assembly.
     /// </summary>
-    public class PluginReader : MelleVex.Data.SchemaReader
+    public class PluginReader : MelleVex.ID.IO.SchemaReader
     {
         public PluginReader()
         {

@@ -3,7 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Xml;
 using System.Xml.Schema;
-using MelleVex.Data;
+using MelleVex.ID.IO;
 
 namespace MelleVex.Profile.IO
 {

@@ -65,6 +65,8 @@ namespace MelleVex.Common.IO
             memoryStream.Position = 0;
             MemoryStream ms = null;
             ms = compressed ? GZip.Decompress(memoryStream) : memoryStream;
+            // Save encrypts before it compresses, so decrypt after decompressing
+            ms = encrypted ? new MemoryStream(DESCrypto.Decrypt(ms.ToArray())) : ms;
             ms.Position = 0;
 
             XmlSerializer xs = new XmlSerializer(typeof(T));
@@ -88,19 +90,15 @@ namespace MelleVex.Common.IO
                     ms.Write(tempBuffer, 0, length);
                     ms.Position = 0;
 
-                    byte[] bytes;
-                    if (encrypted == true)
-                    {
-                        bytes = DESCrypto.Decrypt(ms.ToArray());
-                    }
-                    else
-                    {
-                        bytes = ms.ToArray();
-                    }
-
+                    // Save encrypts before it compresses, so decompress first and decrypt after
                     if (compressed == true)
                     {
-                        ms = GZip.Decompress( new MemoryStream(bytes) );
+                        ms = GZip.Decompress(ms);
+                    }
+
+                    if (encrypted == true)
+                    {
+                        ms = new MemoryStream(DESCrypto.Decrypt(ms.ToArray()));
                     }
 
                     XmlSerializer xs = new XmlSerializer(typeof(T));

@@ -244,7 +244,7 @@ namespace MelleVex.Data.Collections
         /// <summary>
         /// Clears the collection.
         /// </summary>
-        public void Clear()
+        public virtual void Clear()
         {
             _SyncRoot.AcquireWriterLock(_Timeout);
             _Dictionary.Clear();

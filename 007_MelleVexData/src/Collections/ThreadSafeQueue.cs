@@ -97,10 +97,15 @@ namespace MelleVex.Data.Collections
     public TKey Dequeue()
     {
       _SyncRoot.AcquireWriterLock(_Timeout);
-      // An empty queue throws InvalidOperationException here.
-      TKey element = _Queue.Dequeue();
-      _SyncRoot.ReleaseWriterLock();
-      return element;
+      // An empty queue throws InvalidOperationException here; the lock is released all the same.
+      try
+      {
+        return _Queue.Dequeue();
+      }
+      finally
+      {
+        _SyncRoot.ReleaseWriterLock();
+      }
     }
     #endregion
   }

@@ -115,6 +115,15 @@ namespace MelleVex.Data.Collections
         }
 
         #endregion
+
+        /// <summary>
+        /// Clears both maps.
+        /// </summary>
+        public override void Clear()
+        {
+            base.Clear();
+            _BiDict.Clear();
+        }
         #endregion
     }
 }

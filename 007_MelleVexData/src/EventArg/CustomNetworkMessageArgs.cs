@@ -1,3 +1,5 @@
+using MelleVex.FrameworkBase.Net;
+
 namespace MelleVex.Data.EventArg
 {
   /// <summary>

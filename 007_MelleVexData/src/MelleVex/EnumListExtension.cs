@@ -79,8 +79,8 @@ namespace MelleVex
                 if (!_asString)
                 {
                     // For a nullable enum the array is one slot longer and values start at index
-                    // 1. Index 0 keeps the element type's default, the enum's zero value.
-                    tempArray = Array.CreateInstance(actualEnumType, enumValues.Length + 1);
+                    // 1. Index 0 stays null, the "no value" choice.
+                    tempArray = Array.CreateInstance(_enumType, enumValues.Length + 1);
                     enumValues.CopyTo(tempArray, 1);
                     return tempArray;
                 }

@@ -29,6 +29,17 @@ namespace MelleVex.ID.IO
             }
         }
 
+        /// <summary>
+        /// Reads from the stream's current position; the stream is left open.
+        /// </summary>
+        public virtual XmlDocument LoadXmlDocument(MemoryStream ms)
+        {
+            var xReader = XmlReader.Create(ms, _ReaderSettings);
+            var xDoc = new XmlDocument();
+            xDoc.Load(xReader);
+            return xDoc;
+        }
+
         public virtual XmlDocument LoadXmlDocument(string filePath)
         {
             var bytes = File.ReadAllBytes(filePath);

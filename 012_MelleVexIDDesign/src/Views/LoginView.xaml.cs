@@ -8,6 +8,7 @@ using System.Windows.Media.Animation;
 using MelleVex.FrameworkBase;
 using System.Threading;
 using MelleVex.Design;
+using MelleVex.FrameworkBase.Serialization;
 
 namespace MelleVex.ID.Design.Views
 {

@@ -1,0 +1,7 @@
+namespace MelleVex.ID
+{
+    public interface IServiceResponse<T>
+    {
+        T Data { get; }
+    }
+}
