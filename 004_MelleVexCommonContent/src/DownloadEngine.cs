@@ -8,7 +8,6 @@ using MelleVex.Data;
 using MelleVex.Common.Content;
 using MelleVex.Data.Collections;
 using System.Threading;
-using Microsoft.Practices.EnterpriseLibrary.Common.Utility;
 
 
 namespace MelleVex.Common.Content

@@ -7,7 +7,12 @@ using Imml.Scene.Design;
 
 using MelleVex.Imml.Scene.Controls;
 using MelleVex.Imml.Scene.Layout;
+#if TIMERS
 using MelleVex.Imml.Scene.Timers;
+#else
+// Until Scene/Timers joins the build (issue 7, which defines TIMERS), the factory builds the base timer elements.
+using Imml.Scene.Timers;
+#endif
 
 using MelleVex.Imml;
 using MelleVex.Imml.Container;
@@ -81,13 +86,13 @@ namespace MelleVex.Imml
         {
             // The first matching check wins. A class that derives from an earlier-listed class
             // reports that earlier type, so the order of these checks matters. Anything unmatched
-            // is Unknown.
+            // is All.
             if(element is Camera) return ElementType.Camera;
             if(element is Dock) return ElementType.Dock;
             if(element is Effect) return ElementType.Effect;
             if(element is Light) return ElementType.Light;
             if(element is Model) return ElementType.Model;
-            if(element is Plugin) return ElementType.Plugin;
+            if(element is Scene.Controls.Plugin) return ElementType.Plugin;
             if(element is Portal) return ElementType.Portal;
             if(element is Primitive) return ElementType.Primitive;
             if(element is Script) return ElementType.Script;
@@ -96,11 +101,12 @@ namespace MelleVex.Imml
             if(element is Sound) return ElementType.Sound;
             if(element is Stack) return ElementType.Stack;
             if(element is Text) return ElementType.Text;
+            if(element is Timeline) return ElementType.Timeline;
             if(element is Trigger) return ElementType.Trigger;
             if(element is Video) return ElementType.Video;
             if(element is Web) return ElementType.Web;
-            if(element is Widget) return ElementType.Widget;
-            return ElementType.Unknown; 
+            if(element is Scene.Controls.Widget) return ElementType.Widget;
+            return ElementType.All; 
         }
         #endregion
 
@@ -138,7 +144,7 @@ namespace MelleVex.Imml
             }
 
             // Both sides are compared through GetType. Two different classes that both map to
-            // ElementType.Unknown pass this check and reach the default branch.
+            // ElementType.All pass this check and reach the default branch.
             if (GetType(elementToCopyFrom) != GetType(elementToCopyTo))
             {
                 throw new Exception("Elements don't match!");
@@ -157,7 +163,7 @@ namespace MelleVex.Imml
                     _Copy(elementToCopyFrom as Dock, elementToCopyTo as Dock);
                     break;
                 case ElementType.Effect:
-                    _Copy(elementToCopyFrom as Effect, elementToCopyTo as Effect);
+                    // Effect has no values of its own to copy.
                     break;
                 case ElementType.Light:
                     _Copy(elementToCopyFrom as Light, elementToCopyTo as Light);
@@ -166,7 +172,7 @@ namespace MelleVex.Imml
                     _Copy(elementToCopyFrom as Model, elementToCopyTo as Model);
                     break;
                 case ElementType.Plugin:
-                    _Copy(elementToCopyFrom as Plugin, elementToCopyTo as Plugin);
+                    _Copy(elementToCopyFrom as Scene.Controls.Plugin, elementToCopyTo as Scene.Controls.Plugin);
                     break;
                 case ElementType.Portal:
                     _Copy(elementToCopyFrom as Portal, elementToCopyTo as Portal);
@@ -202,11 +208,11 @@ namespace MelleVex.Imml
                     _Copy(elementToCopyFrom as Web, elementToCopyTo as Web);
                     break;
                 case ElementType.Widget:
-                    _Copy(elementToCopyFrom as Widget, elementToCopyTo as Widget);
+                    _Copy(elementToCopyFrom as Scene.Controls.Widget, elementToCopyTo as Scene.Controls.Widget);
                     break;
                 // Network, Physics, NetworkFilter, Material and Define have no ElementType of
-                // their own here, so they arrive as Unknown and are told apart by runtime type.
-                // Any other Unknown element gets only its name copied.
+                // their own here, so they arrive as All and are told apart by runtime type.
+                // Any other such element gets only its name copied.
                 default:
 
                     if (elementToCopyFrom is Network)
@@ -289,7 +295,7 @@ namespace MelleVex.Imml
             dockTo.VerticalAlignment = dockFrom.VerticalAlignment;
         }
 
-        private static void _Copy(Widget widgetFrom, Widget widgetTo)
+        private static void _Copy(Scene.Controls.Widget widgetFrom, Scene.Controls.Widget widgetTo)
         {
             widgetTo.Enabled = widgetFrom.Enabled;
             widgetTo.Source = widgetFrom.Source;
@@ -385,7 +391,7 @@ namespace MelleVex.Imml
             _Copy((IPositionalElement)portalFrom, (IPositionalElement)portalTo);
         }
 
-        private static void _Copy(Plugin pluginFrom, Plugin pluginTo)
+        private static void _Copy(Scene.Controls.Plugin pluginFrom, Scene.Controls.Plugin pluginTo)
         {
             pluginTo.Enabled = pluginFrom.Enabled;
             pluginTo.Source = pluginFrom.Source;
@@ -669,7 +675,7 @@ namespace MelleVex.Imml
             // Widget is built directly, without the reflection lookup. A Widget produced this way
             // gets none of the defaults applied below.
             if (elementClassName == "Widget")
-                return new Widget();
+                return new Scene.Controls.Widget();
 
             // A Network returned here gets no defaults. This avoids the reflection path for it.
             if (elementClassName == typeof(Network).Name)
@@ -715,7 +721,7 @@ namespace MelleVex.Imml
             // Unlike CreateElement, this version has no Network shortcut and applies no defaults.
             // Clone depends on that so it can apply the defaults itself before copying.
             if (elementClassName == "Widget")
-                return new Widget();
+                return new Scene.Controls.Widget();
 
             ImmlElement newIe = null;
 
@@ -990,7 +996,9 @@ namespace MelleVex.Imml
         {
             // A new Timeline gets only a disabled Network.
             Timeline t = new Timeline() { };
+#if TIMERS
             ApplyDefaultNetwork(t);
+#endif
 
             return t;
         }
@@ -1072,18 +1080,18 @@ namespace MelleVex.Imml
         /// Creates a plugin <see cref="ImmlElement"/>
         /// </summary>
         /// <returns>A <see cref="Plugin"/></returns>
-        public static Plugin CreatePlugin()
+        public static Scene.Controls.Plugin CreatePlugin()
         {
-            return new Plugin();
+            return new Scene.Controls.Plugin();
         }
 
         /// <summary>
         /// Creates a widget <see cref="ImmlElement"/>
         /// </summary>
         /// <returns>A <see cref="Widget"/></returns>
-        public static Widget CreateWidget()
+        public static Scene.Controls.Widget CreateWidget()
         {
-            return new Widget();
+            return new Scene.Controls.Widget();
         }
 
         /// <summary>
@@ -1145,7 +1153,7 @@ namespace MelleVex.Imml
         /// This decides whether a property value equals its format default, presumably so the value
         /// can be left out. Checks by value type come before checks by name. A Vector3 counts as
         /// default when it is zero, except for a property named "Value". A RenderMode is default
-        /// when it equals RenderMode.Default, and a BoundingType when it equals Box.
+        /// when it equals RenderMode.Fill, and a BoundingType when it equals Box.
         /// </summary>
         internal static bool IsDefaultValue(string propertyName, object propertyValue, ImmlElement element)
         {
@@ -1155,7 +1163,7 @@ namespace MelleVex.Imml
             }
             else if (propertyValue is RenderMode)
             {
-                return (RenderMode)propertyValue == RenderMode.Default;
+                return (RenderMode)propertyValue == RenderMode.Fill;
             }
             else if (propertyValue is BoundingType)
             {
@@ -1181,16 +1189,16 @@ namespace MelleVex.Imml
                 case "InnerCone": return (float)propertyValue == 1f;
                 case "Spatial": return (bool)propertyValue == true;
                 case "Type":
-                    if (propertyValue == typeof(PortalType) && (PortalType)propertyValue == PortalType.Default)
+                    if (propertyValue is PortalType && (PortalType)propertyValue == PortalType.Spawn)
                         return true;
-                    if (propertyValue == typeof(LightType) && (LightType)propertyValue == LightType.Directional)
+                    if (propertyValue is LightType && (LightType)propertyValue == LightType.Directional)
                         return true;
                     break;
                 case "PhysicsSpeed": return (float)propertyValue == 1f;
                 case "SoundSpeed": return (float)propertyValue == 1f;
                 case "AnimationSpeed": return (float)propertyValue == 1f;
                 // The default colour is built from a hex string and compared by value.
-                case "GlobalIllumination": return (RGB)propertyValue == new RGB("#4c4c4c");
+                case "GlobalIllumination": return ((RGB)propertyValue).Equals(new RGB("#4c4c4c"));
                 case "AlphaThreshold": return (float)propertyValue == .5f;
                 // An empty property name always counts as default.
                 case "": return true;

@@ -219,7 +219,7 @@ namespace MelleVex.Vallerel.VPWS
                 response.Group.Name = groupName;
                 response.Group.AccountType = (Profile.PublisherAccountType)Enum.Parse(typeof(Profile.PublisherAccountType), publishInfo.Attributes["accounttype"].Value);
                 
-                if (response.Group.AccountType == Profile.PublisherAccountType.Amazon)
+                if (response.Group.AccountType == Profile.PublisherAccountType.AmazonS3)
                 {
                     foreach(XmlNode n in publishInfo.ChildNodes)
                     {
@@ -440,7 +440,7 @@ namespace MelleVex.Vallerel.VPWS
             if (!response.HasError)
             {
                 var container = _VallerelReader.Read(new MemoryStream(Encoding.ASCII.GetBytes(node["getresults"].InnerXml)));
-                response.Item = container.Items[0];
+                response.Item = container[0];
                 response.Item.UpdateUri = _ServiceUri + "/get.vpws?" + request.ToString();
             }
 
@@ -496,6 +496,7 @@ namespace MelleVex.Vallerel.VPWS
 
             MelleVex.Vallerel.VPWS.Response.ListResponse response = new MelleVex.Vallerel.VPWS.Response.ListResponse();
             _LoadResponseErrorData(errorMsg, response);
+            if (response.HasError) return response;
 
             XmlElement list = node["listresults"];
 
@@ -510,7 +511,7 @@ namespace MelleVex.Vallerel.VPWS
             }
 
             var container = _VallerelReader.Read(new MemoryStream(Encoding.ASCII.GetBytes(full.OuterXml)));
-            response.Items = container.Items;
+            response.Items = container;
 
             return response;
         }
@@ -565,7 +566,7 @@ namespace MelleVex.Vallerel.VPWS
             StringBuilder builder = new StringBuilder();
             for (int i = 0; i < list.Count; i++)
             {
-                builder.AppendLine(list[i]);
+                builder.Append(list[i]);
                 if (i < list.Count - 1)
                 {
                     builder.Append("|");
@@ -733,6 +734,9 @@ namespace MelleVex.Vallerel.VPWS
             {
                 throw new Exception(response.ErrorMessage.ErrorDescription);
             }
+
+            _IsLoggedIn = false;
+            _SessionKey = null;
         }
         #endregion
 

@@ -27,7 +27,7 @@ namespace MelleVex.Tests.Imml
         public void GetType_ClassifiesElements()
         {
             Assert.Equal(ElementType.Primitive, ImmlElementFactory.GetType(new Primitive()));
-            Assert.Equal(ElementType.Plugin, ImmlElementFactory.GetType(new Plugin()));
+            Assert.Equal(ElementType.Plugin, ImmlElementFactory.GetType(new MelleVex.Imml.Scene.Controls.Plugin()));
             Assert.Equal(ElementType.Widget, ImmlElementFactory.GetType(new MelleVex.Imml.Scene.Controls.Widget()));
             Assert.Equal(ElementType.All, ImmlElementFactory.GetType(new Material()));
         }

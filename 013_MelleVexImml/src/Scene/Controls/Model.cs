@@ -336,7 +336,7 @@ namespace MelleVex.Imml.Scene.Controls
 
             _ParkEngine.ImmlReader.Read(imml, other);
 
-            ImmlElementFactory.Copy(other, this);
+            ImmlElementFactory.Copy((ImmlElement)other, this);
         }
         #region MEMBERS
         /// <summary>
@@ -516,11 +516,10 @@ namespace MelleVex.Imml.Scene.Controls
                 if (group.Texture != null)
                     group.Texture.PropertyChanged += new PropertyChangedEventHandler(Texture_PropertyChanged);
 
-                // A second group with the same Id replaces the first. Note that Remove is given
-                // this group's own ID, not the older group's.
+                // A second group with the same Id replaces the first.
                 if (MaterialGroups.ContainsKey(group.Id))
                 {
-                    Remove(group.ID);
+                    Remove(MaterialGroups[group.Id].ID);
                 }
 
                 // Any exception, including a non-MaterialGroup or a null element, is swallowed, so
@@ -568,7 +567,7 @@ namespace MelleVex.Imml.Scene.Controls
             {
                 try
                 {
-                    byte[] data = Web.PerformBinaryRequest(Web.CreateRequest(texture.Source));
+                    byte[] data = MelleVex.Common.IO.Web.PerformBinaryRequest(MelleVex.Common.IO.Web.CreateRequest(texture.Source));
 
                     texture.Load(data);
                     _ParkEngine.RenderEngine.SetTexture(texture, this, materialId);
@@ -767,7 +766,7 @@ namespace MelleVex.Imml.Scene.Controls
 
             // Need this because the draw loop will try to play it again
             // and an infinite Animation changed event loop will occur.
-            LoopAnimation = true;
+            LoopAnimation = loop;
 
             _SelectedAnimation = _Animations[animationName];
 
@@ -783,7 +782,16 @@ namespace MelleVex.Imml.Scene.Controls
         public void Execute()
         {
             PlayAnimation();
+
+            EventHandler<MelleVex.FrameworkBase.ComponentModel.TypedEventArgs<object>> handler = Executed;
+            if (handler != null)
+                handler(this, new MelleVex.FrameworkBase.ComponentModel.TypedEventArgs<object>(null));
         }
+
+        /// <summary>
+        /// Raised after each execution, whichever overload started it.
+        /// </summary>
+        public event EventHandler<MelleVex.FrameworkBase.ComponentModel.TypedEventArgs<object>> Executed;
 
         /// <summary>
         /// This method provides the explicit invocation of the associated processing

@@ -5,6 +5,7 @@ using MelleVex.Common;
 using System;
 using System.Linq;
 using Vallerel;
+using MelleVex.FrameworkBase.ComponentModel;
 
 namespace MelleVex.Imml.Scene.Controls
 {
@@ -12,6 +13,19 @@ namespace MelleVex.Imml.Scene.Controls
     {
         private IParkEngine _ParkEngine;
         private double _DownloadProgress;
+
+        /// <summary>
+        /// Raised once the script has been handed to the script engine; the value is the custom
+        /// data, or null.
+        /// </summary>
+        public event EventHandler<TypedEventArgs<object>> Executed;
+
+        void _RaiseExecuted(object customData)
+        {
+            EventHandler<TypedEventArgs<object>> handler = Executed;
+            if (handler != null)
+                handler(this, new TypedEventArgs<object>(customData));
+        }
 
         public override string ToString()
         {
@@ -29,6 +43,7 @@ namespace MelleVex.Imml.Scene.Controls
             }
 
             _ParkEngine.ScriptEngine.BeginExecute(this, null);
+            _RaiseExecuted(null);
         }
 
         public void BeginExecute(object customSender, object customData)
@@ -42,6 +57,7 @@ namespace MelleVex.Imml.Scene.Controls
             // The engine receives the sender and an EventData wrapping the custom data as a
             // two-item argument array; the overloads without arguments pass null.
             _ParkEngine.ScriptEngine.BeginExecute(this, new object[] { customSender, new EventData() { Data = customData} });
+            _RaiseExecuted(customData);
         }
 
         public void Execute()
@@ -53,6 +69,7 @@ namespace MelleVex.Imml.Scene.Controls
             }
 
             _ParkEngine.ScriptEngine.Execute(this, null);
+            _RaiseExecuted(null);
         }
 
         public void Execute(object customSender, object customData)
@@ -64,6 +81,7 @@ namespace MelleVex.Imml.Scene.Controls
             }
 
             _ParkEngine.ScriptEngine.Execute(this, new object[] { customSender, new EventData() { Data = customData } });
+            _RaiseExecuted(customData);
         }
 
         public void SetParkEngine(IParkEngine parkEngine)
@@ -131,12 +149,12 @@ namespace MelleVex.Imml.Scene.Controls
             //Serialize from xml using IMML reader
             if (_ParkEngine == null)
             {
-                // The reader fills this instance from the markup; its return value is not used.
-                var s = new MelleVex.Imml.IO.ImmlReader().Read(imml, this);
+                // The reader fills this instance from the markup.
+                new MelleVex.Imml.IO.ImmlReader().Read(imml, this);
             }
             else
             {
-                var s = _ParkEngine.ImmlReader.Read(imml, this);
+                _ParkEngine.ImmlReader.Read(imml, this);
             }
         }
         #endregion

@@ -1,11 +1,8 @@
 using System;
 using Vallerel;
 using MelleVex.Common;
-using MelleVex.Common.PlugIn.VideoPlayer;
 using MelleVex.Data;
 using MelleVex.Data.Collections;
-using MelleVex.Data.Network;
-using MelleVex.Imml.Proxy;
 
 namespace MelleVex.Imml.Scene.Controls
 {

@@ -135,9 +135,10 @@ namespace MelleVex.Imml.Scene.Controls {
             _WidgetContainer = widget;
             // The container gets whatever engine is set now, so call SetParkEngine before this.
             _WidgetContainer.SetParkEngine(_ParkEngine);
-            _WidgetContainer.Position = Position;
-            _WidgetContainer.Rotation = Rotation;
-            _WidgetContainer.Size = Size;
+            // The base holds the values set before the container; the getters read the container now.
+            _WidgetContainer.Position = base.Position;
+            _WidgetContainer.Rotation = base.Rotation;
+            _WidgetContainer.Size = base.Size;
             _IsContainerSet = true;
         }
 

@@ -1,17 +1,10 @@
 using System;
 using System.Collections.Generic;
-using Imml.Base;
-using Imml.Operator;
 using Imml.Scene;
 using System.ComponentModel;
-using Imml.Rendering.Renderer;
-using Imml.Rendering.States;
-using Imml.Rendering.States.States;
-using Imml.Operator.Imp.Transform;
 using MelleVex.Data;
 using MelleVex.Data.EventArg;
 using MelleVex.Common;
-using Imml.Rendering.Renderer.Renderer;
 
 namespace MelleVex.Imml.Scene.Layout
 {

@@ -1,13 +1,25 @@
 using System;
 using MelleVex.Data;
-using MelleVex.Imml.Proxy;
 using MelleVex.Imml.Scene.Timers;
 using MelleVex.Common;
+using MelleVex.FrameworkBase.ComponentModel;
 
 namespace MelleVex.Imml.Scene.Timers
 {
     public class ExecuteEvent : global::Imml.Scene.Timers.ExecuteEvent, ITimelineExecutable, IParkObject
     {
+        /// <summary>
+        /// Raised once the call has been passed on to the named element.
+        /// </summary>
+        public event EventHandler<TypedEventArgs<object>> Executed;
+
+        void _RaiseExecuted()
+        {
+            EventHandler<TypedEventArgs<object>> handler = Executed;
+            if (handler != null)
+                handler(this, new TypedEventArgs<object>(null));
+        }
+
         public void Execute()
         {
 
@@ -35,6 +47,7 @@ namespace MelleVex.Imml.Scene.Timers
             {
                 (element as ITimelineExecutable).Execute();
             }
+            _RaiseExecuted();
         }
         /// <summary>
         /// This overload matches the (sender, args) handler shape and ignores both arguments.
@@ -76,6 +89,7 @@ namespace MelleVex.Imml.Scene.Timers
             {
                 (element as ITimelineExecutable).BeginExecute();
             }
+            _RaiseExecuted();
         }
         /// <summary>
         /// This overload matches the (sender, args) handler shape and ignores both arguments.

@@ -1,4 +1,3 @@
-using MelleVex.Data.Network;
 
 namespace MelleVex.Imml.Scene.Timers
 {

@@ -2,6 +2,7 @@ using MelleVex.Data;
 using MelleVex.Imml.Logging;
 using System.Reflection;
 using MelleVex.Common;
+using MelleVex.FrameworkBase.ComponentModel;
 
 namespace MelleVex.Imml.Scene.Timers
 {
@@ -11,6 +12,11 @@ namespace MelleVex.Imml.Scene.Timers
     public class PropertyEvent : global::Imml.Scene.Timers.PropertyEvent, ITimelineExecutable, IParkObject
     {
         private IParkEngine _ParkEngine;
+
+        /// <summary>
+        /// Raised once the property has been set.
+        /// </summary>
+        public event System.EventHandler<TypedEventArgs<object>> Executed;
 
         #region ITimelineExecutable
         /// <summary>
@@ -32,6 +38,12 @@ namespace MelleVex.Imml.Scene.Timers
             }
             
             this._SetProperty(pInfo, ownerElement);
+
+            System.EventHandler<TypedEventArgs<object>> handler = this.Executed;
+            if (handler != null)
+            {
+                handler(this, new TypedEventArgs<object>(null));
+            }
         }
         
         /// <summary>

@@ -9,6 +9,7 @@ using MelleVex.Data.Exceptions;
 using MelleVex.Data.Collections;
 using MelleVex.Common;
 using MelleVex.Imml.Logging;
+using MelleVex.FrameworkBase.ComponentModel;
 using Meta = Vallerel;
 
 namespace MelleVex.Imml.Scene.Timers
@@ -115,6 +116,11 @@ namespace MelleVex.Imml.Scene.Timers
         /// Serialises start, stop, restart and per-frame updates. Pause does not take it.
         /// </summary>
         private object _UpdateLock = new object();
+
+        /// <summary>
+        /// Raised once the Timeline has been executed (enabled).
+        /// </summary>
+        public event EventHandler<TypedEventArgs<object>> Executed;
         #endregion
 
         #region Constructors
@@ -164,6 +170,8 @@ namespace MelleVex.Imml.Scene.Timers
             {
                 this._CreateKeyframeData(keyframeEvent);
             }
+
+            base.Load();
         }
         #endregion
 
@@ -327,7 +335,7 @@ namespace MelleVex.Imml.Scene.Timers
                 this._Events[timelineEvent.Time].Add(timelineEvent);
                 // Events added after Load are still tested for easeability here. _IsLoaded comes
                 // from the base class.
-                if (this._IsLoaded)
+                if (this._IsLoaded && this._IsTweenable(timelineEvent))
                 {
                     this._CreateTweenData(timelineEvent);
                 }
@@ -843,6 +851,12 @@ namespace MelleVex.Imml.Scene.Timers
         public void Execute()
         {
             this.Enabled = true;
+
+            EventHandler<TypedEventArgs<object>> handler = this.Executed;
+            if (handler != null)
+            {
+                handler(this, new TypedEventArgs<object>(null));
+            }
         }
 
         /// <summary>

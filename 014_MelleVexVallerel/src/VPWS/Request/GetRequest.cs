@@ -69,7 +69,7 @@ namespace MelleVex.Vallerel.VPWS.Request {
                         string key = keyFirstCharacter + keyRest;
 
                         PropertyInfo propInfo = GetType().GetProperty(key);
-                        propInfo.SetValue(this, parameters[1], null);
+                        propInfo.SetValue(this, System.Web.HttpUtility.UrlDecode(parameters[1]), null);
                     }
                     catch
                     {

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using MelleVex.Common;
+using MelleVex.Data;
+using MelleVex.Data.Collections;
+using MelleVex.Imml.IO;
+using MelleVex.Imml.Scene.Controls;
+
+namespace MelleVex.Imml
+{
+    /// <summary>
+    /// What the engine-aware elements share: one Network or Physics child at a time, network
+    /// acquire/release, IMML conversion and handing transforms to the render engine.
+    /// </summary>
+    internal static class ElementSupport
+    {
+        /// <summary>
+        /// Removes the owner's other children of the kept element's type, so the newest one wins.
+        /// </summary>
+        internal static void RemoveOthers(ImmlElementCollection owner, ImmlElement kept)
+        {
+            List<ImmlElement> removals = new List<ImmlElement>();
+            foreach (ImmlElement e in owner.Elements)
+            {
+                if (e.GetType() == kept.GetType() && e != kept)
+                    removals.Add(e);
+            }
+            foreach (ImmlElement e in removals)
+            {
+                owner.Remove(e.ID);
+            }
+        }
+
+        /// <summary>
+        /// A new group replaces the group with the same Id.
+        /// </summary>
+        internal static void LoadMaterialGroup(ImmlElementCollection owner, IMaterialAppliable appliable, MaterialGroup group)
+        {
+            if (appliable.MaterialGroups.ContainsKey(group.Id))
+                owner.Remove(appliable.MaterialGroups[group.Id].ID);
+            appliable.MaterialGroups.Add(group.Id, group);
+        }
+
+        internal static void UnloadMaterialGroup(IMaterialAppliable appliable, MaterialGroup group)
+        {
+            if (appliable.MaterialGroups.ContainsKey(group.Id) && appliable.MaterialGroups[group.Id] == group)
+                appliable.MaterialGroups.Remove(group.Id);
+        }
+
+        /// <summary>
+        /// The reply runs the Script named by handler with the element as sender.
+        /// </summary>
+        internal static void Acquire(IParkEngine parkEngine, ImmlElement element, string handler)
+        {
+            parkEngine.NetworkClient.Acquire(element.Name, (response) =>
+            {
+                Script handlerScript = parkEngine.Context.GetElementByName(handler) as Script;
+                handlerScript.Execute(element, response);
+            });
+        }
+
+        internal static void Release(IParkEngine parkEngine, ImmlElement element, string handler)
+        {
+            parkEngine.NetworkClient.Release(element.Name, (response) =>
+            {
+                Script handlerScript = parkEngine.Context.GetElementByName(handler) as Script;
+                handlerScript.Execute(element, response);
+            });
+        }
+
+        internal static string ToImml(IParkEngine parkEngine, ImmlElement element)
+        {
+            return (parkEngine == null ? new ImmlWriter() : parkEngine.ImmlWriter).Write(element, false);
+        }
+
+        /// <summary>
+        /// The markup is read into a new element of the same class and copied over, so a failed
+        /// read leaves the element unchanged.
+        /// </summary>
+        internal static void FromImml(IParkEngine parkEngine, string imml, ImmlElementCollection element)
+        {
+            ImmlElementCollection other = (ImmlElementCollection)Activator.CreateInstance(element.GetType());
+            (parkEngine == null ? new ImmlReader() : parkEngine.ImmlReader).Read(imml, other);
+            ImmlElementFactory.Copy((ImmlElement)other, (ImmlElement)element);
+        }
+
+        /// <summary>
+        /// Hands the children's transforms on after the element's own.
+        /// </summary>
+        internal static void ApplyChildTransforms(ThreadSafeList<IPositionalElement> positionalElements)
+        {
+            try
+            {
+                positionalElements.AcquireReadLock();
+                foreach (IPositionalElement e in positionalElements)
+                {
+                    e.ApplyTransform();
+                }
+            }
+            catch
+            {
+            }
+            finally
+            {
+                positionalElements.ReleaseReadLock();
+            }
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using MelleVex.FrameworkBase.ComponentModel;
+
+namespace MelleVex.Imml.Logging
+{
+    /// <summary>
+    /// Passes the messages of IMML elements on to whoever listens to MessageLogged.
+    /// </summary>
+    public static class ImmlLogger
+    {
+        public static event EventHandler<TypedEventArgs<ImmlMessage>> MessageLogged;
+
+        public static void Log(ImmlMessage message)
+        {
+            EventHandler<TypedEventArgs<ImmlMessage>> handler = MessageLogged;
+            if (handler != null)
+                handler(null, new TypedEventArgs<ImmlMessage>(message));
+        }
+    }
+}

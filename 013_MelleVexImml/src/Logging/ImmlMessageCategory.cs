@@ -1,0 +1,9 @@
+namespace MelleVex.Imml.Logging
+{
+    public enum ImmlMessageCategory
+    {
+        Error,
+        Warning,
+        Message
+    }
+}

@@ -1,0 +1,88 @@
+using System;
+using System.ComponentModel;
+using MelleVex.Common;
+using MelleVex.Data;
+using MelleVex.Data.EventArg;
+
+namespace MelleVex.Imml.Scene.Controls
+{
+    public class Sound : global::Imml.Scene.Controls.Sound, IParkObject, INetworkable
+    {
+        IParkEngine _ParkEngine;
+        Network _Network;
+        bool _IsInternalNetworkDataSet;
+
+        public Sound()
+        {
+            ElementCollectionChanged += new EventHandler<ImmlCollectionChangedEventArgs>(Sound_ElementCollectionChanged);
+        }
+
+        /// <summary>
+        /// An outside assignment is added as a child; the collection handler then stores it.
+        /// </summary>
+        public Network Network
+        {
+            get { return _Network; }
+            set
+            {
+                if (!_IsInternalNetworkDataSet)
+                    Add(value);
+                else
+                    _Network = value;
+            }
+        }
+
+        void Sound_ElementCollectionChanged(object sender, ImmlCollectionChangedEventArgs e)
+        {
+            if (e.Action == CollectionChangeAction.Add && e.Element is Network)
+            {
+                ElementSupport.RemoveOthers(this, e.Element);
+                _IsInternalNetworkDataSet = true;
+                Network = e.Element as Network;
+                _IsInternalNetworkDataSet = false;
+            }
+            else if (e.Action == CollectionChangeAction.Remove && e.Element == _Network)
+            {
+                _Network = null;
+            }
+        }
+
+        public override void ApplyTransform()
+        {
+            IsTransforming = true;
+            _ParkEngine.RenderEngine.Update(this);
+            ElementSupport.ApplyChildTransforms(_PositionalElements);
+            IsTransforming = false;
+        }
+
+        public void Acquire(string handler)
+        {
+            ElementSupport.Acquire(_ParkEngine, this, handler);
+        }
+
+        public void Release(string handler)
+        {
+            ElementSupport.Release(_ParkEngine, this, handler);
+        }
+
+        public string ToImml()
+        {
+            return ElementSupport.ToImml(_ParkEngine, this);
+        }
+
+        public void FromImml(string imml)
+        {
+            ElementSupport.FromImml(_ParkEngine, imml, this);
+        }
+
+        public void SetParkEngine(IParkEngine parkEngine)
+        {
+            _ParkEngine = parkEngine;
+        }
+
+        public override string ToString()
+        {
+            return Name + " {" + GetType().Name + "}";
+        }
+    }
+}
