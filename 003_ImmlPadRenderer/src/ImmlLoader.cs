@@ -31,9 +31,11 @@ namespace ImmlPad.Renderer
         public ImmlLoader(IRenderEngine renderer)
         {
             _Renderer = renderer;
+            _DownloadEngine = new DownloadEngine(MelleVex.Common.IO.Web.GetProxy());
             // A service session is opened here, before any document loads, so every model lookup
             // reuses this one connector.
-            _ServiceConnector = new ServiceConnector("http://content.mellevex.com/MelleVexWS", "Browser", new Version(0, 95));
+            // The service address is the ServiceUri app setting, this address when it is not set.
+            _ServiceConnector = new ServiceConnector(System.Configuration.ConfigurationManager.AppSettings["ServiceUri"] ?? "http://content.mellevex.com/MelleVexWS", "Browser", new Version(0, 95));
             _ServiceConnector.Login(new LoginRequest("guest", ServiceConnector.HashPassword("guest"), "mellevex"));
         }
 

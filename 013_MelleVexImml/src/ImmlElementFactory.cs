@@ -7,12 +7,7 @@ using Imml.Scene.Design;
 
 using MelleVex.Imml.Scene.Controls;
 using MelleVex.Imml.Scene.Layout;
-#if TIMERS
 using MelleVex.Imml.Scene.Timers;
-#else
-// Until Scene/Timers joins the build (issue 7, which defines TIMERS), the factory builds the base timer elements.
-using Imml.Scene.Timers;
-#endif
 
 using MelleVex.Imml;
 using MelleVex.Imml.Container;
@@ -996,9 +991,7 @@ namespace MelleVex.Imml
         {
             // A new Timeline gets only a disabled Network.
             Timeline t = new Timeline() { };
-#if TIMERS
             ApplyDefaultNetwork(t);
-#endif
 
             return t;
         }

@@ -216,7 +216,7 @@ namespace ImmlPad.Renderer.DirectX {
             throw new NotImplementedException();
         }
 
-        public SlimDX.Vector3 GetCenterOffset(Imml.Scene.Controls.Base.VisibleElement e)
+        public SlimDX.Vector3 GetCenterOffset(Imml.Scene.Controls.Base.VisibleElementCollection e)
         {
             throw new NotImplementedException();
         }
@@ -241,7 +241,7 @@ namespace ImmlPad.Renderer.DirectX {
             throw new NotImplementedException();
         }
 
-        public SlimDX.Vector3 GetOriginalSize(Imml.Scene.Controls.Base.VisibleElement e)
+        public SlimDX.Vector3 GetOriginalSize(Imml.Scene.Controls.Base.VisibleElementCollection e)
         {
             throw new NotImplementedException();
         }
@@ -570,6 +570,11 @@ namespace ImmlPad.Renderer.DirectX {
         }
 
         public void Snapshot(TextureLoadedHandler handler)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void Snapshot(string path, int frameDelay, int desiredWidth, int desiredHeight, TextureLoadedHandler handler)
         {
             throw new NotImplementedException();
         }

@@ -51,6 +51,17 @@ namespace VpwsServer
             _Profiles = XDocument.Load(Path.Combine(dataFolder, "profiles.xml")).Root;
         }
 
+        /// <summary>
+        /// Adds the items of a Vallerel document to the catalogue; "{files}" in it becomes filesUri, the
+        /// address the service serves its files under.
+        /// </summary>
+        public void LoadItems(string path, string filesUri)
+        {
+            XElement root = XElement.Parse(File.ReadAllText(path).Replace("{files}", filesUri));
+            lock (_Sync)
+                _Items.AddRange(root.Elements().Where(e => e.Name.LocalName == "Item"));
+        }
+
         public int ItemCount { get { lock (_Sync) return _Items.Count; } }
 
         /// <summary>

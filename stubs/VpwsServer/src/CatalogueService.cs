@@ -26,6 +26,11 @@ namespace VpwsServer
         public string FilesUri { get { return BaseUri + "/files/"; } }
         public Catalogue Catalogue { get { return _Catalogue; } }
 
+        /// <summary>
+        /// Where each request is logged as "GET /path 200"; nothing is logged while it is null.
+        /// </summary>
+        public TextWriter Log { get; set; }
+
         public CatalogueService() : this(DefaultDataFolder) { }
         public CatalogueService(string dataFolder)
         {
@@ -122,8 +127,12 @@ namespace VpwsServer
             _Send(context, 200, "application/octet-stream", File.ReadAllBytes(full));
         }
 
-        private static void _Send(HttpListenerContext context, int status, string contentType, byte[] body)
+        private void _Send(HttpListenerContext context, int status, string contentType, byte[] body)
         {
+            TextWriter log = Log;
+            if (log != null)
+                lock (log)
+                    log.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + status);
             context.Response.StatusCode = status;
             context.Response.ContentType = contentType;
             context.Response.ContentLength64 = body.Length;

@@ -7,7 +7,8 @@ using System.Threading;
 namespace VpwsServer
 {
     /// <summary>
-    /// mono VpwsServer.exe [port] [dataFolder]; without arguments the Port and DataFolder app settings
+    /// mono VpwsServer.exe [port] [dataFolder]; the catalogue starts with the items of items.xml in the data
+    /// folder, if there is one. Without arguments the Port and DataFolder app settings
     /// (VpwsServer.exe.config) are used. Runs until Enter is pressed or the process is stopped.
     /// </summary>
     public static class Program
@@ -19,8 +20,10 @@ namespace VpwsServer
             if (!Path.IsPathRooted(data))
                 data = Path.Combine(Path.GetDirectoryName(typeof(Program).Assembly.Location), data);
 
-            CatalogueService service = new CatalogueService(data);
+            CatalogueService service = new CatalogueService(data) { Log = Console.Out };
             service.Start(port);
+            if (File.Exists(Path.Combine(data, "items.xml")))
+                service.Catalogue.LoadItems(Path.Combine(data, "items.xml"), service.FilesUri);
             Console.WriteLine("Catalogue service stand-in listening on " + service.BaseUri + "/ (files under " + service.FilesUri + ")");
 
             if (Console.IsInputRedirected)

@@ -45,11 +45,12 @@ namespace MelleVex.Tests.FrameworkBase
             worker.Start();
 
             activity.WaitForCompletion();
-
-            Assert.True(activity.IsCancelled);
             Assert.True(activity.IsDone);
-            Assert.Equal("Activity cancelled", activity.Message);
+
+            // Cancel sets the message after it releases the waiters.
             worker.Join();
+            Assert.True(activity.IsCancelled);
+            Assert.Equal("Activity cancelled", activity.Message);
         }
 
         [Fact]

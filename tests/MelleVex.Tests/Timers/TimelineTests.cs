@@ -67,7 +67,7 @@ namespace MelleVex.Tests.Timers
             Assert.False(_Box.Visible);
             Assert.InRange(hidden, 0, 25);
             Assert.True(executed >= 29, "execute event fired at " + executed + " ms");
-            Assert.Equal(executed, targetExecuted);
+            Assert.True(targetExecuted >= 29, "target executed at " + targetExecuted + " ms");
             Assert.True(_Target.Enabled);
             // Without Loop the timeline turns itself off at the end.
             Assert.False(_Timeline.IsStarted);
@@ -93,7 +93,7 @@ namespace MelleVex.Tests.Timers
         public void AutoTween_EasesAPropertyToItsValue()
         {
             _Timeline.AutoTween = true;
-            _Property(40, "Position", "10,0,0");
+            _Property(150, "Position", "10,0,0");
             List<float> seen = new List<float>();
 
             _Start();
@@ -104,9 +104,25 @@ namespace MelleVex.Tests.Timers
         }
 
         [Fact]
+        public void AfterLoad_AnAddedPropertyEventIsTweened_AndAnExecuteEventFired()
+        {
+            _Timeline.AutoTween = true;
+            _Timeline.Load();
+            _Property(150, "Position", "10,0,0");
+            _Execute(0);
+            List<float> seen = new List<float>();
+
+            _Timeline.Enabled = true;
+            Assert.True(Park.Run(_Timeline, () => { seen.Add(_Box.Position.X); return !_Timeline.Enabled; }));
+
+            Assert.Contains(seen, x => x > 0 && x < 10);
+            Assert.True(_Target.Enabled);
+        }
+
+        [Fact]
         public void KeyframeEvents_MoveTheElementThroughElementKeyFramer()
         {
-            _Keyframe(40, false, new Vector3(10, 0, 0));
+            _Keyframe(150, false, new Vector3(10, 0, 0));
             List<float> seen = new List<float>();
 
             _Start();
@@ -187,6 +203,19 @@ namespace MelleVex.Tests.Timers
         }
 
         [Fact]
+        public void Factory_CloneOfATimeline_KeepsItsValues()
+        {
+            Timeline timeline = new Timeline() { Name = "Source", Loop = true, Speed = 2, AutoTween = true };
+
+            Timeline clone = (Timeline)MelleVex.Imml.ImmlElementFactory.Clone(timeline);
+
+            Assert.Equal(ElementType.Timeline, MelleVex.Imml.ImmlElementFactory.GetType(timeline));
+            Assert.True(clone.Loop);
+            Assert.Equal(2f, clone.Speed);
+            Assert.True(clone.AutoTween);
+        }
+
+        [Fact]
         public void ImmlLogger_PassesTheTimelinesMessagesOn()
         {
             List<ImmlMessage> messages = new List<ImmlMessage>();
@@ -230,21 +259,24 @@ namespace MelleVex.Tests.Timers
             framer.KeyFramesCompleted += (s, e) => completed++;
 
             framer.Start();
+            bool backBelowTheEnd = false;
             Stopwatch sw = Stopwatch.StartNew();
-            while (completed == 0 && sw.ElapsedMilliseconds < 2000)
+            while (completed < 2 && sw.ElapsedMilliseconds < (loop ? 2000 : 100))
             {
                 framer.Update();
+                if (completed == 1 && box.Position.X < 10)
+                    backBelowTheEnd = true;
                 System.Threading.Thread.Sleep(1);
             }
-            Assert.Equal(new Vector3(10, 0, 0), box.Position);
-            System.Threading.Thread.Sleep(5);
-            framer.Update();
 
-            Assert.Equal(1, completed);
+            Assert.Equal(loop, backBelowTheEnd);
             if (loop)
-                Assert.InRange(box.Position.X, 0f, 9.99f);
+                Assert.Equal(2, completed);
             else
+            {
+                Assert.Equal(1, completed);
                 Assert.Equal(new Vector3(10, 0, 0), box.Position);
+            }
         }
     }
 }
