@@ -11,14 +11,6 @@ namespace SlimDX
         public float Green;
         public float Blue;
 
-        public Color4(float alpha, float red, float green, float blue)
-        {
-            Alpha = alpha;
-            Red = red;
-            Green = green;
-            Blue = blue;
-        }
-
         public Color4(System.Drawing.Color color)
         {
             Alpha = color.A / 255f;
@@ -27,9 +19,9 @@ namespace SlimDX
             Blue = color.B / 255f;
         }
 
-        public int ToArgb()
+        public override string ToString()
         {
-            return System.Drawing.Color.FromArgb((int)(Alpha * 255f), (int)(Red * 255f), (int)(Green * 255f), (int)(Blue * 255f)).ToArgb();
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "A:{0} R:{1} G:{2} B:{3}", Alpha, Red, Green, Blue);
         }
 
         public static implicit operator Color4(System.Drawing.Color color)

@@ -70,12 +70,6 @@ namespace SlimDX
             return result;
         }
 
-        /// <summary>Roll about Z, then pitch about X, then yaw about Y.</summary>
-        public static Matrix RotationYawPitchRoll(float yaw, float pitch, float roll)
-        {
-            return RotationZ(roll) * RotationX(pitch) * RotationY(yaw);
-        }
-
         public static Matrix Scaling(Vector3 scale)
         {
             return Scaling(scale.X, scale.Y, scale.Z);

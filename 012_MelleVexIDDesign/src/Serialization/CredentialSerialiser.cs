@@ -21,15 +21,5 @@ namespace MelleVex.FrameworkBase.Serialization
 
             Serialiser.Protect(path, credentials, _Entropy, ProtectionScope.CurrentUser);
         }
-
-        /// <summary>
-        /// Reads a login saved by Write: the username as Key and the password hash as Value.
-        /// </summary>
-        public static KeyValuePair<string, string> Read(string path)
-        {
-            IDictionary<string, string> credentials = Serialiser.Unprotect(path, _Entropy, ProtectionScope.CurrentUser);
-
-            return new KeyValuePair<string, string>(credentials[USERNAME_KEY], credentials[PASSWORD_KEY]);
-        }
     }
 }
