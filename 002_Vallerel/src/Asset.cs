@@ -10,10 +10,8 @@ namespace Vallerel
 	public class Asset
 	{
 		#region Properties
-		public String ID { get; set; }
 		public String Source { get; set; }
 		public String Type { get; set; }
-		public String TargetDevice { get; set; }
 		public Int32 Size { get; set; }
 		public DateTime Created { get; set; }
 		public DateTime Modified { get; set; }
@@ -22,8 +20,6 @@ namespace Vallerel
 		public List<Rating> Ratings { get; set; }
 		public List<Permission> Permissions { get; set; }
 		public Dictionary<String, String> Parameters { get; set; }
-		public List<String> AudienceTags { get; set; }
-		public List<String> ContentTags { get; set; }
 		#endregion
 
 		public Asset()
@@ -32,8 +28,6 @@ namespace Vallerel
 			Ratings = new List<Rating>();
 			Permissions = new List<Permission>();
 			Parameters = new Dictionary<String, String>();
-			AudienceTags = new List<String>();
-			ContentTags = new List<String>();
 		}
 	}
 }

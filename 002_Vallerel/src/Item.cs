@@ -11,13 +11,8 @@ namespace Vallerel
 	public class Item
 	{
 		#region Properties
-		/// <summary>
-		/// Never written by VallerelWriter.
-		/// </summary>
-		public String ID { get; set; }
 		public String Name { get; set; }
 		public String Publisher { get; set; }
-		public String Domain { get; set; }
 		public String Context { get; set; }
 		public DateTime Created { get; set; }
 		public DateTime Modified { get; set; }
@@ -29,8 +24,6 @@ namespace Vallerel
 		public List<Asset> Assets { get; set; }
 		public List<Permission> Permissions { get; set; }
 		public List<History> History { get; set; }
-		public List<String> AudienceTags { get; set; }
-		public List<String> ContentTags { get; set; }
 		#endregion
 
 		public Item()
@@ -38,8 +31,6 @@ namespace Vallerel
 			Assets = new List<Asset>();
 			Permissions = new List<Permission>();
 			History = new List<History>();
-			AudienceTags = new List<String>();
-			ContentTags = new List<String>();
 		}
 	}
 }

@@ -23,6 +23,5 @@ namespace MelleVex.Data
     /// </summary>
     public class NetworkUseData
     {
-        public NetworkUsageStatus Status { get; set; }
     }
 }

@@ -33,7 +33,5 @@ namespace MelleVex.Data
     /// </summary>
     public struct Point
     {
-        public int X;
-        public int Y;
     }
 }

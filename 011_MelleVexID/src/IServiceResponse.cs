@@ -2,6 +2,5 @@ namespace MelleVex.ID
 {
     public interface IServiceResponse<T>
     {
-        T Data { get; }
     }
 }

@@ -4,7 +4,7 @@ using System;
 namespace SlimDX
 {
     [Serializable]
-    public struct BoundingBox : IEquatable<BoundingBox>
+    public struct BoundingBox
     {
         public Vector3 Minimum;
         public Vector3 Maximum;
@@ -18,8 +18,6 @@ namespace SlimDX
         /// <summary>The smallest box holding every point given.</summary>
         public static BoundingBox FromPoints(Vector3[] points)
         {
-            if (points == null || points.Length == 0)
-                throw new ArgumentNullException("points");
             Vector3 min = new Vector3(float.MaxValue);
             Vector3 max = new Vector3(float.MinValue);
             foreach (Vector3 point in points)
@@ -28,24 +26,6 @@ namespace SlimDX
                 max = Vector3.Maximize(max, point);
             }
             return new BoundingBox(min, max);
-        }
-
-        public static bool operator ==(BoundingBox left, BoundingBox right) { return left.Equals(right); }
-        public static bool operator !=(BoundingBox left, BoundingBox right) { return !left.Equals(right); }
-
-        public bool Equals(BoundingBox other)
-        {
-            return Minimum == other.Minimum && Maximum == other.Maximum;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is BoundingBox && Equals((BoundingBox)obj);
-        }
-
-        public override int GetHashCode()
-        {
-            return Minimum.GetHashCode() ^ Maximum.GetHashCode();
         }
     }
 }

@@ -7,21 +7,14 @@ namespace SlimDX.Direct3D9 {
 
     [Flags]
     public enum ClearFlags {
-        None = 0,
         Target = 1,
-        ZBuffer = 2,
-        Stencil = 4
+        ZBuffer = 2
     }
 
     public struct AttributeRange {
-        public int AttribId;
-        public int FaceStart;
-        public int FaceCount;
-        public int VertexStart;
-        public int VertexCount;
     }
 
-    public class Device : IDisposable {
+    public class Device {
         public void Clear(ClearFlags flags, Color4 color, float zdepth, int stencil) {
             Console.WriteLine("Device.Clear {0} colour {1} depth {2} stencil {3}", flags, color, zdepth, stencil);
         }
@@ -33,31 +26,26 @@ namespace SlimDX.Direct3D9 {
         public void EndScene() {
             Console.WriteLine("Device.EndScene");
         }
-
-        public void Dispose() { }
     }
 
-    public class Mesh : IDisposable {
+    public class Mesh {
         private readonly string _Description;
 
-        public Device Device { get; private set; }
-
-        private Mesh(Device device, string description) {
-            Device = device;
+        private Mesh(string description) {
             _Description = description;
             Console.WriteLine("Mesh.Create {0}", description);
         }
 
         public static Mesh CreateBox(Device device, float width, float height, float depth) {
-            return new Mesh(device, Describe("Box", "width", width, "height", height, "depth", depth));
+            return new Mesh(Describe("Box", "width", width, "height", height, "depth", depth));
         }
 
         public static Mesh CreateCylinder(Device device, float radius1, float radius2, float length, int slices, int stacks) {
-            return new Mesh(device, Describe("Cylinder", "radius1", radius1, "radius2", radius2, "length", length) + " slices " + slices + " stacks " + stacks);
+            return new Mesh(Describe("Cylinder", "radius1", radius1, "radius2", radius2, "length", length) + " slices " + slices + " stacks " + stacks);
         }
 
         public static Mesh CreateSphere(Device device, float radius, int slices, int stacks) {
-            return new Mesh(device, Describe("Sphere", "radius", radius) + " slices " + slices + " stacks " + stacks);
+            return new Mesh(Describe("Sphere", "radius", radius) + " slices " + slices + " stacks " + stacks);
         }
 
         public AttributeRange[] GetAttributeTable() {
@@ -67,12 +55,6 @@ namespace SlimDX.Direct3D9 {
         public void DrawSubset(int subset) {
             Console.WriteLine("Mesh.DrawSubset {0} of {1}", subset, _Description);
         }
-
-        public override string ToString() {
-            return _Description;
-        }
-
-        public void Dispose() { }
 
         private static string Describe(string shape, params object[] namesAndValues) {
             var text = shape;

@@ -5,7 +5,7 @@ using System;
 namespace SlimDX
 {
     [Serializable]
-    public struct Matrix : IEquatable<Matrix>
+    public struct Matrix
     {
         public float M11, M12, M13, M14;
         public float M21, M22, M23, M24;
@@ -72,15 +72,10 @@ namespace SlimDX
 
         public static Matrix Scaling(Vector3 scale)
         {
-            return Scaling(scale.X, scale.Y, scale.Z);
-        }
-
-        public static Matrix Scaling(float x, float y, float z)
-        {
             Matrix result = Identity;
-            result.M11 = x;
-            result.M22 = y;
-            result.M33 = z;
+            result.M11 = scale.X;
+            result.M22 = scale.Y;
+            result.M33 = scale.Z;
             return result;
         }
 
@@ -109,27 +104,6 @@ namespace SlimDX
         public static Matrix operator *(Matrix left, Matrix right)
         {
             return Multiply(left, right);
-        }
-
-        public static bool operator ==(Matrix left, Matrix right) { return left.Equals(right); }
-        public static bool operator !=(Matrix left, Matrix right) { return !left.Equals(right); }
-
-        public bool Equals(Matrix other)
-        {
-            return M11 == other.M11 && M12 == other.M12 && M13 == other.M13 && M14 == other.M14
-                && M21 == other.M21 && M22 == other.M22 && M23 == other.M23 && M24 == other.M24
-                && M31 == other.M31 && M32 == other.M32 && M33 == other.M33 && M34 == other.M34
-                && M41 == other.M41 && M42 == other.M42 && M43 == other.M43 && M44 == other.M44;
-        }
-
-        public override bool Equals(object obj)
-        {
-            return obj is Matrix && Equals((Matrix)obj);
-        }
-
-        public override int GetHashCode()
-        {
-            return M11.GetHashCode() ^ M22.GetHashCode() ^ M33.GetHashCode() ^ M41.GetHashCode() ^ M42.GetHashCode() ^ M43.GetHashCode();
         }
     }
 }

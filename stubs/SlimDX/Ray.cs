@@ -6,13 +6,5 @@ namespace SlimDX
     [Serializable]
     public struct Ray
     {
-        public Vector3 Position;
-        public Vector3 Direction;
-
-        public Ray(Vector3 position, Vector3 direction)
-        {
-            Position = position;
-            Direction = direction;
-        }
     }
 }

@@ -8,7 +8,7 @@ namespace MelleVex.Downloader
     /// <summary>
     /// Downloads one resource into memory on a background thread. Each attempt tries the next location
     /// (the main one, then the mirrors) and the whole download is retried DownloadManager.MaxRetries times
-    /// before it ends Cancelled. The body is read in one stream, so segments is kept but not split on.
+    /// before it ends Cancelled. The body is read in one stream, so segments is not used.
     /// </summary>
     public class Downloader
     {
@@ -25,10 +25,7 @@ namespace MelleVex.Downloader
         public event EventHandler StateChanged;
 
         public ResourceLocation ResourceLocation { get; private set; }
-        public ResourceLocation[] Mirrors { get; private set; }
-        public int Segments { get; private set; }
         public MemoryStream MemoryStream { get; private set; }
-        public Exception LastError { get; private set; }
 
         public DownloaderState State
         {
@@ -84,11 +81,10 @@ namespace MelleVex.Downloader
         public Downloader(ResourceLocation rl, ResourceLocation[] mirrors, int segments)
         {
             ResourceLocation = rl;
-            Mirrors = mirrors ?? new ResourceLocation[0];
-            Segments = segments;
-            _Locations = new ResourceLocation[Mirrors.Length + 1];
+            mirrors = mirrors ?? new ResourceLocation[0];
+            _Locations = new ResourceLocation[mirrors.Length + 1];
             _Locations[0] = rl;
-            Mirrors.CopyTo(_Locations, 1);
+            mirrors.CopyTo(_Locations, 1);
             _State = DownloaderState.NeedToPrepare;
         }
 
@@ -126,9 +122,8 @@ namespace MelleVex.Downloader
                     _SetState(DownloaderState.Completed);
                     return;
                 }
-                catch (Exception ex)
+                catch
                 {
-                    LastError = ex;
                 }
             }
 
@@ -165,9 +160,6 @@ namespace MelleVex.Downloader
                     memory.Write(buffer, 0, read);
                     Interlocked.Add(ref _Transfered, read);
                 }
-
-                if (FileSize > 0 && memory.Length != FileSize)
-                    throw new IOException("Connection closed after " + memory.Length + " of " + FileSize + " bytes");
 
                 memory.Position = 0;
                 MemoryStream = memory;

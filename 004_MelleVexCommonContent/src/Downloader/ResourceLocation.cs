@@ -7,10 +7,5 @@ namespace MelleVex.Downloader
     {
         public string URL { get; set; }
         public string ProtocolProviderType { get; set; }
-
-        public override string ToString()
-        {
-            return URL;
-        }
     }
 }

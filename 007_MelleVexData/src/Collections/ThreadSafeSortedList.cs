@@ -24,11 +24,6 @@ namespace MelleVex.Data.Collections
             _SyncRoot = new ReaderWriterLock();
         }
 
-        public int Count
-        {
-            get { return _List.Count; }
-        }
-
         public bool ContainsKey(TKey key)
         {
             _SyncRoot.AcquireReaderLock(_Timeout);
@@ -80,18 +75,6 @@ namespace MelleVex.Data.Collections
                 finally
                 {
                     _SyncRoot.ReleaseReaderLock();
-                }
-            }
-            set
-            {
-                _SyncRoot.AcquireWriterLock(_Timeout);
-                try
-                {
-                    _List[key] = value;
-                }
-                finally
-                {
-                    _SyncRoot.ReleaseWriterLock();
                 }
             }
         }

@@ -16,7 +16,7 @@ namespace MelleVex.Data.Collections
     {
         #region Local Variables
         /// <summary>
-        /// Updated together with the base dictionary by this class's Add and Remove.
+        /// Updated together with the base dictionary by this class's Add, Remove and Clear.
         /// </summary>
         Dictionary<TValue, TKey> _BiDict;
         #endregion

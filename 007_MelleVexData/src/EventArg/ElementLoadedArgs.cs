@@ -1,15 +1,12 @@
 namespace MelleVex.Data.EventArg
 {
     /// <summary>
-    /// Carries the element that was loaded.
+    /// Raised when an element has been loaded.
     /// </summary>
     public class ElementLoadedArgs : EventArgsBase
     {
-        public ImmlElement Element { get; private set; }
-
         public ElementLoadedArgs(ImmlElement element)
         {
-            Element = element;
         }
     }
 }

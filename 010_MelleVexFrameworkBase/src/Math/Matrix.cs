@@ -1,16 +1,9 @@
-using System;
-
 namespace MelleVex.FrameworkBase.Math
 {
     /// <summary>
-    /// A 4x4 transform, elements named by row and column.
+    /// A 4x4 transform.
     /// </summary>
-    [Serializable()]
     public struct Matrix
     {
-        public float M11, M12, M13, M14;
-        public float M21, M22, M23, M24;
-        public float M31, M32, M33, M34;
-        public float M41, M42, M43, M44;
     }
 }

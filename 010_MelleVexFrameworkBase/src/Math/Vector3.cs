@@ -8,9 +8,8 @@ namespace MelleVex.FrameworkBase.Math
     /// X, Y and Z, saved as XML attributes.
     /// </summary>
     [Serializable()]
-    [System.Diagnostics.DebuggerDisplay("X = {X} Y = {Y} Z = {Z}")]
     [XmlType("vector3")]
-    public struct Vector3 : IEquatable<Vector3>, IFormattable
+    public struct Vector3 : IFormattable
     {
         #region Constructors
         public Vector3(float value)
@@ -28,29 +27,7 @@ namespace MelleVex.FrameworkBase.Math
         }
         #endregion
 
-        #region Equality
-        public override bool Equals(object obj)
-        {
-            return obj is Vector3 && this.Equals((Vector3)obj);
-        }
-
-        public bool Equals(Vector3 other)
-        {
-            return X == other.X && Y == other.Y && Z == other.Z;
-        }
-
-        public override int GetHashCode()
-        {
-            return X.GetHashCode() + Y.GetHashCode() + Z.GetHashCode();
-        }
-        #endregion
-
         #region ToString
-        public override string ToString()
-        {
-            return this.ToString("F", System.Globalization.CultureInfo.InvariantCulture);
-        }
-
         /// <summary>
         /// Gives "[x y z]", each component formatted with format.
         /// </summary>

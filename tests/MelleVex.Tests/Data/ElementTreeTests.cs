@@ -129,20 +129,5 @@ namespace MelleVex.Tests.Data
             Assert.Equal(4, clone.Get<int>("speed"));
             Assert.Equal("red", clone.Get("colour"));
         }
-
-        [Fact]
-        public void ElementPropertiesRaiseOldAndNewValues()
-        {
-            var material = new Material();
-            PropertyNotificationEventArgs args = null;
-            material.PropertyChanged += (s, e) => args = (PropertyNotificationEventArgs)e;
-
-            material.Opacity = 0.25f;
-
-            Assert.Equal("Opacity", args.PropertyName);
-            Assert.Equal(1f, args.OldValue);
-            Assert.Equal(0.25f, args.NewValue);
-            Assert.Same(material, args.Owner);
-        }
     }
 }

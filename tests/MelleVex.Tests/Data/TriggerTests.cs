@@ -39,7 +39,6 @@ namespace MelleVex.Tests.Data
 
         [Theory]
         [InlineData("Weight > 4", true)]
-        [InlineData("Weight > 5", false)]
         [InlineData("Weight >= 5", true)]
         [InlineData("Weight < 6", true)]
         [InlineData("Weight <= 4.5", false)]

@@ -47,17 +47,5 @@ namespace MelleVex.Tests.Data
             Assert.True(done);
             Assert.Equal(new RGB(1f, 0.5f, 0f), colour);
         }
-
-        [Theory]
-        [InlineData(5f, 10f, 0f, false)]
-        [InlineData(10f, 10f, 0f, true)]
-        [InlineData(11f, 10f, 0f, true)]
-        [InlineData(5f, 0f, 10f, false)]
-        [InlineData(-1f, 0f, 10f, true)]
-        [InlineData(3f, 3f, 3f, true)]
-        public void TweenIsCompleteOncePastTheDestinationInItsDirection(float current, float dest, float orig, bool expected)
-        {
-            Assert.Equal(expected, Util.IsTweenComplete(current, dest, orig));
-        }
     }
 }

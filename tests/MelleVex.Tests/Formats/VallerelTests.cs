@@ -14,7 +14,7 @@ namespace MelleVex.Tests.Formats
     {
         internal static ItemContainer Catalogue()
         {
-            var asset = new Asset { ID = "a1", Source = "http://host/ship.x", Type = "Model", Size = 42, License = "MIT" };
+            var asset = new Asset { Source = "http://host/ship.x", Type = "Model", Size = 42, License = "MIT" };
             asset.Authors.Add(new Author { Name = "Ann", Email = "ann@example.org", Uri = "http://ann", Description = "modeller" });
             asset.Ratings.Add(new Rating { Category = RatingCategory.Violence, Value = RatingValue.Medium });
             asset.Permissions.Add(new Permission { Type = PermissionType.Blacklist, Context = "ctx", Scope = "All" });
@@ -46,7 +46,6 @@ namespace MelleVex.Tests.Formats
             Assert.Equal(new DateTime(2008, 1, 2, 3, 4, 5), item.History[0].Date);
 
             Asset asset = Assert.Single(item.Assets);
-            Assert.Equal("a1", asset.ID);
             Assert.Equal("http://host/ship.x", asset.Source);
             Assert.Equal(42, asset.Size);
             Assert.Equal("MIT", asset.License);
@@ -62,7 +61,7 @@ namespace MelleVex.Tests.Formats
         [Fact]
         public void ReaderStopsOnAnAttributeOfAnUnconvertibleType()
         {
-            string xml = "<Vallerel xmlns='http://schemas.mellevex.com/2009/Vallerel/'><Item Name='x' ContentTags='a'/></Vallerel>";
+            string xml = "<Vallerel xmlns='http://schemas.mellevex.com/2009/Vallerel/'><Item Name='x' History='a'/></Vallerel>";
 
             var ex = Assert.Throws<Exception>(() => new VallerelReader().Read(Encoding.UTF8.GetBytes(xml)));
             Assert.Contains("Missing conversion", ex.Message);

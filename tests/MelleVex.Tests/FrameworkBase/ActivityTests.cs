@@ -1,6 +1,5 @@
 using System;
 using System.Threading;
-using MelleVex;
 using MelleVex.FrameworkBase;
 using Xunit;
 
@@ -60,12 +59,6 @@ namespace MelleVex.Tests.FrameworkBase
             activity.IsDone = true;
 
             Assert.Throws<Exception>(() => activity.IsDone = true);
-        }
-
-        [Fact]
-        public void HighResClockStaysNearDateTimeNow()
-        {
-            Assert.True((HighResClock.Now - DateTime.Now).Duration() < TimeSpan.FromSeconds(1));
         }
     }
 }

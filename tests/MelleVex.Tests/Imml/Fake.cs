@@ -22,7 +22,8 @@ namespace MelleVex.Tests.Imml
 
         public List<object[]> CallsTo(string name)
         {
-            return Calls.FindAll((c) => c.Key == name).ConvertAll((c) => c.Value);
+            lock (Calls)
+                return Calls.FindAll((c) => c.Key == name).ConvertAll((c) => c.Value);
         }
 
         public override IMessage Invoke(IMessage msg)

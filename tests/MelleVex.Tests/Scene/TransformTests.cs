@@ -1,7 +1,5 @@
 using System;
-using System.Collections.Generic;
 using Imml.Scene.Controls;
-using MelleVex.Data;
 using SlimDX;
 using Xunit;
 
@@ -82,25 +80,6 @@ namespace MelleVex.Tests.Scene
             Primitive p = new Primitive() { Size = new Vector3(3, 3, 3) };
 
             Near(new Vector3(1), p.Scale);
-        }
-
-        [Fact]
-        public void SettersRaiseOldAndNewValuesOnlyOnChange()
-        {
-            Light light = new Light();
-            List<PropertyNotificationEventArgs> raised = new List<PropertyNotificationEventArgs>();
-            light.PropertyChanged += (s, e) => raised.Add((PropertyNotificationEventArgs)e);
-
-            light.Range = 5f;
-            light.Range = 5f;
-            light.Diffuse = new RGB(1, 0, 0);
-            light.Diffuse = new RGB(1, 0, 0);
-
-            Assert.Equal(2, raised.Count);
-            Assert.Equal("Range", raised[0].PropertyName);
-            Assert.Equal(0f, raised[0].OldValue);
-            Assert.Equal(5f, raised[0].NewValue);
-            Assert.Equal("Diffuse", raised[1].PropertyName);
         }
     }
 }

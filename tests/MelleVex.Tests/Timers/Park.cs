@@ -1,61 +1,24 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using MelleVex.Common;
 using MelleVex.Data;
 using MelleVex.Imml.Container;
 using MelleVex.Imml.IO;
 using MelleVex.Imml.Scene.Timers;
+using MelleVex.Tests.Imml;
 
 namespace MelleVex.Tests.Timers
 {
-    /// <summary>
-    /// Test stand-in for an interface the caller hands in: records calls by member name and answers
-    /// from Returns, else with the return type's default.
-    /// </summary>
-    public class Recorder<T> : RealProxy where T : class
-    {
-        public readonly List<KeyValuePair<string, object[]>> Calls = new List<KeyValuePair<string, object[]>>();
-        public readonly Dictionary<string, Func<object[], object>> Returns = new Dictionary<string, Func<object[], object>>();
-        public readonly T Object;
-
-        public Recorder() : base(typeof(T))
-        {
-            Object = (T)GetTransparentProxy();
-        }
-
-        public List<object[]> CallsTo(string name)
-        {
-            lock (Calls)
-                return Calls.FindAll((c) => c.Key == name).ConvertAll((c) => c.Value);
-        }
-
-        public override IMessage Invoke(IMessage msg)
-        {
-            IMethodCallMessage call = (IMethodCallMessage)msg;
-            lock (Calls)
-                Calls.Add(new KeyValuePair<string, object[]>(call.MethodName, call.Args));
-            Type returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-            object result = null;
-            if (Returns.ContainsKey(call.MethodName))
-                result = Returns[call.MethodName](call.Args);
-            else if (returnType.IsValueType && returnType != typeof(void))
-                result = Activator.CreateInstance(returnType);
-            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-        }
-    }
-
     /// <summary>
     /// A park engine of the test's own around one document, with the real IMML reader and writer and
     /// a recording render engine. Elements added through it get the engine.
     /// </summary>
     public class Park
     {
-        public readonly Recorder<IParkEngine> Engine = new Recorder<IParkEngine>();
-        public readonly Recorder<IRenderEngine> Render = new Recorder<IRenderEngine>();
+        public readonly Fake<IParkEngine> Engine = new Fake<IParkEngine>();
+        public readonly Fake<IRenderEngine> Render = new Fake<IRenderEngine>();
         public readonly ImmlDocument Document = new ImmlDocument() { Name = "Doc" };
 
         public Park()

@@ -10,10 +10,5 @@ namespace MelleVex.Imml.Scene.Controls
         {
             _ParkEngine = parkEngine;
         }
-
-        public override string ToString()
-        {
-            return Name + " {" + GetType().Name + "}";
-        }
     }
 }

@@ -107,24 +107,6 @@ namespace MelleVex.Imml.Scene.Controls
             IsTransforming = false;
         }
 
-        /// <summary>
-        /// Loaded, enabled and movable bodies take their pose back from the physics simulation.
-        /// </summary>
-        public override void SynchronisePhysicsData()
-        {
-            if (!_IsLoaded || _Physics == null || !_Physics.Enabled || !_Physics.Movable)
-                return;
-
-            if (!_ParkEngine.RenderEngine.PhysicsSimulationEnabled)
-                return;
-
-            IsSynchronising = true;
-            Position = _ParkEngine.RenderEngine.GetPhysicsBodyPosition(this);
-            Rotation = _ParkEngine.RenderEngine.GetPhysicsBodyRotation(this);
-            _MatrixDirty = true;
-            IsSynchronising = false;
-        }
-
         public void Acquire(string handler)
         {
             ElementSupport.Acquire(_ParkEngine, this, handler);
@@ -148,11 +130,6 @@ namespace MelleVex.Imml.Scene.Controls
         public void SetParkEngine(IParkEngine parkEngine)
         {
             _ParkEngine = parkEngine;
-        }
-
-        public override string ToString()
-        {
-            return Name + " {" + GetType().Name + "}";
         }
     }
 }

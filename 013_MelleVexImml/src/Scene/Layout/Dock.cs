@@ -71,10 +71,5 @@ namespace MelleVex.Imml.Scene.Layout
         {
             _ParkEngine = parkEngine;
         }
-
-        public override string ToString()
-        {
-            return Name + " {" + GetType().Name + "}";
-        }
     }
 }

@@ -890,7 +890,7 @@ namespace MelleVex.Imml.Scene.Timers
             // stays unchanged if reading throws.
             Timeline _temp = new Timeline();
             this._ParkEngine.ImmlReader.Read(imml, _temp);
-            ImmlElementFactory.Copy(_temp, this);
+            ImmlElementFactory.Copy((ImmlElement)_temp, this);
         }
         #endregion
 
