@@ -112,11 +112,15 @@ namespace MelleVex.Data
 
         /// <summary>
         /// The distance covered per millisecond to go from original to destination in totalMs;
-        /// always positive, the caller picks the direction.
+        /// never negative, the caller picks the direction. An axis that doesn't move gets 0; a
+        /// tween of no length gets the largest step, which the caller clamps to the destination.
         /// </summary>
         public static float CalcPerMsTween(float original, float destination, float current, float totalMs)
         {
-            return Math.Abs(destination - original) / totalMs;
+            float distance = Math.Abs(destination - original);
+            if (distance == 0)
+                return 0;
+            return totalMs > 0 ? distance / totalMs : float.MaxValue;
         }
 
         public static Matrix CreateMatrix(Vector3 position, Vector3 rotation)

@@ -74,12 +74,12 @@ namespace MelleVex.Imml
         }
 
         /// <summary>
-        /// The markup is read into a new element of the same class and copied over, so a failed
-        /// read leaves the element unchanged.
+        /// The markup is read into a new element of the same class, built by the factory with its
+        /// defaults, and copied over, so a failed read leaves the element unchanged.
         /// </summary>
         internal static void FromImml(IParkEngine parkEngine, string imml, ImmlElementCollection element)
         {
-            ImmlElementCollection other = (ImmlElementCollection)Activator.CreateInstance(element.GetType());
+            ImmlElementCollection other = (ImmlElementCollection)ImmlElementFactory.CreateElement(element.GetType().FullName);
             (parkEngine == null ? new ImmlReader() : parkEngine.ImmlReader).Read(imml, other);
             ImmlElementFactory.Copy((ImmlElement)other, (ImmlElement)element);
         }

@@ -1,16 +1,19 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using ImmlPad.Renderer;
 using ImmlPad.Renderer.DirectX;
 using MelleVex.Imml.Container;
+using MelleVex.Downloader;
 using MelleVex.Imml.IO;
 using SlimDX.Direct3D9;
 
 namespace ImmlPad
 {
     /// <summary>
-    /// ImmlPad's start: reads an IMML file into a document, loads it into the DirectX renderer and
-    /// renders one frame.
+    /// ImmlPad's start: reads an IMML file into a document, loads it into the DirectX renderer,
+    /// renders one frame and closes once the models have downloaded.
     /// </summary>
     public static class Program
     {
@@ -34,6 +37,7 @@ namespace ImmlPad
                 {
                     loader.Load(document);
                     renderer.Render();
+                    _WaitForDownloads();
                 }
                 return 0;
             }
@@ -41,6 +45,25 @@ namespace ImmlPad
             {
                 Console.Error.WriteLine(e.Message);
                 return 1;
+            }
+        }
+
+        /// <summary>
+        /// Disposing the loader stops its downloads, so the viewer stays open until the model
+        /// downloads that Load queued have ended: at least half a second, which lets the download
+        /// engine's worker take them from its queue, and at most ten.
+        /// </summary>
+        private static void _WaitForDownloads()
+        {
+            Stopwatch open = Stopwatch.StartNew();
+            while (open.ElapsedMilliseconds < 10000)
+            {
+                lock (DownloadManager.Downloads)
+                {
+                    if (open.ElapsedMilliseconds >= 500 && !DownloadManager.Downloads.Exists(d => !d.IsEnded))
+                        return;
+                }
+                Thread.Sleep(50);
             }
         }
     }

@@ -22,6 +22,12 @@ namespace MelleVex.FrameworkBase.ComponentModel
     {
         public TypedEventArgs(T1 value1, T2 value2)
         {
+            this.Value1 = value1;
+            this.Value2 = value2;
         }
+
+        public T1 Value1 { get; private set; }
+
+        public T2 Value2 { get; private set; }
     }
 }

@@ -18,7 +18,8 @@ namespace MelleVex.Imml.Container
 
         public Widget()
         {
-            // Elements added later get the engine that is set at that moment.
+            // Elements added later get the engine that is set at that moment; those added while
+            // there is none get it from SetParkEngine.
             ElementCollectionChanged += Widget_ElementCollectionChanged;
         }
 
@@ -73,7 +74,7 @@ namespace MelleVex.Imml.Container
 
         void Widget_ElementCollectionChanged(object sender, ImmlCollectionChangedEventArgs e)
         {
-            if (e.Action == System.ComponentModel.CollectionChangeAction.Add && e.Element is IParkObject)
+            if (e.Action == System.ComponentModel.CollectionChangeAction.Add && e.Element is IParkObject && _ParkEngine != null)
                 (e.Element as IParkObject).SetParkEngine(_ParkEngine);
         }
 

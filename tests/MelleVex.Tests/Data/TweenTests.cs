@@ -8,9 +8,9 @@ namespace MelleVex.Tests.Data
 {
     public class TweenTests
     {
-        private static TweenInstruction _Started(object from, object to, double msAgo)
+        private static TweenInstruction _Started(object from, object to, double msAgo, float totalMs = 1000f)
         {
-            return new TweenInstruction { OriginalValue = from, DestinationValue = to, TotalTime = 1000f,
+            return new TweenInstruction { OriginalValue = from, DestinationValue = to, TotalTime = totalMs,
                 StartTime = HighResClock.Now - TimeSpan.FromMilliseconds(msAgo) };
         }
 
@@ -46,6 +46,17 @@ namespace MelleVex.Tests.Data
             bool done = colour.Tween(_Started(new RGB(0f, 0f, 0f), new RGB(1f, 0.5f, 0f), 1500));
             Assert.True(done);
             Assert.Equal(new RGB(1f, 0.5f, 0f), colour);
+        }
+
+        [Fact]
+        public void ZeroLengthTweenEndsAtTheDestinationAndLeavesStillAxes()
+        {
+            Vector3 v = ValueTweener.Tween(new Vector3(0f), _Started(new Vector3(0f), new Vector3(5f, 0f, 0f), 1, 0f));
+            var colour = new RGB(0f, 0f, 0f);
+            colour.Tween(_Started(new RGB(0f, 0f, 0f), new RGB(1f, 0f, 0f), 1, 0f));
+
+            Assert.Equal(new Vector3(5f, 0f, 0f), v);
+            Assert.Equal(new RGB(1f, 0f, 0f), colour);
         }
     }
 }

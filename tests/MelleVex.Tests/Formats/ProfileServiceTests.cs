@@ -35,7 +35,10 @@ namespace MelleVex.Tests.Formats
             }
             public void Logout() { IsLoggedIn = false; }
             public IServiceResponse<object> Delete(IServiceItem request) { throw new NotSupportedException(); }
-            public IServiceResponse<List<IServiceItem>> Find(string request) { throw new NotSupportedException(); }
+            public IServiceResponse<List<IServiceItem>> Find(string request)
+            {
+                return new ServiceResponse<List<IServiceItem>> { Data = new List<IServiceItem>(), Error = new ServiceError { Description = "no match: " + request } };
+            }
             public IServiceResponse<List<IServiceItem>> Get(List<string> serviceItemIds) { throw new NotSupportedException(); }
             public IServiceResponse<IServiceItem> Get(string serviceItemId) { throw new NotSupportedException(); }
             public IServiceResponse<object> Put(IServiceItem request) { throw new NotSupportedException(); }
@@ -95,6 +98,18 @@ namespace MelleVex.Tests.Formats
             Assert.Equal("ann@example.org", connector.ResetEmail);
             Assert.True(response.HasError);
             Assert.Equal("unknown address", response.Error.Description);
+        }
+
+        [Fact]
+        public void FindHandsOnTheConnectorsDataAndError()
+        {
+            var service = new ProfileService(new RecordingConnector(), new Reverser());
+
+            IServiceResponse<List<IServiceItem>> response = service.Find("tree");
+
+            Assert.Empty(response.Data);
+            Assert.True(response.HasError);
+            Assert.Equal("no match: tree", response.Error.Description);
         }
     }
 }

@@ -16,12 +16,12 @@ namespace MelleVex.Tests.FrameworkBase
             var seen = new List<string>();
             Named += (s, e) => seen.Add("a:" + e.Value);
             Named += (s, e) => seen.Add("b:" + e.Value + (s == this));
-            Scored += (s, e) => seen.Add("scored:" + (s == this));
+            Scored += (s, e) => seen.Add("scored:" + e.Value1 + e.Value2 + (s == this));
 
             Named.Raise(this, "x");
             Scored.Raise(this, "y", 3);
 
-            Assert.Equal(new[] { "a:x", "b:xTrue", "scored:True" }, seen);
+            Assert.Equal(new[] { "a:x", "b:xTrue", "scored:y3True" }, seen);
         }
 
         [Fact]

@@ -134,5 +134,20 @@ namespace MelleVex.Tests.Imml
             Assert.Equal(new Vector3(1, 2, 3), container.Position);
             Assert.Same(knob, engines.Render.CallsTo("Update")[0][0]);
         }
+
+        [Fact]
+        public void Widget_ContainerReadBeforeItIsSet_GetsTheEngineFromSetContainer()
+        {
+            Engines engines = new Engines();
+            MelleVex.Imml.Container.Widget container = new MelleVex.Imml.Container.Widget();
+            new MelleVex.Imml.IO.ImmlReader().Read("<IMML><Model Name=\"M\" /></IMML>", container);
+            Widget widget = new Widget();
+            widget.SetParkEngine(engines.Engine);
+
+            widget.SetContainer(container);
+
+            Assert.IsType<Model>(widget.GetElementByName("M"));
+            Assert.Single(engines.Render.CallsTo("add_AnimationFinished"));
+        }
     }
 }

@@ -98,5 +98,15 @@ namespace MelleVex.Tests.Imml
             Assert.Equal(new Vector3(1, 2, 3), other.Position);
             Assert.True(other.ContainsName("Plate"));
         }
+
+        [Fact]
+        public void Web_FromImml_WithoutAPhysicsChild_KeepsADefaultPhysics()
+        {
+            Web web = new Web();
+            web.FromImml("<Web Source=\"http://127.0.0.1/a.html\" />");
+
+            Assert.Equal("http://127.0.0.1/a.html", web.Source);
+            Assert.False(web.Physics.Enabled);
+        }
     }
 }

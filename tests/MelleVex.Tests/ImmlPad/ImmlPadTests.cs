@@ -159,12 +159,17 @@ namespace MelleVex.Tests.ImmlPad
         }
 
         [Fact]
-        public void Main_OnSample_DrawsEveryPrimitive()
+        public void Main_OnSample_DrawsEveryPrimitive_AndClosesOnceTheModelIsDownloaded()
         {
+            StringWriter log = (StringWriter)_Fixture.Service.Log;
+            Func<int> served = () => log.ToString().Split('\n').Count(l => l.StartsWith("GET /files/models/tree.obj 200"));
+            int servedBefore = served();
+
             string output = _Fixture.ImmlPad.Main(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample.imml"));
 
             Assert.StartsWith("0\n", output);
             Assert.Equal(4, output.Split('\n').Count(l => l.StartsWith("Mesh.DrawSubset")));
+            Assert.Equal(servedBefore + 1, served());
             Assert.StartsWith("1\n", _Fixture.ImmlPad.Main("missing.imml"));
         }
     }

@@ -145,15 +145,16 @@ namespace MelleVex.Tests.Timers
         }
 
         [Fact]
-        public void Loop_RestartsAtTheEnd()
+        public void Loop_RestartsAtTheEnd_WithItsKeyframesOnEveryPass()
         {
             _Timeline.Loop = true;
             _Execute(10);
+            _Keyframe(20, false, new Vector3(10, 0, 0));
             int count = 0;
             _Target.Executed += (s, e) => count++;
 
             _Start();
-            Assert.True(Park.Run(_Timeline, () => count >= 2));
+            Assert.True(Park.Run(_Timeline, () => count >= 4));
 
             Assert.True(_Timeline.Enabled);
             Assert.True(_Timeline.IsStarted);

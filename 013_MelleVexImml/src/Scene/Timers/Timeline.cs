@@ -247,9 +247,9 @@ namespace MelleVex.Imml.Scene.Timers
         }
 
         /// <summary>
-        /// The framer is disabled so it does not raise completion again before the next start. A
-        /// framer that completes twice would push the count past the framer total, and keyframe
-        /// work would never count as done.
+        /// The framer is disabled so it does not raise completion again before the next start or
+        /// restart. A framer that completes twice would push the count past the framer total, and
+        /// keyframe work would never count as done.
         /// </summary>
         private void Timeline_KeyFramesCompleted(object sender, EventArgs e)
         {
@@ -504,8 +504,8 @@ namespace MelleVex.Imml.Scene.Timers
             lock (_UpdateLock)
             {
                 this._Events.Reset();
-                // Restart keeps IsStarted and the key framers as they are. Looping key framers
-                // restart on their own through their Loop setting.
+                // Restart keeps IsStarted. Looping key framers run on through their Loop setting;
+                // they are enabled again so that each reports the end of its next pass.
                 this._StartTime = DateTime.Now;
                 this._Events.MoveNext();
                 this._TweenInstructions.Clear();
@@ -514,6 +514,10 @@ namespace MelleVex.Imml.Scene.Timers
                 // Resetting the count matters when looping, or done would test true on every frame
                 // after the first pass.
                 this._CompletedKeyFramers = 0;
+                foreach (ElementKeyFramer keyframer in this._KeyFramers.Values)
+                {
+                    keyframer.Enabled = true;
+                }
             }
         }
 
