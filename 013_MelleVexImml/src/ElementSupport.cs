@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using MelleVex.Common;
 using MelleVex.Data;
 using MelleVex.Data.Collections;
+using MelleVex.Data.EventArg;
 using MelleVex.Imml.IO;
 using MelleVex.Imml.Scene.Controls;
 
@@ -29,6 +31,22 @@ namespace MelleVex.Imml
             {
                 owner.Remove(e.ID);
             }
+        }
+
+        /// <summary>
+        /// The child of type T that the owner keeps after a change to its children: an added one
+        /// replaces the others, and removing the kept one leaves none.
+        /// </summary>
+        internal static T Kept<T>(ImmlElementCollection owner, ImmlCollectionChangedEventArgs e, T kept) where T : ImmlElement
+        {
+            if (e.Action == CollectionChangeAction.Add && e.Element is T)
+            {
+                RemoveOthers(owner, e.Element);
+                return (T)e.Element;
+            }
+            if (e.Action == CollectionChangeAction.Remove && e.Element == kept)
+                return null;
+            return kept;
         }
 
         /// <summary>

@@ -24,6 +24,25 @@ namespace MelleVex.Tests.Imml
         }
 
         [Fact]
+        public void NetworkAndPhysics_NewestChildWins_RemovingItLeavesNone()
+        {
+            Primitive primitive = ImmlElementFactory.CreatePrimitive();
+            Network network = new Network() { Enabled = true };
+            Physics physics = new Physics() { Enabled = true };
+
+            primitive.Network = network;
+            primitive.Add(physics);
+
+            Assert.Same(network, primitive.Network);
+            Assert.Same(physics, primitive.Physics);
+            Assert.Single(primitive.Elements, e => e is Network);
+            Assert.Single(primitive.Elements, e => e is Physics);
+            primitive.Remove(network.ID);
+            Assert.Null(primitive.Network);
+            Assert.Same(physics, primitive.Physics);
+        }
+
+        [Fact]
         public void GetType_ClassifiesElements()
         {
             Assert.Equal(ElementType.Primitive, ImmlElementFactory.GetType(new Primitive()));

@@ -12,8 +12,6 @@ namespace MelleVex.Imml.Scene.Controls
         IParkEngine _ParkEngine;
         Network _Network;
         Physics _Physics;
-        bool _IsInternalNetworkDataSet;
-        bool _IsInternalPhysicsSet;
 
         public Primitive()
         {
@@ -30,13 +28,7 @@ namespace MelleVex.Imml.Scene.Controls
         public Network Network
         {
             get { return _Network; }
-            set
-            {
-                if (!_IsInternalNetworkDataSet)
-                    Add(value);
-                else
-                    _Network = value;
-            }
+            set { Add(value); }
         }
 
         /// <summary>
@@ -45,13 +37,7 @@ namespace MelleVex.Imml.Scene.Controls
         public Physics Physics
         {
             get { return _Physics; }
-            set
-            {
-                if (!_IsInternalPhysicsSet)
-                    Add(value);
-                else
-                    _Physics = value;
-            }
+            set { Add(value); }
         }
 
         public bool IsCentreDefault
@@ -61,36 +47,12 @@ namespace MelleVex.Imml.Scene.Controls
 
         void Primitive_ElementCollectionChanged(object sender, ImmlCollectionChangedEventArgs e)
         {
-            if (e.Action == CollectionChangeAction.Add)
-            {
-                if (e.Element is Network)
-                {
-                    ElementSupport.RemoveOthers(this, e.Element);
-                    _IsInternalNetworkDataSet = true;
-                    Network = e.Element as Network;
-                    _IsInternalNetworkDataSet = false;
-                }
-                else if (e.Element is Physics)
-                {
-                    ElementSupport.RemoveOthers(this, e.Element);
-                    _IsInternalPhysicsSet = true;
-                    Physics = e.Element as Physics;
-                    _IsInternalPhysicsSet = false;
-                }
-                else if (e.Element is MaterialGroup)
-                {
-                    ElementSupport.LoadMaterialGroup(this, this, e.Element as MaterialGroup);
-                }
-            }
-            else if (e.Action == CollectionChangeAction.Remove)
-            {
-                if (e.Element == _Network)
-                    _Network = null;
-                else if (e.Element == _Physics)
-                    _Physics = null;
-                else if (e.Element is MaterialGroup)
-                    ElementSupport.UnloadMaterialGroup(this, e.Element as MaterialGroup);
-            }
+            _Network = ElementSupport.Kept(this, e, _Network);
+            _Physics = ElementSupport.Kept(this, e, _Physics);
+            if (e.Action == CollectionChangeAction.Add && e.Element is MaterialGroup)
+                ElementSupport.LoadMaterialGroup(this, this, e.Element as MaterialGroup);
+            else if (e.Action == CollectionChangeAction.Remove && e.Element is MaterialGroup)
+                ElementSupport.UnloadMaterialGroup(this, e.Element as MaterialGroup);
             else if (e.Action == CollectionChangeAction.Refresh)
             {
                 MaterialGroups.Clear();

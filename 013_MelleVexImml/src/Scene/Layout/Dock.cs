@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using MelleVex.Common;
 using MelleVex.Data;
 using MelleVex.Data.EventArg;
@@ -10,7 +9,6 @@ namespace MelleVex.Imml.Scene.Layout
     {
         IParkEngine _ParkEngine;
         Network _Network;
-        bool _IsInternalNetworkDataSet;
 
         public Dock()
         {
@@ -23,28 +21,12 @@ namespace MelleVex.Imml.Scene.Layout
         public Network Network
         {
             get { return _Network; }
-            set
-            {
-                if (!_IsInternalNetworkDataSet)
-                    Add(value);
-                else
-                    _Network = value;
-            }
+            set { Add(value); }
         }
 
         void Dock_ElementCollectionChanged(object sender, ImmlCollectionChangedEventArgs e)
         {
-            if (e.Action == CollectionChangeAction.Add && e.Element is Network)
-            {
-                ElementSupport.RemoveOthers(this, e.Element);
-                _IsInternalNetworkDataSet = true;
-                Network = e.Element as Network;
-                _IsInternalNetworkDataSet = false;
-            }
-            else if (e.Action == CollectionChangeAction.Remove && e.Element == _Network)
-            {
-                _Network = null;
-            }
+            _Network = ElementSupport.Kept(this, e, _Network);
         }
 
         public void Acquire(string handler)
