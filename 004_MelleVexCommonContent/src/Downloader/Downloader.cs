@@ -21,6 +21,7 @@ namespace MelleVex.Downloader
         private long _Transfered;
         private long _FileSize;
         private DownloaderState _State;
+        private readonly object _StateLock = new object();
 
         public event EventHandler StateChanged;
 
@@ -167,9 +168,18 @@ namespace MelleVex.Downloader
             _Request = null;
         }
 
+        /// <summary>
+        /// An ended download keeps its end state: a Cancel before the thread connects ends it at
+        /// once, and the thread then finds it ended.
+        /// </summary>
         private void _SetState(DownloaderState state)
         {
-            _State = state;
+            lock (_StateLock)
+            {
+                if (IsEnded)
+                    return;
+                _State = state;
+            }
             EventHandler handler = StateChanged;
             if (handler != null)
                 handler(this, EventArgs.Empty);

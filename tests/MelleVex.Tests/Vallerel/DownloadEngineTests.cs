@@ -49,5 +49,19 @@ namespace MelleVex.Tests.Vallerel
             Assert.False(outcome.Succeeded);
             Assert.Null(outcome.Stream);
         }
+
+        [Fact]
+        public void CancelBeforeItConnects_EndsTheDownloadCancelledOnce()
+        {
+            var downloader = new MelleVex.Downloader.Downloader(new MelleVex.Downloader.ResourceLocation() { URL = "http://127.0.0.1:1/none.obj", ProtocolProviderType = "http" }, null, 1);
+            int cancelled = 0;
+            downloader.StateChanged += (s, e) => { if (downloader.State == MelleVex.Downloader.DownloaderState.Cancelled) Interlocked.Increment(ref cancelled); };
+
+            downloader.Start();
+            downloader.Cancel();
+            Thread.Sleep(500);
+
+            Assert.Equal(1, cancelled);
+        }
     }
 }
