@@ -230,12 +230,5 @@ namespace Imml.Scene.Controls
                 this.RaisePropertyChanged("ChaseMass", oldValue, _ChaseMass);
             }
         }
-
-        /// <summary>
-        /// The base element has no engine to hand its transform to; engine-aware elements override this
-        /// </summary>
-        public override void ApplyTransform()
-        {
-        }
     }
 }

@@ -348,12 +348,5 @@ namespace Imml.Scene.Controls
                 this.RaisePropertyChanged("QuadraticAttenuation", oldValue, _QuadraticAttenuation);
             }
         }
-
-        /// <summary>
-        /// The base element has no engine to hand its transform to; engine-aware elements override this
-        /// </summary>
-        public override void ApplyTransform()
-        {
-        }
     }
 }

@@ -94,19 +94,5 @@ namespace Imml.Scene.Controls
                 this.RaisePropertyChanged("LoopAnimation", oldValue, _LoopAnimation);
             }
         }
-
-        /// <summary>
-        /// The base element has no engine to hand its transform to; engine-aware elements override this
-        /// </summary>
-        public override void ApplyTransform()
-        {
-        }
-
-        /// <summary>
-        /// The base element has no physics engine to read from; engine-aware elements override this
-        /// </summary>
-        public override void SynchronisePhysicsData()
-        {
-        }
     }
 }

@@ -40,12 +40,5 @@ namespace Imml.Scene.Controls
                 this.RaisePropertyChanged("Type", oldValue, _Type);
             }
         }
-
-        /// <summary>
-        /// The base element has no engine to hand its transform to; engine-aware elements override this
-        /// </summary>
-        public override void ApplyTransform()
-        {
-        }
     }
 }

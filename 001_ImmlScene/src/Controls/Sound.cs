@@ -212,12 +212,5 @@ namespace Imml.Scene.Controls
                 this.RaisePropertyChanged("Stream", oldValue, _Stream);
             }
         }
-
-        /// <summary>
-        /// The base element has no engine to hand its transform to; engine-aware elements override this
-        /// </summary>
-        public override void ApplyTransform()
-        {
-        }
     }
 }

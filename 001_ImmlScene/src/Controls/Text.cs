@@ -292,12 +292,5 @@ namespace Imml.Scene.Controls
                 this.RaisePropertyChanged("Visible", oldValue, _Visible);
             }
         }
-
-        /// <summary>
-        /// The base element has no engine to hand its transform to; engine-aware elements override this
-        /// </summary>
-        public override void ApplyTransform()
-        {
-        }
     }
 }

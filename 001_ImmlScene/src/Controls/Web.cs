@@ -67,19 +67,5 @@ namespace Imml.Scene.Controls
                 this.RaisePropertyChanged("Source", oldValue, _Source);
             }
         }
-
-        /// <summary>
-        /// The base element has no engine to hand its transform to; engine-aware elements override this
-        /// </summary>
-        public override void ApplyTransform()
-        {
-        }
-
-        /// <summary>
-        /// The base element has no physics engine to read from; engine-aware elements override this
-        /// </summary>
-        public override void SynchronisePhysicsData()
-        {
-        }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using MelleVex.Data;
 using Imml.Scene.Controls.Base;
 
 namespace Imml.Scene.Layout
@@ -9,11 +7,5 @@ namespace Imml.Scene.Layout
     /// </summary>
     public class Stack : PositionalElementCollection
     {
-        /// <summary>
-        /// The base element has no engine to hand its transform to; engine-aware elements override this
-        /// </summary>
-        public override void ApplyTransform()
-        {
-        }
     }
 }

@@ -88,23 +88,8 @@ namespace MelleVex.Common.IO
                     reader.BaseStream.Position = 0;
                     byte[] tempBuffer = reader.ReadBytes(length);
                     ms.Write(tempBuffer, 0, length);
-                    ms.Position = 0;
-
-                    // Save encrypts before it compresses, so decompress first and decrypt after
-                    if (compressed == true)
-                    {
-                        ms = GZip.Decompress(ms);
-                    }
-
-                    if (encrypted == true)
-                    {
-                        ms = new MemoryStream(DESCrypto.Decrypt(ms.ToArray()));
-                    }
-
-                    XmlSerializer xs = new XmlSerializer(typeof(T));
-                    ms.Position = 0;
                     fs.Close();
-                    item = (T)xs.Deserialize(ms);
+                    item = Load<T>(ms, compressed, encrypted);
                 }
             }
             else

@@ -29,14 +29,7 @@ namespace MelleVex.Common.IO
             using (Stream stream = response.GetResponseStream())
             using (MemoryStream ms = new MemoryStream())
             {
-                byte[] tempBuffer = new byte[32768];
-                int read = 0;
-
-                while ((read = stream.Read(tempBuffer, 0, tempBuffer.Length)) > 0)
-                {
-                    ms.Write(tempBuffer, 0, read);
-                }
-
+                stream.CopyTo(ms);
                 return ms.ToArray();
             }
         }

@@ -22,10 +22,7 @@ namespace MelleVex.ID.IO
         {
             using (var ms = new MemoryStream(bytes))
             {
-                var xReader = XmlReader.Create(ms, _ReaderSettings);
-                var xDoc = new XmlDocument();
-                xDoc.Load(xReader);
-                return xDoc;
+                return LoadXmlDocument(ms);
             }
         }
 

@@ -53,9 +53,12 @@ namespace Imml.Scene.Controls.Base
 		} // end RenderMode
 
         /// <summary>
-        /// Get the date from the physics engine and apply this data to the individual elements
+        /// Get the date from the physics engine and apply this data to the individual elements; the
+        /// base element has no physics engine to read from, so engine-aware elements override this
         /// </summary>
-        public abstract void SynchronisePhysicsData();
+        public virtual void SynchronisePhysicsData()
+        {
+        }
 
 		/// <summary>
         /// Is the element currently synchronistng physics data? (ie: is the element currently receiving data back from the physics world)

@@ -44,9 +44,12 @@ namespace Imml.Scene.Controls.Base
         protected ThreadSafeList<IPositionalElement> _PositionalElements;
 
         /// <summary>
-        /// Applies the current transform
+        /// Applies the current transform; the base element has no engine to hand it to, so
+        /// engine-aware elements override this
         /// </summary>
-        public abstract void ApplyTransform();
+        public virtual void ApplyTransform()
+        {
+        }
 
         /// <summary>
         /// We need to set up some variables whenever a new Parent is set
