@@ -64,25 +64,26 @@ namespace MelleVex.Imml
                 appliable.MaterialGroups.Remove(group.Id);
         }
 
-        /// <summary>
-        /// The reply runs the Script named by handler with the element as sender.
-        /// </summary>
         internal static void Acquire(IParkEngine parkEngine, ImmlElement element, string handler)
         {
-            parkEngine.NetworkClient.Acquire(element.Name, (response) =>
-            {
-                Script handlerScript = parkEngine.Context.GetElementByName(handler) as Script;
-                handlerScript.Execute(element, response);
-            });
+            parkEngine.NetworkClient.Acquire(element.Name, _RunHandler(parkEngine, element, handler));
         }
 
         internal static void Release(IParkEngine parkEngine, ImmlElement element, string handler)
         {
-            parkEngine.NetworkClient.Release(element.Name, (response) =>
+            parkEngine.NetworkClient.Release(element.Name, _RunHandler(parkEngine, element, handler));
+        }
+
+        /// <summary>
+        /// The reply runs the Script named by handler with the element as sender.
+        /// </summary>
+        private static NetworkUsageHandler _RunHandler(IParkEngine parkEngine, ImmlElement element, string handler)
+        {
+            return (response) =>
             {
                 Script handlerScript = parkEngine.Context.GetElementByName(handler) as Script;
                 handlerScript.Execute(element, response);
-            });
+            };
         }
 
         internal static string ToImml(IParkEngine parkEngine, ImmlElement element)

@@ -23,6 +23,15 @@ namespace MelleVex.FrameworkBase.ComponentModel
         }
 
         /// <summary>
+        /// Raises a standard .NET event carrying one typed value
+        /// </summary>
+        public static void Raise<T>(this EventHandler<TypedEventArgs<T>> handler, object sender, T value)
+        {
+            if (handler != null)
+                handler(sender, new TypedEventArgs<T>(value));
+        }
+
+        /// <summary>
         /// Raises an object event
         /// </summary>
         /// <typeparam name="T1"></typeparam>

@@ -29,7 +29,6 @@ namespace MelleVex.FrameworkBase.Input
         public CommandBuilder(ICommandDataBuilder<IInputCommandData<K>, K> dataBuilder, ICommandBinder<K> binder)
             : this(dataBuilder)
         {
-            DataBuilder = dataBuilder;
             Binder = binder;
         }
 

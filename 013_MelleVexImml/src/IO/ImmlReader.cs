@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using System.Xml;
 using Imml.Scene;
@@ -114,9 +115,10 @@ namespace MelleVex.Imml.IO
 
         void _ReadValues(XmlElement node, ImmlElement element)
         {
+            List<PropertyInfo> properties = ImmlWriter.GetValueProperties(element.GetType());
             foreach (XmlAttribute attribute in node.Attributes)
             {
-                PropertyInfo property = ImmlWriter.GetValueProperties(element.GetType()).Find((p) => p.Name == attribute.Name);
+                PropertyInfo property = properties.Find((p) => p.Name == attribute.Name);
                 if (property == null)
                 {
                     ImmlLogger.Log(new ImmlMessage(element.Name, ImmlElementFactory.GetType(element), ImmlMessageCategory.Warning, "Unknown attribute '" + attribute.Name + "' was ignored"));

@@ -12,9 +12,7 @@ namespace MelleVex.Imml.Logging
 
         public static void Log(ImmlMessage message)
         {
-            EventHandler<TypedEventArgs<ImmlMessage>> handler = MessageLogged;
-            if (handler != null)
-                handler(null, new TypedEventArgs<ImmlMessage>(message));
+            MessageLogged.Raise(null, message);
         }
     }
 }

@@ -1,14 +1,6 @@
-using MelleVex.Common;
-
 namespace MelleVex.Imml.Scene.Controls
 {
-    public class Background : global::Imml.Scene.Controls.Background, IParkObject
+    public class Background : global::Imml.Scene.Controls.Background
     {
-        IParkEngine _ParkEngine;
-
-        public void SetParkEngine(IParkEngine parkEngine)
-        {
-            _ParkEngine = parkEngine;
-        }
     }
 }

@@ -1,14 +1,6 @@
-using MelleVex.Common;
-
 namespace MelleVex.Imml.Scene.Controls
 {
-    public class Plugin : global::Imml.Scene.Controls.Plugin, IParkObject
+    public class Plugin : global::Imml.Scene.Controls.Plugin
     {
-        IParkEngine _ParkEngine;
-
-        public void SetParkEngine(IParkEngine parkEngine)
-        {
-            _ParkEngine = parkEngine;
-        }
     }
 }

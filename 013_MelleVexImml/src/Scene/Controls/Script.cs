@@ -20,13 +20,6 @@ namespace MelleVex.Imml.Scene.Controls
         /// </summary>
         public event EventHandler<TypedEventArgs<object>> Executed;
 
-        void _RaiseExecuted(object customData)
-        {
-            EventHandler<TypedEventArgs<object>> handler = Executed;
-            if (handler != null)
-                handler(this, new TypedEventArgs<object>(customData));
-        }
-
         public override string ToString()
         {
             return this.Name +" {" + this.GetType().Name + "}";
@@ -43,7 +36,7 @@ namespace MelleVex.Imml.Scene.Controls
             }
 
             _ParkEngine.ScriptEngine.BeginExecute(this, null);
-            _RaiseExecuted(null);
+            Executed.Raise(this, null);
         }
 
         public void BeginExecute(object customSender, object customData)
@@ -57,7 +50,7 @@ namespace MelleVex.Imml.Scene.Controls
             // The engine receives the sender and an EventData wrapping the custom data as a
             // two-item argument array; the overloads without arguments pass null.
             _ParkEngine.ScriptEngine.BeginExecute(this, new object[] { customSender, new EventData() { Data = customData} });
-            _RaiseExecuted(customData);
+            Executed.Raise(this, customData);
         }
 
         public void Execute()
@@ -69,7 +62,7 @@ namespace MelleVex.Imml.Scene.Controls
             }
 
             _ParkEngine.ScriptEngine.Execute(this, null);
-            _RaiseExecuted(null);
+            Executed.Raise(this, null);
         }
 
         public void Execute(object customSender, object customData)
@@ -81,7 +74,7 @@ namespace MelleVex.Imml.Scene.Controls
             }
 
             _ParkEngine.ScriptEngine.Execute(this, new object[] { customSender, new EventData() { Data = customData } });
-            _RaiseExecuted(customData);
+            Executed.Raise(this, customData);
         }
 
         public void SetParkEngine(IParkEngine parkEngine)

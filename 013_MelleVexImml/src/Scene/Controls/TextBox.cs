@@ -1,14 +1,6 @@
-using MelleVex.Common;
-
 namespace MelleVex.Imml.Scene.Controls
 {
-    public class TextBox : global::Imml.Scene.Controls.TextBox, IParkObject
+    public class TextBox : global::Imml.Scene.Controls.TextBox
     {
-        IParkEngine _ParkEngine;
-
-        public void SetParkEngine(IParkEngine parkEngine)
-        {
-            _ParkEngine = parkEngine;
-        }
     }
 }

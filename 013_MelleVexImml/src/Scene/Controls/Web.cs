@@ -16,7 +16,6 @@ namespace MelleVex.Imml.Scene.Controls
         public Web()
         {
             MaterialGroups = new ThreadSafeDictionary<int, MaterialGroup>();
-            Visible = true;
             ElementCollectionChanged += new EventHandler<ImmlCollectionChangedEventArgs>(Web_ElementCollectionChanged);
         }
 

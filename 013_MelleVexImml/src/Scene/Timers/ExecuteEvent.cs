@@ -13,13 +13,6 @@ namespace MelleVex.Imml.Scene.Timers
         /// </summary>
         public event EventHandler<TypedEventArgs<object>> Executed;
 
-        void _RaiseExecuted()
-        {
-            EventHandler<TypedEventArgs<object>> handler = Executed;
-            if (handler != null)
-                handler(this, new TypedEventArgs<object>(null));
-        }
-
         public void Execute()
         {
 
@@ -47,7 +40,7 @@ namespace MelleVex.Imml.Scene.Timers
             {
                 (element as ITimelineExecutable).Execute();
             }
-            _RaiseExecuted();
+            Executed.Raise(this, null);
         }
         /// <summary>
         /// This overload matches the (sender, args) handler shape and ignores both arguments.
@@ -89,7 +82,7 @@ namespace MelleVex.Imml.Scene.Timers
             {
                 (element as ITimelineExecutable).BeginExecute();
             }
-            _RaiseExecuted();
+            Executed.Raise(this, null);
         }
         /// <summary>
         /// This overload matches the (sender, args) handler shape and ignores both arguments.

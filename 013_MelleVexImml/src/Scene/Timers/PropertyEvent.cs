@@ -39,11 +39,7 @@ namespace MelleVex.Imml.Scene.Timers
             
             this._SetProperty(pInfo, ownerElement);
 
-            System.EventHandler<TypedEventArgs<object>> handler = this.Executed;
-            if (handler != null)
-            {
-                handler(this, new TypedEventArgs<object>(null));
-            }
+            this.Executed.Raise(this, null);
         }
         
         /// <summary>

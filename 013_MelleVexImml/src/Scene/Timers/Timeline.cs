@@ -856,11 +856,7 @@ namespace MelleVex.Imml.Scene.Timers
         {
             this.Enabled = true;
 
-            EventHandler<TypedEventArgs<object>> handler = this.Executed;
-            if (handler != null)
-            {
-                handler(this, new TypedEventArgs<object>(null));
-            }
+            this.Executed.Raise(this, null);
         }
 
         /// <summary>
