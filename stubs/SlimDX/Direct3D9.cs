@@ -41,11 +41,11 @@ namespace SlimDX.Direct3D9 {
         }
 
         public static Mesh CreateCylinder(Device device, float radius1, float radius2, float length, int slices, int stacks) {
-            return new Mesh(Describe("Cylinder", "radius1", radius1, "radius2", radius2, "length", length) + " slices " + slices + " stacks " + stacks);
+            return new Mesh(Describe("Cylinder", "radius1", radius1, "radius2", radius2, "length", length, "slices", slices, "stacks", stacks));
         }
 
         public static Mesh CreateSphere(Device device, float radius, int slices, int stacks) {
-            return new Mesh(Describe("Sphere", "radius", radius) + " slices " + slices + " stacks " + stacks);
+            return new Mesh(Describe("Sphere", "radius", radius, "slices", slices, "stacks", stacks));
         }
 
         public AttributeRange[] GetAttributeTable() {

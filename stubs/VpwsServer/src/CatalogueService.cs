@@ -19,7 +19,6 @@ namespace VpwsServer
         private readonly Catalogue _Catalogue;
         private readonly string _FilesFolder;
         private HttpListener _Listener;
-        private Thread _Thread;
 
         public int Port { get; private set; }
         public string BaseUri { get { return "http://127.0.0.1:" + Port; } }
@@ -35,7 +34,7 @@ namespace VpwsServer
         public CatalogueService(string dataFolder)
         {
             _Catalogue = new Catalogue(dataFolder);
-            _FilesFolder = Path.Combine(dataFolder, "files");
+            _FilesFolder = Path.GetFullPath(Path.Combine(dataFolder, "files"));
         }
 
         public static string DefaultDataFolder
@@ -49,8 +48,7 @@ namespace VpwsServer
             _Listener = new HttpListener();
             _Listener.Prefixes.Add(BaseUri + "/");
             _Listener.Start();
-            _Thread = new Thread(_Listen) { IsBackground = true, Name = "VpwsServer" };
-            _Thread.Start();
+            new Thread(_Listen) { IsBackground = true, Name = "VpwsServer" }.Start();
         }
 
         public void Stop()
@@ -117,9 +115,8 @@ namespace VpwsServer
 
         private void _ServeFile(HttpListenerContext context, string relative)
         {
-            string root = Path.GetFullPath(_FilesFolder);
-            string full = Path.GetFullPath(Path.Combine(root, relative));
-            if (!full.StartsWith(root, StringComparison.Ordinal) || !File.Exists(full))
+            string full = Path.GetFullPath(Path.Combine(_FilesFolder, relative));
+            if (!full.StartsWith(_FilesFolder, StringComparison.Ordinal) || !File.Exists(full))
             {
                 _Send(context, 404, "text/plain", Encoding.UTF8.GetBytes("Not found"));
                 return;
