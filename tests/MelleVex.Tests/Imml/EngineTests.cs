@@ -66,15 +66,8 @@ namespace MelleVex.Tests.Imml
             Engines engines = new Engines();
             Script script = new Script() { Name = "Empty" + Guid.NewGuid() };
             script.SetParkEngine(engines.Engine);
-            List<ImmlMessage> messages = new List<ImmlMessage>();
-            EventHandler<MelleVex.FrameworkBase.ComponentModel.TypedEventArgs<ImmlMessage>> handler = (s, e) =>
-            {
-                if (e.Value.ElementName == script.Name) messages.Add(e.Value);
-            };
-            ImmlLogger.MessageLogged += handler;
 
-            script.Execute();
-            ImmlLogger.MessageLogged -= handler;
+            List<ImmlMessage> messages = Engines.MessagesOf(script.Name, script.Execute);
 
             Assert.Empty(engines.Script.Calls);
             Assert.Equal(ImmlMessageCategory.Error, Assert.Single(messages).Category);

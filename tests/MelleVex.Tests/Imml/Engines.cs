@@ -1,4 +1,8 @@
+using System;
+using System.Collections.Generic;
 using MelleVex.Common;
+using MelleVex.FrameworkBase.ComponentModel;
+using MelleVex.Imml.Logging;
 using MelleVex.Imml.IO;
 
 namespace MelleVex.Tests.Imml
@@ -15,6 +19,29 @@ namespace MelleVex.Tests.Imml
         public readonly Fake<IVideoEngine> Video = new Fake<IVideoEngine>();
 
         public IParkEngine Engine { get { return Park.Object; } }
+
+        /// <summary>
+        /// The messages ImmlLogger passes on for the named element while the action runs.
+        /// </summary>
+        public static List<ImmlMessage> MessagesOf(string elementName, Action during)
+        {
+            List<ImmlMessage> messages = new List<ImmlMessage>();
+            EventHandler<TypedEventArgs<ImmlMessage>> handler = (s, e) =>
+            {
+                if (e.Value.ElementName == elementName)
+                    lock (messages) messages.Add(e.Value);
+            };
+            ImmlLogger.MessageLogged += handler;
+            try
+            {
+                during();
+            }
+            finally
+            {
+                ImmlLogger.MessageLogged -= handler;
+            }
+            return messages;
+        }
 
         public Engines()
         {

@@ -2,7 +2,6 @@ using System;
 using System.Configuration;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using ImmlPad.Renderer;
 using MelleVex.Data;
 using MelleVex.Imml.Container;
@@ -61,19 +60,6 @@ namespace MelleVex.Tests.ImmlPad
                 }
             });
             return renderer.Components.Count + "\n" + output;
-        }
-
-        /// <summary>
-        /// Loads the document and keeps the loader until the service's log shows the file.
-        /// </summary>
-        public void LoadUntilServed(string imml, StringWriter serviceLog, string file)
-        {
-            using (ImmlLoader loader = new ImmlLoader(new DirectXRenderer() { Device = new Device() }))
-            {
-                loader.Load(Read(imml));
-                for (int i = 0; i < 100 && !serviceLog.ToString().Contains(file); i++)
-                    Thread.Sleep(50);
-            }
         }
 
         public string Main(string path)
@@ -148,17 +134,6 @@ namespace MelleVex.Tests.ImmlPad
         }
 
         [Fact]
-        public void Load_ModelWithCatalogueSource_DownloadsItsAsset()
-        {
-            StringWriter log = (StringWriter)_Fixture.Service.Log;
-
-            _Fixture.ImmlPad.LoadUntilServed("<IMML><Model Source=\"http://127.0.0.1:1/get.vpws?publisher=Builder&amp;name=Tree&amp;type=Model\" /></IMML>", log, "GET /files/models/tree.obj 200");
-
-            Assert.Contains("GET /get.vpws 200", log.ToString());
-            Assert.Contains("GET /files/models/tree.obj 200", log.ToString());
-        }
-
-        [Fact]
         public void Main_OnSample_DrawsEveryPrimitive_AndClosesOnceTheModelIsDownloaded()
         {
             StringWriter log = (StringWriter)_Fixture.Service.Log;
@@ -169,6 +144,7 @@ namespace MelleVex.Tests.ImmlPad
 
             Assert.StartsWith("0\n", output);
             Assert.Equal(4, output.Split('\n').Count(l => l.StartsWith("Mesh.DrawSubset")));
+            Assert.Contains("GET /get.vpws 200", log.ToString());
             Assert.Equal(servedBefore + 1, served());
             Assert.StartsWith("1\n", _Fixture.ImmlPad.Main("missing.imml"));
         }

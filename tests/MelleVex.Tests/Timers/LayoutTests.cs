@@ -13,7 +13,6 @@ namespace MelleVex.Tests.Timers
         {
             Park park = new Park();
             Stack stack = park.Add(new Stack() { Name = "Stack" });
-            stack.SetParkEngine(park.Engine.Object);
             Primitive low = new Primitive() { Name = "Low", Size = new Vector3(1, 2, 1) };
             Primitive high = new Primitive() { Name = "High", Size = new Vector3(1, 3, 1) };
             stack.Add(low);

@@ -5,34 +5,28 @@ using System.Threading;
 using MelleVex.Common;
 using MelleVex.Data;
 using MelleVex.Imml.Container;
-using MelleVex.Imml.IO;
 using MelleVex.Imml.Scene.Timers;
 using MelleVex.Tests.Imml;
 
 namespace MelleVex.Tests.Timers
 {
     /// <summary>
-    /// A park engine of the test's own around one document, with the real IMML reader and writer and
-    /// a recording render engine. Elements added through it get the engine.
+    /// The test's park engine around one document: its context. Elements added through it get the
+    /// engine.
     /// </summary>
-    public class Park
+    public class Park : Engines
     {
-        public readonly Fake<IParkEngine> Engine = new Fake<IParkEngine>();
-        public readonly Fake<IRenderEngine> Render = new Fake<IRenderEngine>();
         public readonly ImmlDocument Document = new ImmlDocument() { Name = "Doc" };
 
         public Park()
         {
-            Engine.Returns["get_Context"] = (a) => Document;
-            Engine.Returns["get_RenderEngine"] = (a) => Render.Object;
-            Engine.Returns["get_ImmlWriter"] = (a) => new ImmlWriter();
-            Engine.Returns["get_ImmlReader"] = (a) => new ImmlReader();
+            this.Park.Returns["get_Context"] = (a) => Document;
         }
 
         public T Add<T>(T element) where T : ImmlElement
         {
             if (element is MelleVex.Imml.IParkObject)
-                (element as MelleVex.Imml.IParkObject).SetParkEngine(Engine.Object);
+                (element as MelleVex.Imml.IParkObject).SetParkEngine(Engine);
             Document.Add(element);
             return element;
         }
@@ -41,7 +35,7 @@ namespace MelleVex.Tests.Timers
         {
             timelineEvent.Time = TimeSpan.FromMilliseconds(ms);
             if (timelineEvent is MelleVex.Imml.IParkObject)
-                (timelineEvent as MelleVex.Imml.IParkObject).SetParkEngine(Engine.Object);
+                (timelineEvent as MelleVex.Imml.IParkObject).SetParkEngine(Engine);
             timeline.Add(timelineEvent);
             return timelineEvent;
         }

@@ -12,7 +12,6 @@ using Xunit;
 
 namespace MelleVex.Tests.Timers
 {
-    [Collection("Timers")]
     public class TimelineTests
     {
         Park _Park = new Park();
@@ -219,22 +218,11 @@ namespace MelleVex.Tests.Timers
         [Fact]
         public void ImmlLogger_PassesTheTimelinesMessagesOn()
         {
-            List<ImmlMessage> messages = new List<ImmlMessage>();
-            EventHandler<MelleVex.FrameworkBase.ComponentModel.TypedEventArgs<ImmlMessage>> handler = (s, e) =>
-            {
-                if (e.Value.ElementName == "T")
-                    lock (messages) messages.Add(e.Value);
-            };
-            ImmlLogger.MessageLogged += handler;
-            try
+            List<ImmlMessage> messages = MelleVex.Tests.Imml.Engines.MessagesOf("T", () =>
             {
                 _Park.Add(_Timeline, new KeyframeEvent() { Element = "Nowhere", Value = new Vector3(1, 0, 0) }, 10);
                 _Start();
-            }
-            finally
-            {
-                ImmlLogger.MessageLogged -= handler;
-            }
+            });
 
             Assert.Contains(messages, m => m.Category == ImmlMessageCategory.Message && m.Description == "Timeline started");
             Assert.Contains(messages, m => m.Category == ImmlMessageCategory.Error
@@ -245,7 +233,6 @@ namespace MelleVex.Tests.Timers
     /// <summary>
     /// What ElementKeyFramer does at the end of its keyframes: loop back or stay at the last one.
     /// </summary>
-    [Collection("Timers")]
     public class ElementKeyFramerTests
     {
         [Theory]

@@ -49,7 +49,10 @@ namespace MelleVex.Tests.Vallerel
             Assert.False(outcome.Succeeded);
             Assert.Null(outcome.Stream);
         }
+    }
 
+    public class DownloaderTests
+    {
         [Fact]
         public void CancelBeforeItConnects_EndsTheDownloadCancelledOnce()
         {
