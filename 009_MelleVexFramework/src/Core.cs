@@ -27,7 +27,7 @@ namespace MelleVex.Framework
         private Scheduler _Scheduler;
         private Thread _CoreThread;
         private string _SystemDirectory;
-        private bool _ContinueUpdate;
+        private volatile bool _ContinueUpdate;
 
         public Core(ILogProvider log)
         {
@@ -59,6 +59,8 @@ namespace MelleVex.Framework
             // Installs an empty universal scene so the loop has a valid, possibly empty, scene
             // list before any CreateScene call.
             _Scheduler.SetScene(_UniversalScene);
+            // Set before the thread starts, so a Dispose straight after Start is not overwritten.
+            _ContinueUpdate = true;
             _CoreThread.Start();            
         }
 
@@ -70,8 +72,8 @@ namespace MelleVex.Framework
                
                 return;
             }
-            // Searches subfolders as well. Any assembly that fails to load or reflect is skipped
-            // silently by the catch.
+            // Searches subfolders as well. An assembly that fails to load or reflect is skipped and
+            // logged by the catch.
             string[] files = Directory.GetFiles(_SystemDirectory, "*.dll", System.IO.SearchOption.AllDirectories);
 
 
@@ -83,7 +85,7 @@ namespace MelleVex.Framework
                     Type[] types = available.GetTypes();
                     foreach (Type element in types)
                     {
-                        if (element.IsClass)
+                        if (element.IsClass && !element.IsAbstract)
                         {
                             // Matches the interface by simple name only, so any interface named
                             // ISystem qualifies.
@@ -102,7 +104,10 @@ namespace MelleVex.Framework
                         }
                     }
                 }
-                catch { }
+                catch (Exception exc)
+                {
+                    LogProvider.Write("Systems in " + file + " could not be loaded: " + exc.Message, LogLevel.Warning);
+                }
             }
             
         }
@@ -113,7 +118,6 @@ namespace MelleVex.Framework
         /// </summary>
         private void _UpdateLoop()
         {
-            _ContinueUpdate = true;
             _ObjectChangeManager.SetTaskManager(_TaskManager);
             _SceneChangeManager.SetTaskManager(_TaskManager);
             List<ISystem> systems = SystemManager.GetSystems();

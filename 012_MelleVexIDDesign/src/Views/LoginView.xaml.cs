@@ -107,7 +107,11 @@ namespace MelleVex.ID.Design.Views
 
         private void _Login_Click(object sender, RoutedEventArgs e)
         {
-            _DoLogin(_Username.Text, _Password.Password, false);
+            // The boxes are read here on the UI thread; the login runs on a pool thread so the busy
+            // panel renders while the service call blocks.
+            string username = _Username.Text;
+            string password = _Password.Password;
+            ThreadPool.QueueUserWorkItem(delegate(object state) { _DoLogin(username, password, false); });
         }
 
         /// <summary>
@@ -186,7 +190,7 @@ namespace MelleVex.ID.Design.Views
         {
             // The Guest button does not cancel. It signs in with fixed guest credentials and takes
             // the normal success path.
-            DoLogin("guest", "guest");
+            ThreadPool.QueueUserWorkItem(delegate(object state) { DoLogin("guest", "guest"); });
             e.Handled = true;
         }
 

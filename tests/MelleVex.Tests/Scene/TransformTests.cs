@@ -69,9 +69,33 @@ namespace MelleVex.Tests.Scene
             Near(new Vector3(2, 0, 0), child.Matrix.Translation);
             Near(new Vector3(8, 4, 2), child.Size);
 
+            // a change on one axis alone carries through as well
+            parent.Size = new Vector3(2, 4, 2);
+            Near(new Vector3(2, 0, 0), child.Matrix.Translation);
+            Near(new Vector3(8, 8, 2), child.Size);
+
             parent.Visible = false;
             Assert.True(child.Visible);
             Assert.False(child.IsVisible);
+        }
+
+        [Fact]
+        public void ANonVisibleParentTakesOverFromAVisibleOne()
+        {
+            LoadedPrimitive parent = new LoadedPrimitive(new Vector3(1)) { Size = new Vector3(1) };
+            LoadedPrimitive child = new LoadedPrimitive(new Vector3(1)) { Size = new Vector3(1), Position = new Vector3(1, 0, 0) };
+            parent.Add(child);
+            parent.Load();
+            child.Load();
+            parent.Size = new Vector3(2);
+            Near(new Vector3(2, 0, 0), child.Matrix.Translation);
+
+            // under a camera the parent's scale no longer applies, and a world position goes through the camera
+            Camera camera = new Camera() { Position = new Vector3(5, 0, 0) };
+            camera.Add(child);
+            Near(new Vector3(1, 0, 0), child.Position);
+            child.WorldPosition = new Vector3(8, 0, 0);
+            Near(new Vector3(8, 0, 0), child.Matrix.Translation);
         }
 
         [Fact]

@@ -67,19 +67,18 @@ namespace Imml.Scene.Controls.Base
             {
                 return base.Parent;
             }
-            // Unlike the base class, this setter does not clear _VisibleParent when the new parent
-            // is not a VisibleElementCollection.
+            // Like the base class, a parent that is not a VisibleElementCollection clears _VisibleParent.
             set
             {
                 // base method
                 base.Parent = value;
 
+                // set it up
+                _VisibleParent = value as VisibleElementCollection;
+
                 // checks
-                if (value is VisibleElementCollection)
+                if (_VisibleParent != null)
                 {
-                    // set it up
-                    _VisibleParent = value as VisibleElementCollection;
-                    
                     // check if the parent has changed
                     _ParentsScaleWhenNested = _VisibleParent._Scale;
                 }
@@ -115,12 +114,12 @@ namespace Imml.Scene.Controls.Base
                         float ZModification = _VisibleParent._Scale.Z / _ParentsOldScale.Z;
 
                         // Check for any clear errors. The _ParentsOldScale = 0. How if the _Size in INIT is 0?!
-                        if (Math.Round(XModification,5) == 1d ||
-                            Math.Round(YModification, 5) == 1d ||
+                        if (Math.Round(XModification,5) == 1d &&
+                            Math.Round(YModification, 5) == 1d &&
                             Math.Round(ZModification, 5) == 1d)
                         {
-                            // If any single axis rounds to a ratio of 1, the whole change is
-                            // discarded and _ParentsOldScale is left unchanged.
+                            // If every axis rounds to a ratio of 1, the change is discarded and
+                            // _ParentsOldScale is left unchanged.
                             _ArtificialScaleModification = Vector3.Zero;
                             _ParentHasBeenScaled = false;
                         }
@@ -210,10 +209,8 @@ namespace Imml.Scene.Controls.Base
                     // Handles a WorldPosition assignment by undoing the parent's rotation and
                     // scale growth on the cached matrix and taking the result as the new local
                     // position.
-                    if (_PositionChanged)
+                    if (_PositionChanged && _VisibleParent != null)
                     {
-                        // Assumes _VisibleParent is set whenever _PositionalParent is set and
-                        // _PositionChanged is true.
                         Vector3 parentScale = _VisibleParent.Scale;
                         Vector3 parentRotation = _VisibleParent.Rotation;
 
