@@ -268,9 +268,11 @@ namespace MelleVex.Data
             // The counter resets to 0, so IDs issued after Clear repeat earlier ones.
             _CollectionID = 0;
 
+            // Taken outside the try, so a timed-out acquire reaches the caller and the finally
+            // never releases a lock that is not held.
+            _SyncRoot.AcquireWriterLock(_Timeout);
             try
             {
-                _SyncRoot.AcquireWriterLock(_Timeout);
                 _Elements.Clear();
                 Elements.Clear();
             }

@@ -236,9 +236,9 @@ namespace MelleVex.Data
         }
 
         /// <summary>
-        /// Only key-bound actions can return true; button-bound actions give false. The default key
-        /// is tested before the custom mapping, so after a rebind both the default and the custom
-        /// key trigger the action.
+        /// Only key-bound actions can return true; button-bound actions give false. Only the custom
+        /// mapping of the default key counts, so after a rebind the default key no longer triggers
+        /// the action.
         /// </summary>
         public bool IsKeyPressed(string action, InputState inputState)
         {
@@ -254,7 +254,7 @@ namespace MelleVex.Data
                 return false;
             }
 
-            if (inputState.KeyboardState.IsKeyPressed(key))
+            if (inputState.KeyboardState.IsKeyPressed(GetDefaultBinding(key)))
             {
                 return true;
             }

@@ -156,7 +156,7 @@ namespace MelleVex.Data
         IsTweening = true;
 
         float perMsRed = Util.CalcPerMsTween(rgbOrig.Red, rgbDest.Red, _Red, instruction.TotalTime);
-        if (_Red < rgbDest.Red)
+        if (rgbOrig.Red < rgbDest.Red)
         {
           Red = (float)(rgbOrig.Red + (timeSpent.TotalMilliseconds * perMsRed));
         }
@@ -175,7 +175,7 @@ namespace MelleVex.Data
         }
 
         float perMsGreen = Util.CalcPerMsTween(rgbOrig.Green, rgbDest.Green, _Green, instruction.TotalTime);
-        if (_Green < rgbDest.Green)
+        if (rgbOrig.Green < rgbDest.Green)
         {
           Green = (float)(rgbOrig.Green + (timeSpent.TotalMilliseconds * perMsGreen));
         }
@@ -190,7 +190,7 @@ namespace MelleVex.Data
         }
 
         float perMsBlue = Util.CalcPerMsTween(rgbOrig.Blue, rgbDest.Blue, _Blue, instruction.TotalTime);
-        if (_Blue < rgbDest.Blue)
+        if (rgbOrig.Blue < rgbDest.Blue)
         {
           Blue = (float)(rgbOrig.Blue + (timeSpent.TotalMilliseconds * perMsBlue));
         }

@@ -41,21 +41,21 @@ namespace MelleVex.Data
                 // Each axis is tweened and clamped independently with its own slope, so axes can
                 // finish at different times.
                 float slope = Util.CalcPerMsTween(orig.X, dest.X, value.X, instruction.TotalTime);
-                if (value.X < dest.X) value.X = orig.X + Convert.ToSingle((ts.TotalMilliseconds * slope));
+                if (orig.X < dest.X) value.X = orig.X + Convert.ToSingle((ts.TotalMilliseconds * slope));
                 else value.X = orig.X - Convert.ToSingle((ts.TotalMilliseconds * slope));
 
                 if (orig.X < dest.X && value.X > dest.X || orig.X > dest.X && value.X < dest.X)
                     value.X = dest.X;
 
                 slope = Util.CalcPerMsTween(orig.Y, dest.Y, value.Y, instruction.TotalTime);
-                if (value.Y < dest.Y) value.Y = orig.Y + Convert.ToSingle((ts.TotalMilliseconds * slope));
+                if (orig.Y < dest.Y) value.Y = orig.Y + Convert.ToSingle((ts.TotalMilliseconds * slope));
                 else value.Y = orig.Y - Convert.ToSingle((ts.TotalMilliseconds * slope));
 
                 if (orig.Y < dest.Y && value.Y > dest.Y || orig.Y > dest.Y && value.Y < dest.Y)
                     value.Y = dest.Y;
 
                 slope = Util.CalcPerMsTween(orig.Z, dest.Z, value.Z, instruction.TotalTime);
-                if (value.Z < dest.Z) value.Z = orig.Z + Convert.ToSingle((ts.TotalMilliseconds * slope));
+                if (orig.Z < dest.Z) value.Z = orig.Z + Convert.ToSingle((ts.TotalMilliseconds * slope));
                 else value.Z = orig.Z - Convert.ToSingle((ts.TotalMilliseconds * slope));
 
                 if (orig.Z < dest.Z && value.Z > dest.Z || orig.Z > dest.Z && value.Z < dest.Z)
@@ -76,21 +76,21 @@ namespace MelleVex.Data
             if (!Util.IsTweenComplete(value, dest, orig))
             {
                 float slope = Util.CalcPerMsTween(orig.Red, dest.Red, value.Red, instruction.TotalTime);
-                if (value.Red < dest.Red) value.Red = orig.Red + Convert.ToSingle((ts.TotalMilliseconds * slope));
+                if (orig.Red < dest.Red) value.Red = orig.Red + Convert.ToSingle((ts.TotalMilliseconds * slope));
                 else value.Red = orig.Red - Convert.ToSingle((ts.TotalMilliseconds * slope));
 
                 if (orig.Red < dest.Red && value.Red > dest.Red || orig.Red > dest.Red && value.Red < dest.Red)
                     value.Red = dest.Red;
 
                 slope = Util.CalcPerMsTween(orig.Green, dest.Green, value.Green, instruction.TotalTime);
-                if (value.Green < dest.Green) value.Green = orig.Green + Convert.ToSingle((ts.TotalMilliseconds * slope));
+                if (orig.Green < dest.Green) value.Green = orig.Green + Convert.ToSingle((ts.TotalMilliseconds * slope));
                 else value.Green = orig.Green - Convert.ToSingle((ts.TotalMilliseconds * slope));
 
                 if (orig.Green < dest.Green && value.Green > dest.Green || orig.Green > dest.Green && value.Green < dest.Green)
                     value.Green = dest.Green;
 
                 slope = Util.CalcPerMsTween(orig.Blue, dest.Blue, value.Blue, instruction.TotalTime);
-                if (value.Blue < dest.Blue) value.Blue = orig.Blue + Convert.ToSingle((ts.TotalMilliseconds * slope));
+                if (orig.Blue < dest.Blue) value.Blue = orig.Blue + Convert.ToSingle((ts.TotalMilliseconds * slope));
                 else value.Blue = orig.Blue - Convert.ToSingle((ts.TotalMilliseconds * slope));
 
                 if (orig.Blue < dest.Blue && value.Blue > dest.Blue || orig.Blue > dest.Blue && value.Blue < dest.Blue)

@@ -196,8 +196,8 @@ namespace MelleVex.Data.Collections
                 {
                     // Reading the old value first means the setter only replaces existing keys. An
                     // unknown key throws KeyNotFoundException, so new entries must go through Add.
-                    KeyValuePair<TKey, TValue> valueOld = new KeyValuePair<TKey, TValue>(index, _Dictionary[index]);
                     _SyncRoot.AcquireWriterLock(_Timeout);
+                    KeyValuePair<TKey, TValue> valueOld = new KeyValuePair<TKey, TValue>(index, _Dictionary[index]);
                     _Dictionary[index] = value;
                     _SyncRoot.ReleaseWriterLock();
                     KeyValuePair<TKey, TValue> valueNew = new KeyValuePair<TKey, TValue>(index, value);
@@ -247,15 +247,21 @@ namespace MelleVex.Data.Collections
         public virtual void Clear()
         {
             _SyncRoot.AcquireWriterLock(_Timeout);
-            _Dictionary.Clear();
+            try
+            {
+                _Dictionary.Clear();
 
-            // Handlers run while the writer lock is still held, so other threads block on the
-            // dictionary until they return.
-            OnPropertyChanged("Keys");
-            OnPropertyChanged("Values");
-            OnPropertyChanged("Count");
-            OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
-            _SyncRoot.ReleaseWriterLock();
+                // Handlers run while the writer lock is still held, so other threads block on the
+                // dictionary until they return.
+                OnPropertyChanged("Keys");
+                OnPropertyChanged("Values");
+                OnPropertyChanged("Count");
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            }
+            finally
+            {
+                _SyncRoot.ReleaseWriterLock();
+            }
         }
         #endregion
         #region ContainsKey
@@ -272,7 +278,15 @@ namespace MelleVex.Data.Collections
             if(null == key)
                 return false;
 
-            return _Dictionary.ContainsKey(key);
+            _SyncRoot.AcquireReaderLock(_Timeout);
+            try
+            {
+                return _Dictionary.ContainsKey(key);
+            }
+            finally
+            {
+                _SyncRoot.ReleaseReaderLock();
+            }
         }
         #endregion
         #region ContainsValue
@@ -287,7 +301,15 @@ namespace MelleVex.Data.Collections
             // A stored null value is therefore never reported as contained.
             if (null == value)
                 return false;
-            return _Dictionary.ContainsValue(value);
+            _SyncRoot.AcquireReaderLock(_Timeout);
+            try
+            {
+                return _Dictionary.ContainsValue(value);
+            }
+            finally
+            {
+                _SyncRoot.ReleaseReaderLock();
+            }
         }
         #endregion
         #region Count
@@ -297,7 +319,18 @@ namespace MelleVex.Data.Collections
         /// </summary>
         public int Count
         {
-            get { return _Dictionary.Count; }
+            get
+            {
+                _SyncRoot.AcquireReaderLock(_Timeout);
+                try
+                {
+                    return _Dictionary.Count;
+                }
+                finally
+                {
+                    _SyncRoot.ReleaseReaderLock();
+                }
+            }
         }
         #endregion
 
@@ -492,7 +525,7 @@ namespace MelleVex.Data.Collections
             // instead of an exception.
             try
             {
-                return _Dictionary[(TKey)index];
+                return this[(TKey)index];
             }
             catch
             {

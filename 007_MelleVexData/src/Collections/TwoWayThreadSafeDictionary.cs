@@ -39,7 +39,15 @@ namespace MelleVex.Data.Collections
         /// </summary>
         public new bool ContainsValue(TValue value)
         {
-            return _BiDict.ContainsKey(value);
+            _SyncRoot.AcquireReaderLock(_Timeout);
+            try
+            {
+                return _BiDict.ContainsKey(value);
+            }
+            finally
+            {
+                _SyncRoot.ReleaseReaderLock();
+            }
         }
 
         /// <summary>
@@ -48,7 +56,15 @@ namespace MelleVex.Data.Collections
         public TKey GetKey(TValue value)
         {
             // An unknown value throws KeyNotFoundException.
-            return _BiDict[value];
+            _SyncRoot.AcquireReaderLock(_Timeout);
+            try
+            {
+                return _BiDict[value];
+            }
+            finally
+            {
+                _SyncRoot.ReleaseReaderLock();
+            }
         }
 
         #region Add
@@ -62,6 +78,10 @@ namespace MelleVex.Data.Collections
             _SyncRoot.AcquireWriterLock(_Timeout);
             try
             {
+                // A taken value is refused before either map changes, as _Dictionary.Add refuses a
+                // taken key.
+                if (_BiDict.ContainsKey(value))
+                    throw new ArgumentException("An item with the same value has already been added.");
                 _Dictionary.Add(key, value);
                 _BiDict.Add(value, key);
                 _SyncRoot.ReleaseWriterLock();
@@ -73,12 +93,11 @@ namespace MelleVex.Data.Collections
             }
             catch (Exception)
             {
-                // Unlike the base class, failures are not rethrown here, so a failed add returns
-                // silently.
                 if (_SyncRoot.IsWriterLockHeld)
                 {
                     _SyncRoot.ReleaseWriterLock();
                 }
+                throw;
             }
         }
         #endregion
@@ -121,8 +140,18 @@ namespace MelleVex.Data.Collections
         /// </summary>
         public override void Clear()
         {
-            base.Clear();
-            _BiDict.Clear();
+            // The reverse map is emptied first, under the same writer lock, so a handler that
+            // throws from base.Clear cannot leave it behind.
+            _SyncRoot.AcquireWriterLock(_Timeout);
+            try
+            {
+                _BiDict.Clear();
+                base.Clear();
+            }
+            finally
+            {
+                _SyncRoot.ReleaseWriterLock();
+            }
         }
         #endregion
     }

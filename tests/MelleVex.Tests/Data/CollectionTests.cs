@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.Serialization;
 using MelleVex.Data.Collections;
@@ -62,6 +63,42 @@ namespace MelleVex.Tests.Data
             Assert.False(dict.ContainsValue("v2"));
             dict.Add("k3", "v2");
             Assert.Equal("k3", dict.GetKey("v2"));
+        }
+
+        [Fact]
+        public void TwoWayDictionaryRejectsADuplicateKeyOrValueWithoutStoringHalfOfIt()
+        {
+            var dict = new TwoWayThreadSafeDictionary<string, string>();
+            dict.Add("k1", "v1");
+
+            Assert.Throws<ArgumentException>(() => dict.Add("k2", "v1"));
+            Assert.Throws<ArgumentException>(() => dict.Add("k1", "v2"));
+            Assert.False(dict.ContainsKey("k2"));
+            Assert.False(dict.ContainsValue("v2"));
+            Assert.Equal("k1", dict.GetKey("v1"));
+        }
+
+        [Fact]
+        public void ClearThatAHandlerAbortsStillEmptiesBothMapsAndFreesTheLock()
+        {
+            var dict = new TwoWayThreadSafeDictionary<string, string>();
+            dict.Add("k1", "v1");
+            dict.CollectionChanged += (s, e) =>
+            {
+                if (e.Action == NotifyCollectionChangedAction.Reset)
+                    throw new InvalidOperationException();
+            };
+
+            Assert.Throws<InvalidOperationException>(() => dict.Clear());
+
+            // Another thread must get the writer lock, and the value is free again.
+            Exception failure = null;
+            var other = new Thread(() => { try { dict.Add("k2", "v1"); } catch (Exception ex) { failure = ex; } });
+            other.IsBackground = true;
+            other.Start();
+            Assert.True(other.Join(5000));
+            Assert.Null(failure);
+            Assert.Equal("k2", dict.GetKey("v1"));
         }
 
         [Fact]

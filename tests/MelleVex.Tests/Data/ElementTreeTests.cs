@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Threading;
 using MelleVex.Data;
 using MelleVex.Data.EventArg;
 using MelleVex.Data.Exceptions;
@@ -33,6 +35,30 @@ namespace MelleVex.Tests.Data
             Assert.False(root.HasChildElements);
             Assert.Equal(new[] { CollectionChangeAction.Add, CollectionChangeAction.Add,
                 CollectionChangeAction.Remove, CollectionChangeAction.Refresh }, actions.ToArray());
+        }
+
+        private class QuickCollection : ImmlElementCollection
+        {
+            public QuickCollection() { _Timeout = 100; }
+        }
+
+        [Fact]
+        public void ClearThatCannotGetTheLockReportsTheTimeout()
+        {
+            var root = new QuickCollection();
+            root.Add(new ImmlElement { Name = "box" });
+            var held = new ManualResetEvent(false);
+            var done = new ManualResetEvent(false);
+            var reader = new Thread(() => { root.AcquireReadLock(); held.Set(); done.WaitOne(); root.ReleaseReadLock(); });
+            reader.Start();
+            held.WaitOne();
+
+            var ex = Assert.ThrowsAny<Exception>(() => root.Clear());
+            done.Set();
+            reader.Join();
+
+            Assert.Contains("AcquireWriterLock", ex.StackTrace);
+            Assert.True(root.ContainsName("box"));
         }
 
         [Fact]

@@ -35,5 +35,19 @@ namespace MelleVex.Tests.Data
             Assert.False(handler.IsMouseButtonPressed(MouseInput.MiddleButton, state));
             Assert.False(handler.IsKeyPressed(Key.Space, null));
         }
+
+        [Fact]
+        public void KeyActionReboundToAnotherKeyNoLongerAnswersToItsDefaultKey()
+        {
+            var handler = new InputHandler();
+            handler.AddDefaultInputBinding("jump", Key.Space);
+            handler.BindCustomKey("jump", Key.J);
+            var state = new InputState();
+            state.KeyboardState.Keys.Add(Key.Space, true);
+
+            Assert.False(handler.IsKeyPressed("jump", state));
+            state.KeyboardState.Keys.Add(Key.J, true);
+            Assert.True(handler.IsKeyPressed("jump", state));
+        }
     }
 }

@@ -49,6 +49,19 @@ namespace MelleVex.Tests.Data
         }
 
         [Fact]
+        public void AnAxisAlreadyAtItsDestinationIsNotDrivenBackPastItsOrigin()
+        {
+            Vector3 v = ValueTweener.Tween(new Vector3(10f, 2f, 0f), _Started(new Vector3(0f), new Vector3(10f, 10f, 0f), 500));
+            RGB tweened = ValueTweener.Tween(new RGB(1f, 0.1f, 0f), _Started(new RGB(0f, 0f, 0f), new RGB(1f, 0.5f, 0f), 500));
+            var colour = new RGB(1f, 0.1f, 0f);
+            colour.Tween(_Started(new RGB(0f, 0f, 0f), new RGB(1f, 0.5f, 0f), 500));
+
+            Assert.InRange(v.X, 4.9f, 10f);
+            Assert.InRange(tweened.Red, 0.49f, 1f);
+            Assert.InRange(colour.Red, 0.49f, 1f);
+        }
+
+        [Fact]
         public void ZeroLengthTweenEndsAtTheDestinationAndLeavesStillAxes()
         {
             Vector3 v = ValueTweener.Tween(new Vector3(0f), _Started(new Vector3(0f), new Vector3(5f, 0f, 0f), 1, 0f));
