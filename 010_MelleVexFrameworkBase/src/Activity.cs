@@ -169,8 +169,12 @@ namespace MelleVex.FrameworkBase
         public void WaitForCompletion()
         {
             // Returns at once if already done. Otherwise it blocks until the event is signalled.
-            if (IsDone) return;
-            _IsWaitingForCompletion = true;
+            // The check and the flag share the setter's lock, so the setter sees the waiter.
+            lock (_IsDoneLock)
+            {
+                if (_IsDone) return;
+                _IsWaitingForCompletion = true;
+            }
             _ResetEvent.Wait();
         }
 

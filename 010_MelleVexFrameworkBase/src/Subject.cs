@@ -90,9 +90,9 @@ namespace MelleVex.FrameworkBase
 		{
             List<ChangeType> changes;
 
-            // An observer that attaches or detaches inside ChangeOccurred changes this list during
-            // the loop, and the enumerator then throws InvalidOperationException.
-            foreach (ObserverRequest observerRequest in _ObserverRequests)
+            // The loop runs over a copy, so an observer may attach or detach inside ChangeOccurred;
+            // the change applies from the next notification.
+            foreach (ObserverRequest observerRequest in _ObserverRequests.ToArray())
             {
                 // Each observer gets only the overlap of its own interests with the reported
                 // changes, in its own interest order. For example, interests {Geometry, Graphics}

@@ -152,6 +152,7 @@ namespace MelleVex.FrameworkBase
 
             // destroy object from system
             systemScene.DestroyObject(systemObject);            
+            _SystemObjects.Remove(systemScene.System.SystemType);
             
         }
 

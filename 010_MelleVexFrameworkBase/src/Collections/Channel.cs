@@ -18,7 +18,7 @@ namespace MelleVex.FrameworkBase.Collections
 		#region Constructors
 
 		/// <summary>
-		/// Starts as Fifo. Take and Poll read index 0 no matter which Type is set.
+		/// Starts as Fifo. Take and Poll read index 0, or the last index when Type is Lifo.
 		/// </summary>
 		public Channel()
 		{
@@ -48,7 +48,7 @@ namespace MelleVex.FrameworkBase.Collections
 			return true;
 		}
 
-		// Take the least recently put element off of the collection
+		// Take the least recently put element off of the collection, or the most recent for Lifo
 		public T Take()
 		{
 			T input;
@@ -60,7 +60,7 @@ namespace MelleVex.FrameworkBase.Collections
 			return input;
 		}
 
-		// Take the least recently put element off of the collection
+		// Take the least recently put element off of the collection, or the most recent for Lifo
 		public bool Poll( out T output, System.TimeSpan timeout )
 		{
 			output = default(T);
@@ -72,16 +72,13 @@ namespace MelleVex.FrameworkBase.Collections
 				// element is taken off.
 				// Also, never replace this[0] with First because First enumerates, which
 				// would kill the point of having a Channel at all when it comes to speed
-				object obj = _List[0];
+				int index = ( _ChannelType == ChannelType.Lifo ) ? _List.Count - 1 : 0;
+				object obj = _List[index];
 
-				// A null head is left in the list and default(T) is returned. Every later Poll
-				// then sees the same null and returns nothing.
-				if( obj != null )
-				{
-					_List.Remove( obj );
-					output = (T)obj;
-					return true;
-				}
+				// A null element is taken off and returned like any other.
+				_List.RemoveAt( index );
+				output = (T)obj;
+				return true;
 			}
 
 			return false;

@@ -104,12 +104,17 @@ namespace MelleVex.FrameworkBase.Collections
 		}
 
 		/// <summary>
-		/// Only the keys of this collection are checked, so extra keys in obj do not affect the
-		/// result. Values are compared with object.Equals, so equal boxed values match.
+		/// Both collections must hold the same keys, so extra keys on either side give false.
+		/// Values are compared with object.Equals, so equal boxed values match.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			var propertiesToCompare = (obj as PropertyCollection)._Properties;
+			var collection = obj as PropertyCollection;
+			if( collection == null || collection._Properties.Count != _Properties.Count )
+			{
+				return false;
+			}
+			var propertiesToCompare = collection._Properties;
 			foreach( var property in _Properties.Keys )
 			{
 				if( !propertiesToCompare.ContainsKey( property ) )

@@ -124,101 +124,108 @@ namespace MelleVex.FrameworkBase.IO
         /// <summary>
         /// First pass: report deletions and changes for known files. Second pass: find new files in
         /// watched folders. Events are raised inside the lock, so a handler that calls back into
-        /// this watcher from another thread will block.
+        /// this watcher from another thread will block. The scan flag is cleared even when a handler
+        /// throws, so later ticks still scan.
         /// </summary>
         private void _UpdateStates()
         {
             _IsCheckingState = true;
-            // make sure all files in filestate still exist
-            lock (_Lock)
+            try
             {
-                List<string> nonexistentFiles = new List<string>();
-                foreach (string filePath in _FileState.Keys)
+                // make sure all files in filestate still exist
+                lock (_Lock)
                 {
-                    if (!File.Exists(filePath))
+                    List<string> nonexistentFiles = new List<string>();
+                    foreach (string filePath in _FileState.Keys)
                     {
-                        nonexistentFiles.Add(filePath);
-                        if (Enabled)
+                        if (!File.Exists(filePath))
                         {
-                            OnFileSystemChanged(new FileSystemChangedArgs(filePath, FileChangeType.Deleted, _FileState[filePath].CustomData));
-                        }
-                    }
-                    else
-                    {
-                        FileInfo fInfo = new FileInfo(filePath);
-                        // A newer write time counts as a change only when the file can be opened
-                        // exclusively. Otherwise it is left for a later tick, so a file still
-                        // being written is not reported too early.
-                        if (_FileState[filePath].Modified < fInfo.LastWriteTime && _IsFileReadable(filePath))
-                        {
-                            _FileState[filePath].Length = fInfo.Length;
-                            _FileState[filePath].Modified = fInfo.LastWriteTime;
+                            nonexistentFiles.Add(filePath);
                             if (Enabled)
                             {
-                                OnFileSystemChanged(new FileSystemChangedArgs(filePath, FileChangeType.Changed, _FileState[filePath].CustomData));
+                                OnFileSystemChanged(new FileSystemChangedArgs(filePath, FileChangeType.Deleted, _FileState[filePath].CustomData));
                             }
                         }
-                    }
-                }
-
-                // remove nonexistent files and directories
-                foreach (string filePath in nonexistentFiles)
-                {
-                    _FileState.Remove(filePath);
-                    foreach (string dirPath in _DirectoryState.Keys)
-                    {
-                        if (_DirectoryState[dirPath].ContainsKey(filePath))
+                        else
                         {
-                            _DirectoryState[dirPath].Remove(filePath);
-                        }
-                    }
-                }
-
-            }
-
-            lock (_Lock)
-            {
-                // find new files in directory states
-                foreach (string dirPath in _DirectoryState.Keys)
-                {
-                    var existingFiles = _DirectoryState[dirPath];
-                    var dirFiles = _GetFileInfo(dirPath);
-
-                    foreach (FileInfo fInfo in dirFiles)
-                    {
-                        bool isReadable = false;
-
-                        // if directory state does not contain info and either filestate doesn't
-                        // or file is just created
-                        if (!existingFiles.ContainsKey(fInfo.FullName) && !_FileState.ContainsKey(fInfo.FullName))
-                        {
-                            try
+                            FileInfo fInfo = new FileInfo(filePath);
+                            // A newer write time counts as a change only when the file can be opened
+                            // exclusively. Otherwise it is left for a later tick, so a file still
+                            // being written is not reported too early.
+                            if (_FileState[filePath].Modified < fInfo.LastWriteTime && _IsFileReadable(filePath))
                             {
-                                // try to open file
-                                using (System.IO.File.Open(fInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.None))
-                                { }
-                                // is readable
-                                _FileState.Add(fInfo.FullName, new FileData(fInfo.LastWriteTime, fInfo.Length, null));
-                                isReadable = true;
+                                _FileState[filePath].Length = fInfo.Length;
+                                _FileState[filePath].Modified = fInfo.LastWriteTime;
                                 if (Enabled)
                                 {
-                                    OnFileSystemChanged(new FileSystemChangedArgs(fInfo.FullName, FileChangeType.Added, _TryGetCustomData(fInfo.FullName)));
+                                    OnFileSystemChanged(new FileSystemChangedArgs(filePath, FileChangeType.Changed, _FileState[filePath].CustomData));
                                 }
                             }
-                            catch
-                            { }
                         }
-                        // only update data if file has been saved
-                        if (isReadable)
+                    }
+
+                    // remove nonexistent files and directories
+                    foreach (string filePath in nonexistentFiles)
+                    {
+                        _FileState.Remove(filePath);
+                        foreach (string dirPath in _DirectoryState.Keys)
                         {
-                            // This entry is recorded only after the file has been reported as
-                            // Added, so the same file is not added twice across ticks.
-                            _DirectoryState[dirPath].Add(fInfo.FullName, new FileData(fInfo.LastWriteTime, fInfo.Length, _TryGetCustomData(fInfo.FullName)));
+                            if (_DirectoryState[dirPath].ContainsKey(filePath))
+                            {
+                                _DirectoryState[dirPath].Remove(filePath);
+                            }
+                        }
+                    }
+
+                }
+
+                lock (_Lock)
+                {
+                    // find new files in directory states
+                    foreach (string dirPath in _DirectoryState.Keys)
+                    {
+                        var existingFiles = _DirectoryState[dirPath];
+                        var dirFiles = _GetFileInfo(dirPath);
+
+                        foreach (FileInfo fInfo in dirFiles)
+                        {
+                            bool isReadable = false;
+
+                            // if directory state does not contain info and either filestate doesn't
+                            // or file is just created
+                            if (!existingFiles.ContainsKey(fInfo.FullName) && !_FileState.ContainsKey(fInfo.FullName))
+                            {
+                                try
+                                {
+                                    // try to open file
+                                    using (System.IO.File.Open(fInfo.FullName, FileMode.Open, FileAccess.Read, FileShare.None))
+                                    { }
+                                    // is readable
+                                    _FileState.Add(fInfo.FullName, new FileData(fInfo.LastWriteTime, fInfo.Length, null));
+                                    isReadable = true;
+                                    if (Enabled)
+                                    {
+                                        OnFileSystemChanged(new FileSystemChangedArgs(fInfo.FullName, FileChangeType.Added, _TryGetCustomData(fInfo.FullName)));
+                                    }
+                                }
+                                catch
+                                { }
+                            }
+                            // only update data if file has been saved
+                            if (isReadable)
+                            {
+                                // This entry is recorded only after the file has been reported as
+                                // Added, so the same file is not added twice across ticks.
+                                _DirectoryState[dirPath].Add(fInfo.FullName, new FileData(fInfo.LastWriteTime, fInfo.Length, _TryGetCustomData(fInfo.FullName)));
+                            }
                         }
                     }
                 }
             }
-            _IsCheckingState = false;
+            finally
+            {
+                _IsCheckingState = false;
+            }
         }
 
         private bool _IsFileReadable(string filePath)
@@ -311,7 +318,7 @@ namespace MelleVex.FrameworkBase.IO
         /// <summary>
         /// Returns an empty list for a missing folder or on any I/O error. With no FileTypes, or
         /// any pattern ending in ".*", every file in every subfolder is returned. Otherwise each
-        /// pattern is searched separately, so a file matched by two patterns appears twice.
+        /// pattern is searched separately, and a file matched by two patterns appears once.
         /// </summary>
         private List<FileInfo> _GetFileInfo(string path)
         {
@@ -334,7 +341,7 @@ namespace MelleVex.FrameworkBase.IO
                 }
                 else
                 {
-                    var newFiles = FileTypes.SelectMany(p => dInfo.GetFiles(p, SearchOption.AllDirectories)).ToArray();
+                    var newFiles = FileTypes.SelectMany(p => dInfo.GetFiles(p, SearchOption.AllDirectories)).GroupBy(f => f.FullName).Select(g => g.First()).ToArray();
                     if (newFiles.Any())
                     {
                         files.AddRange(newFiles);

@@ -71,7 +71,11 @@ namespace MelleVex.FrameworkBase.Input
             {
                 parameter = this.CommandData.Parameter;
             }
-            this.Receiver(parameter);
+            // A command with no receiver has nobody to run it and does nothing.
+            if (this.Receiver != null)
+            {
+                this.Receiver(parameter);
+            }
         }
         #endregion
 

@@ -134,12 +134,12 @@ namespace MelleVex.FrameworkBase.Math
 
             if (test < -0.49902344f || test > 0.49902344f)
             { // singularity at the poles
-                // At a pole roll cannot be told apart from yaw, so it is set to 0 and the rotation
-                // is put into yaw.
+                // At a pole pitch cannot be told apart from yaw, so it is set to 0 and the rotation
+                // is put into yaw. Roll takes the right angle that Asin(2 * test) reaches there.
                 int sign = System.Math.Sign(test);
                 yaw = sign * 2 * (float)System.Math.Atan2(I, W);
-                pitch = (float)(sign * System.Math.PI / 2);
-                roll = 0;
+                pitch = 0;
+                roll = (float)(sign * System.Math.PI / 2);
             }
             else
             {

@@ -59,5 +59,30 @@ namespace MelleVex.Tests.FrameworkBase
             Assert.False(channel.Poll(out item, TimeSpan.Zero));
             Assert.Null(item);
         }
+
+        [Fact]
+        public void ChannelPollTakesANullHead()
+        {
+            var channel = new Channel<string>();
+            channel.Put(null);
+            channel.Put("b");
+
+            string item;
+            Assert.True(channel.Poll(out item, TimeSpan.Zero));
+            Assert.Null(item);
+            Assert.Equal("b", channel.Take());
+            Assert.Equal(0, channel.Count);
+        }
+
+        [Fact]
+        public void ChannelTakesNewestFirstWhenLifo()
+        {
+            var channel = new Channel<int> { Type = ChannelType.Lifo };
+            channel.Put(1);
+            channel.Put(2);
+            channel.Put(3);
+
+            Assert.Equal(new[] { 3, 2, 1 }, new[] { channel.Take(), channel.Take(), channel.Take() });
+        }
     }
 }

@@ -77,5 +77,11 @@ namespace MelleVex.Tests.FrameworkBase
 
             Assert.Equal(new object[] { "shot" }, received);
         }
+
+        [Fact]
+        public void CommandWithoutReceiverDoesNothing()
+        {
+            new Command<Cmd>().Execute();
+        }
     }
 }

@@ -38,6 +38,46 @@ namespace MelleVex.Tests.FrameworkBase
             lock (seen) Assert.DoesNotContain("Added old.txt", seen);
         }
 
+        [Fact]
+        public void WatcherKeepsScanningAfterAHandlerThrows()
+        {
+            string first = Path.Combine(_Dir, "first.txt");
+            string second = Path.Combine(_Dir, "second.txt");
+            File.WriteAllText(first, "a");
+            File.WriteAllText(second, "b");
+            var seen = new List<string>();
+            bool thrown = false;
+            var watcher = new MelleVex.FrameworkBase.IO.FileSystemWatcher { UpdateInterval = 50 };
+            watcher.FileSystemChanged += (s, e) =>
+            {
+                lock (seen) seen.Add(e.Action + " " + Path.GetFileName(e.Path));
+                if (!thrown) { thrown = true; throw new IOException("handler failed"); }
+            };
+            watcher.AddDirectory(_Dir);
+
+            File.Delete(first);
+            WaitFor(seen, "Deleted first.txt");
+            File.Delete(second);
+            WaitFor(seen, "Deleted second.txt");
+            watcher.Clear();
+        }
+
+        [Fact]
+        public void WatcherTakesAFolderWithAFileMatchedByTwoTypes()
+        {
+            string both = Path.Combine(_Dir, "both.txt");
+            File.WriteAllText(both, "a");
+            var seen = new List<string>();
+            var watcher = new MelleVex.FrameworkBase.IO.FileSystemWatcher { UpdateInterval = 50 };
+            watcher.FileTypes.AddRange(new[] { "*.txt", "both*" });
+            watcher.FileSystemChanged += (s, e) => { lock (seen) seen.Add(e.Action + " " + Path.GetFileName(e.Path)); };
+
+            watcher.AddDirectory(_Dir);
+            File.Delete(both);
+            WaitFor(seen, "Deleted both.txt");
+            watcher.Clear();
+        }
+
         static void WaitFor(List<string> seen, string entry)
         {
             for (int i = 0; i < 200; i++)

@@ -63,11 +63,14 @@ namespace MelleVex.Tests.FrameworkBase
             Assert.Equal(Math.PI / 2, yaw.Y, 5);
             Assert.Equal(0, yaw.Z, 5);
 
-            // At the pole roll is folded into yaw and pitch is a right angle.
+            // At the pole pitch is folded into yaw and roll is a right angle, as just off the pole.
             Vector3 pole = new Quaternion(0, 0, S45, S45).ToYawPitchRoll();
-            Assert.Equal(Math.PI / 2, pole.X, 5);
+            Assert.Equal(0, pole.X, 5);
             Assert.Equal(0, pole.Y, 5);
-            Assert.Equal(0, pole.Z, 5);
+            Assert.Equal(Math.PI / 2, pole.Z, 5);
+            Vector3 nearPole = new Quaternion(0, 0, (float)Math.Sin(Math.PI * 0.24), (float)Math.Cos(Math.PI * 0.24)).ToYawPitchRoll();
+            Assert.Equal(0, nearPole.X, 5);
+            Assert.Equal(Math.PI * 0.48, nearPole.Z, 4);
         }
 
         [Fact]

@@ -37,6 +37,28 @@ namespace MelleVex.Tests.FrameworkBase
         }
 
         [Fact]
+        public void NullOrAnotherTypeIsNotEqual()
+        {
+            var first = new PropertyCollection();
+
+            Assert.False(first.Equals(null));
+            Assert.False(first.Equals("count"));
+        }
+
+        [Fact]
+        public void ExtraKeysMakeCollectionsUnequalBothWays()
+        {
+            var first = new PropertyCollection();
+            var second = new PropertyCollection();
+            first.SetValue("count", 5);
+            second.SetValue("count", 5);
+            second.SetValue("name", "car");
+
+            Assert.False(first.Equals(second));
+            Assert.False(second.Equals(first));
+        }
+
+        [Fact]
         public void UnknownPropertyThrows()
         {
             Assert.Throws<Exception>(() => new PropertyCollection().GetValue<int>("missing"));

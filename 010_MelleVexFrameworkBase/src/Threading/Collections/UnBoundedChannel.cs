@@ -135,14 +135,17 @@ namespace MelleVex.FrameworkBase.Threading.Collections
         }
 
         /// <summary>
-        /// Reads the list without taking _Lock.
+        /// Reads the list under _Lock, so the copy is one consistent snapshot.
         /// </summary>
         public T[] Copy()
         {
-            var array = new T[this._List.Count];
-            this._List.CopyTo(array, 0);
+            lock (this._Lock)
+            {
+                var array = new T[this._List.Count];
+                this._List.CopyTo(array, 0);
 
-            return array;
+                return array;
+            }
         }
 
 
