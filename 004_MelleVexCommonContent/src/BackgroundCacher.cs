@@ -21,6 +21,9 @@ namespace MelleVex.Common.Content
 
         public BackgroundCacher()
         {
+            _WriteToAssetCacheResetEvent = new ManualResetEvent(false);
+
+            _PendingAssetCacheData = new ThreadSafeDictionary<string, byte[]>();
             _CacheAssetThread = ThreadFactory.CreateThread(_CacheAssets);
             _CacheAssetThread.Priority = ThreadPriority.Lowest;
             _CacheAssetThread.Name = "Cache Asset Thread";
@@ -52,11 +55,6 @@ namespace MelleVex.Common.Content
         /// </summary>
         private void _CacheAssets()
         {
-            // The event and the dictionary are created on the cache thread itself. Queue or
-            // Dispose called before this thread has run would find them null.
-            _WriteToAssetCacheResetEvent = new ManualResetEvent(false);
-
-            _PendingAssetCacheData = new ThreadSafeDictionary<string, byte[]>();
             while (!_DisposeRequested)
             {
                 if (_PendingAssetCacheData.Count > 0)
@@ -107,8 +105,9 @@ namespace MelleVex.Common.Content
                     }
                 }
 
-                _WriteToAssetCacheResetEvent.Reset();
+                // The reset follows the wait, so a Set from Queue or Dispose during a pass is kept.
                 _WriteToAssetCacheResetEvent.WaitOne();
+                _WriteToAssetCacheResetEvent.Reset();
             }
         }
 

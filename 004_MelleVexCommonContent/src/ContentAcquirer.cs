@@ -108,6 +108,7 @@ namespace MelleVex.Common.Content
             // the shared engine and cacher alive.
             _ReferenceCount++;
 
+            _ContinueAcquisitionThread = true;
             _AcquisitionThread = new Thread(_ContentAcquisitionLoop);
             _AcquisitionThread.Priority = ThreadPriority.BelowNormal;
             _AcquisitionThread.Name = "ContentAcquisition";
@@ -120,7 +121,6 @@ namespace MelleVex.Common.Content
         /// </summary>
         void _ContentAcquisitionLoop()
         {
-            _ContinueAcquisitionThread = true;
             _IsWaiting = false;
 
             // The handle is created on this thread, so AcquireAsync and Dispose can only signal it
@@ -160,9 +160,15 @@ namespace MelleVex.Common.Content
                 }
                 else
                 {
-                    _IsWaiting = true;
+                    // The reset comes before the flag and a second look at the queue, so a request
+                    // queued after the first look, or a Dispose, still wakes the thread.
                     _WaitHandle.Reset();
-                    _WaitHandle.WaitOne();
+                    _IsWaiting = true;
+                    lock (_PendingAcquisitionLock)
+                        count = _PendingAcquisitions.Count;
+
+                    if (count == 0 && _ContinueAcquisitionThread)
+                        _WaitHandle.WaitOne();
                 }
             }
         }
@@ -188,9 +194,9 @@ namespace MelleVex.Common.Content
 
                 _CurrentDownloadRequests.Add(uri);
 
-                // Uris the service connector accepts go to the web service. Its result goes
-                // straight to this request's handler, and the error path also goes through the
-                // notifier.
+                // Uris the service connector accepts go to the web service. Its item goes through
+                // the notifier to every registered handler, and an error goes straight to this
+                // request's handler and through the notifier.
                 if (_ServiceConnector.IsValidServiceRequest(uri))
                 {
                     ServiceConnectorResult callback = null;
@@ -215,13 +221,7 @@ namespace MelleVex.Common.Content
                             }
                             else
                             {
-                                progress(new ContentProgressData()
-                                {
-                                    Completed = true,
-                                    Uri = uri,
-                                    Item = (response as Vallerel.VPWS.Response.GetResponse).Item,
-                                    Progress = 100,
-                                });
+                                DownloadNotifier.NotifyCompletion(uri, null, null, (response as Vallerel.VPWS.Response.GetResponse).Item);
                             }
                         });
                 }
@@ -312,8 +312,9 @@ namespace MelleVex.Common.Content
         {
             _ContinueAcquisitionThread = false;
 
-            if (_IsWaiting)
-                _WaitHandle.Set();
+            lock (_PendingAcquisitionLock)
+                if (_IsWaiting)
+                    _WaitHandle.Set();
 
             _ReferenceCount--;
             if (_ReferenceCount == 0)

@@ -36,23 +36,23 @@ namespace MelleVex.Common.Content {
 	}
 
 	public class ContentLoader {
-		private static ContentAcquirer _ContentAcquirer;
+		private ContentAcquirer _ContentAcquirer;
 		private CacheManager _ItemCache;
 		private AssetCacheStore _AssetCache;
 		private ServiceConnector _ServiceConnector;
 
-		private static List<IResource> _Resources;
-		private static Thread _AsyncLoaderThread;
+		private List<IResource> _Resources;
+		private Thread _AsyncLoaderThread;
 		private Version _MelleVexVersion;
 		private ContentLoadProgress _ItemAcquisitionHandler;
 
 		private ThreadSafeDictionary<string, ThreadSafeList<ContentLoadProgress>> _ProgressHandlers;
 
-		private static bool _ContinueLoaderLoop;
-		private static Queue<PendingLoad> _LoaderQueue;
-		private static object _LoaderQueueLock;
-		private static ManualResetEvent _LoaderWaitHandle;
-		private Dictionary<string, string> _UriMappings;
+		private bool _ContinueLoaderLoop;
+		private Queue<PendingLoad> _LoaderQueue;
+		private object _LoaderQueueLock;
+		private ManualResetEvent _LoaderWaitHandle;
+		private Dictionary<string, List<string>> _UriMappings;
 		private readonly string TIMESTAMP_PREFIX = "DT__";
 		private object _ItemCacheLock = new object();
 
@@ -98,9 +98,11 @@ namespace MelleVex.Common.Content {
 			_ItemAcquisitionHandler = _ItemAcquisitionProgressUpdate;
 			_ProgressHandlers = new ThreadSafeDictionary<string, ThreadSafeList<ContentLoadProgress>>();
 
-			_UriMappings = new Dictionary<string, string>();
+			_UriMappings = new Dictionary<string, List<string>>();
 
 			if(_AsyncLoaderThread == null) {
+				_ContinueLoaderLoop = true;
+				_LoaderQueueLock = new object();
 				_AsyncLoaderThread = new Thread(_AsyncLoaderLoop);
 				_AsyncLoaderThread.Priority = ThreadPriority.BelowNormal;
 				_AsyncLoaderThread.Name = "ContentLoaderLoop";
@@ -109,12 +111,10 @@ namespace MelleVex.Common.Content {
 		}
 
 		/// <summary>
-		/// Creates the queue lock and wait handle on the loader thread itself, so LoadAsync relies
-		/// on the loop having started before it locks the queue or signals.
+		/// Creates the wait handle on the loader thread itself; LoadAsync and Dispose signal it
+		/// only once the loop has marked itself waiting.
 		/// </summary>
 		private void _AsyncLoaderLoop() {
-			_ContinueLoaderLoop = true;
-			_LoaderQueueLock = new object();
 			_IsWaiting = false;
 			_LoaderWaitHandle = new ManualResetEvent(false);
 			while(_ContinueLoaderLoop) {
@@ -130,15 +130,26 @@ namespace MelleVex.Common.Content {
 					}
 
 					if(load != null) {
-						_LoadAsync(load.Source, load.ProgressHandler);
+						try {
+							_LoadAsync(load.Source, load.ProgressHandler);
+						}
+						catch {
+							// If one of the consuming application's handlers throw an exception, blindly ignore it
+						}
 					}
 				}
 				else {
-					// The flag is set before the reset, so a Set from LoadAsync between these
-					// lines can be wiped by the Reset. The loop then waits until the next enqueue.
-					_IsWaiting = true;
+					// The reset comes before the flag and a second look at the queue, so a load
+					// queued after the first look, or a Dispose, still wakes the loop.
 					_LoaderWaitHandle.Reset();
-					_LoaderWaitHandle.WaitOne();
+					_IsWaiting = true;
+					lock(_LoaderQueueLock) {
+						queueCount = _LoaderQueue.Count;
+					}
+
+					if(queueCount == 0 && _ContinueLoaderLoop) {
+						_LoaderWaitHandle.WaitOne();
+					}
 				}
 			}
 		}
@@ -241,11 +252,16 @@ namespace MelleVex.Common.Content {
 
 			// Asset was not in the local cache - queue it up for download
 
-			if(_UriMappings.ContainsKey(correctAsset.Source)) {
-				_UriMappings[correctAsset.Source] = progressData.Uri;
-			}
-			else {
-				_UriMappings.Add(correctAsset.Source, progressData.Uri);
+			// Every item waiting on the same asset source is kept, so each one hears of it.
+			lock(_UriMappings) {
+				if(_UriMappings.ContainsKey(correctAsset.Source)) {
+					if(!_UriMappings[correctAsset.Source].Contains(progressData.Uri)) {
+						_UriMappings[correctAsset.Source].Add(progressData.Uri);
+					}
+				}
+				else {
+					_UriMappings.Add(correctAsset.Source, new List<string> { progressData.Uri });
+				}
 			}
 
 			_ContentAcquirer.AcquireAsync(correctAsset.Source, _AssetAcquisitionProgressUpdate);
@@ -263,53 +279,56 @@ namespace MelleVex.Common.Content {
 		}
 
 		/// <summary>
-		/// Forwards each asset progress step to every handler of the original item. Handlers are
-		/// removed only once the download reports completion.
+		/// Forwards each asset progress step to every handler of each item waiting on the asset.
+		/// Handlers are removed only once the download reports completion.
 		/// </summary>
 		private void _AssetAcquisitionProgressUpdate(ContentProgressData progressData) {
-			string uri = _GetOriginalUri(progressData.Uri);
-			List<ContentLoadProgress> completedHandlers = new List<ContentLoadProgress>();
+			foreach(string uri in _GetOriginalUris(progressData.Uri)) {
+				List<ContentLoadProgress> completedHandlers = new List<ContentLoadProgress>();
 
-			_ProgressHandlers[uri].AcquireReadLock();
-			try {
-				Metaforics.Item item = null;
-				lock(_ItemCacheLock) {
-					item = _ItemCache[uri] as Metaforics.Item;
-				}
+				_ProgressHandlers[uri].AcquireReadLock();
+				try {
+					Metaforics.Item item = null;
+					lock(_ItemCacheLock) {
+						item = _ItemCache[uri] as Metaforics.Item;
+					}
 
-				foreach(ContentLoadProgress handler in _ProgressHandlers[uri]) {
-					handler(new ContentProgressData() {
-						Completed = progressData.Completed,
-						Error = progressData.Error,
-						Item = item,
-						Progress = progressData.Progress,
-						Result = progressData.Result,
-						Uri = uri
-					});
+					foreach(ContentLoadProgress handler in _ProgressHandlers[uri]) {
+						handler(new ContentProgressData() {
+							Completed = progressData.Completed,
+							Error = progressData.Error,
+							Item = item,
+							Progress = progressData.Progress,
+							Result = progressData.Result,
+							Uri = uri
+						});
 
-					if(progressData.Completed) {
-						completedHandlers.Add(handler);
+						if(progressData.Completed) {
+							completedHandlers.Add(handler);
+						}
 					}
 				}
-			}
-			catch {
-				// If one of the consuming application's handlers throw an exception, blindly ignore it
-			}
-			finally {
-				_ProgressHandlers[uri].ReleaseReadLock();
-			}
+				catch {
+					// If one of the consuming application's handlers throw an exception, blindly ignore it
+				}
+				finally {
+					_ProgressHandlers[uri].ReleaseReadLock();
+				}
 
-			foreach(ContentLoadProgress progressHandler in completedHandlers) {
-				_ProgressHandlers[uri].Remove(progressHandler);
+				foreach(ContentLoadProgress progressHandler in completedHandlers) {
+					_ProgressHandlers[uri].Remove(progressHandler);
+				}
 			}
 		}
 
-		private string _GetOriginalUri(string uri) {
-			if(_UriMappings.ContainsKey(uri)) {
-				return _UriMappings[uri];
+		private List<string> _GetOriginalUris(string uri) {
+			lock(_UriMappings) {
+				if(_UriMappings.ContainsKey(uri)) {
+					return new List<string>(_UriMappings[uri]);
+				}
 			}
 
-			return uri;
+			return new List<string> { uri };
 		}
 
 		public void LoadAsync(string source, ContentLoadProgress progress) {
@@ -331,7 +350,7 @@ namespace MelleVex.Common.Content {
 			}
 		}
 
-		private static bool _IsWaiting;
+		private bool _IsWaiting;
 		private void _LoadAsync(string source, ContentLoadProgress progress) {
 			// Only the first registered resource is consulted.
 			if(_Resources.Count > 0 && _Resources[0].Contains(source)) {
@@ -537,8 +556,10 @@ namespace MelleVex.Common.Content {
 			_ContinueLoaderLoop = false;
 			_ContentAcquirer.Dispose();
 
-			if(_IsWaiting) {
-				_LoaderWaitHandle.Set();
+			lock(_LoaderQueueLock) {
+				if(_IsWaiting) {
+					_LoaderWaitHandle.Set();
+				}
 			}
 		}
 

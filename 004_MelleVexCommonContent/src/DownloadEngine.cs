@@ -122,6 +122,8 @@ namespace MelleVex.Common.Content
             _UpdateDownloadStatsTimer.Elapsed += new System.Timers.ElapsedEventHandler(_UpdateDownloadStatsTimer_Elapsed);
             _UpdateDownloadStatsTimer.Start();
 
+            _DownloadResetEvent = new ManualResetEvent(false);
+            _ContinueDownloadWorker = true;
             _DownloadThread = ThreadFactory.CreateThread(_DownloadLoop);
             _DownloadThread.Priority = ThreadPriority.BelowNormal;
             _DownloadThread.Name = "DownloadEngine Worker Thread";
@@ -131,7 +133,7 @@ namespace MelleVex.Common.Content
         #endregion
 
         /// <summary>
-        /// Runs every 250 ms. On a downloader's first tick it only records a baseline, and later
+        /// Runs every 250 ms. On a downloader's first tick it only records a baseline of 0, and later
         /// ticks add the bytes moved since the previous tick. The tick also wakes the worker when
         /// queued work is waiting, in case a Set from Download was missed.
         /// </summary>
@@ -143,21 +145,27 @@ namespace MelleVex.Common.Content
             lock (_UpdateProgressSync)
             {
                 _DownloadIndex.AcquireReadLock();
-                foreach (Downloader.Downloader downloader in _DownloadIndex.Keys)
+                try
                 {
-                        
-                    if (!_AmountDownloaded.ContainsKey(downloader))
+                    foreach (Downloader.Downloader downloader in _DownloadIndex.Keys)
                     {
-                        _AmountDownloaded.Add(downloader, downloader.Transfered);
-                    }
-                    else
-                    {
-                        _TotalBytesDownloaded += _GetTransferred(downloader);
-                    }
+                            
+                        if (!_AmountDownloaded.ContainsKey(downloader))
+                        {
+                            _AmountDownloaded.Add(downloader, 0);
+                        }
+                        else
+                        {
+                            _TotalBytesDownloaded += _GetTransferred(downloader);
+                        }
 
-                    _DownloadIndex[downloader].StatusHandler(downloader.ResourceLocation.URL, downloader.Progress);
+                        _DownloadIndex[downloader].StatusHandler(downloader.ResourceLocation.URL, downloader.Progress);
+                    }
                 }
-                _DownloadIndex.ReleaseReadLock();
+                finally
+                {
+                    _DownloadIndex.ReleaseReadLock();
+                }
 
                 DownloadRate = DownloadManager.TotalDownloadRate;
 
@@ -208,15 +216,16 @@ namespace MelleVex.Common.Content
             Downloader.Downloader downloader = new Downloader.Downloader(new ResourceLocation() { URL = address, ProtocolProviderType = "http" }, null, 1);
             downloader.StateChanged += new EventHandler(downloader_StateChanged);
 
-            _DownloadQueue.Enqueue(new PendingDownload()
-            {
-                Downloader = downloader,
-                DownloadData = new DownloadData()
+            lock (_UpdateProgressSync)
+                _DownloadQueue.Enqueue(new PendingDownload()
                 {
-                    ResultHandler = resultHandler,
-                    StatusHandler = statusHandler
-                }
-            });
+                    Downloader = downloader,
+                    DownloadData = new DownloadData()
+                    {
+                        ResultHandler = resultHandler,
+                        StatusHandler = statusHandler
+                    }
+                });
 
             
 
@@ -255,6 +264,8 @@ namespace MelleVex.Common.Content
                         
                         _AmountDownloaded.Remove(downloader);
                     }
+                    else
+                        _TotalBytesRequested -= downloader.FileSize;
 
                     _DownloadIndex.Remove(downloader);
 
@@ -275,9 +286,6 @@ namespace MelleVex.Common.Content
 
         private void _DownloadLoop()
         {
-            _DownloadResetEvent = new ManualResetEvent(false);
-            _ContinueDownloadWorker = true;
-
             while (_ContinueDownloadWorker)
             {
                 // Moves queued downloads into the free slots. For example, with 10 allowed and 7
@@ -285,22 +293,25 @@ namespace MelleVex.Common.Content
                 if (DownloadManager.Downloads.Count < MaxConcurrentDownloads)
                 {
                     int slotsToFill = MaxConcurrentDownloads - DownloadManager.Downloads.Count;
-                    for (int i = 0; i < slotsToFill && _DownloadQueue.Count > 0; i++)
-                    {
-                        PendingDownload pendingDownload = _DownloadQueue.Dequeue();
-                        _DownloadIndex.Add(pendingDownload.Downloader, pendingDownload.DownloadData);
-                        DownloadManager.Add(pendingDownload.Downloader, true);
-                    }
+                    lock (_UpdateProgressSync)
+                        for (int i = 0; i < slotsToFill && _DownloadQueue.Count > 0; i++)
+                        {
+                            PendingDownload pendingDownload = _DownloadQueue.Dequeue();
+                            _DownloadIndex.Add(pendingDownload.Downloader, pendingDownload.DownloadData);
+                            DownloadManager.Add(pendingDownload.Downloader, true);
+                        }
                 }
 
+                // The reset comes before the flag is read, so a Set from Dispose or Download after
+                // that read is kept.
+                _DownloadResetEvent.Reset();
                 if (_ContinueDownloadWorker)
                 {
-                    // _IsWaiting is set under _UpdateProgressSync so that the timer and Dispose
-                    // see it in step with the wait.
+                    // _IsWaiting is set under _UpdateProgressSync so that the timer sees it in step
+                    // with the wait.
                     lock (_UpdateProgressSync)
                         _IsWaiting = true;
                     
-                    _DownloadResetEvent.Reset();
                     _DownloadResetEvent.WaitOne();
 
                     lock (_UpdateProgressSync)
@@ -319,7 +330,7 @@ namespace MelleVex.Common.Content
             lock (_UpdateProgressSync)
             {
                 _UpdateDownloadStatsTimer.Stop();
-                if (_IsWaiting && _DownloadResetEvent != null)
+                if (_DownloadResetEvent != null)
                     _DownloadResetEvent.Set();
             }
 

@@ -41,7 +41,7 @@ namespace MelleVex.Common.Content
         /// remaining handlers for that uri, yet the whole entry is still removed, so those handlers
         /// are never called.
         /// </summary>
-        internal static void NotifyCompletion(string sourceUri, MemoryStream ms, ErrorMessage error)
+        internal static void NotifyCompletion(string sourceUri, MemoryStream ms, ErrorMessage error, global::Vallerel.Item item = null)
         {
             lock (_NotifierLock)
             {
@@ -63,7 +63,8 @@ namespace MelleVex.Common.Content
                                 Progress = 100, 
                                 Result = ms, 
                                 Uri = sourceUri,
-                                Error = error
+                                Error = error,
+                                Item = item
                             });
                         }
                     }

@@ -27,7 +27,7 @@ namespace MelleVex.Common.Content
         public ItemCacheBackingStore(NameValueCollection configAttributes)
         {
             string path = configAttributes[CONFIG_FILE_PATH];
-            if (path != String.Empty)
+            if (!String.IsNullOrEmpty(path))
             {
                 _CacheDir = path;
 

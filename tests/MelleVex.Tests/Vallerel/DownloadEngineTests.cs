@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using MelleVex.Common.Content;
 using Xunit;
@@ -14,12 +17,14 @@ namespace MelleVex.Tests.Vallerel
             public bool Succeeded;
             public MemoryStream Stream;
             public List<double> Progress = new List<double>();
+            public long BytesRemaining;
         }
 
         private Outcome Download(string uri)
         {
             Outcome outcome = new Outcome();
-            using (DownloadEngine engine = new DownloadEngine(new WebProxy()))
+            DownloadEngine engine = new DownloadEngine(new WebProxy());
+            using (engine)
             using (ManualResetEvent done = new ManualResetEvent(false))
             {
                 engine.Download(uri,
@@ -27,7 +32,32 @@ namespace MelleVex.Tests.Vallerel
                     delegate (bool succeeded, string address, MemoryStream stream) { outcome.Succeeded = succeeded; outcome.Stream = stream; done.Set(); });
                 Assert.True(done.WaitOne(30000));
             }
+            // Dispose waits for the engine to finish its bookkeeping of the ended download.
+            outcome.BytesRemaining = engine.BytesRemaining;
             return outcome;
+        }
+
+        // Answers one GET on 127.0.0.1 with the given body, but only once the gate is set.
+        private static string HeldFile(ManualResetEvent gate, byte[] body)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            new Thread(delegate ()
+            {
+                using (TcpClient client = listener.AcceptTcpClient())
+                using (NetworkStream stream = client.GetStream())
+                {
+                    StreamReader reader = new StreamReader(stream, Encoding.ASCII);
+                    while (!string.IsNullOrEmpty(reader.ReadLine()))
+                        ;
+                    gate.WaitOne();
+                    byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                    stream.Write(head, 0, head.Length);
+                    stream.Write(body, 0, body.Length);
+                }
+                listener.Stop();
+            }) { IsBackground = true }.Start();
+            return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/held.obj";
         }
 
         [Fact]
@@ -39,6 +69,7 @@ namespace MelleVex.Tests.Vallerel
             Assert.True(outcome.Succeeded);
             Assert.Equal(expected, outcome.Stream.ToArray());
             Assert.Equal(100, outcome.Progress[outcome.Progress.Count - 1]);
+            Assert.Equal(0, outcome.BytesRemaining);
         }
 
         [Fact]
@@ -48,6 +79,26 @@ namespace MelleVex.Tests.Vallerel
 
             Assert.False(outcome.Succeeded);
             Assert.Null(outcome.Stream);
+        }
+
+        [Fact]
+        public void StatusHandlerThrowingOnATick_LeavesTheEngineFreeToEnd()
+        {
+            DownloadEngine engine = new DownloadEngine(new WebProxy());
+            using (ManualResetEvent ticked = new ManualResetEvent(false))
+            using (ManualResetEvent done = new ManualResetEvent(false))
+            {
+                // The file is held back until the first status call, which only a timer tick makes.
+                int calls = 0;
+                engine.Download(HeldFile(ticked, new byte[] { 1, 2, 3 }),
+                    delegate (string address, double percentage) { if (Interlocked.Increment(ref calls) == 1) { ticked.Set(); throw new InvalidOperationException("handler"); } },
+                    delegate (bool succeeded, string address, MemoryStream stream) { done.Set(); });
+                Assert.True(done.WaitOne(30000));
+
+                Thread dispose = new Thread(engine.Dispose) { IsBackground = true };
+                dispose.Start();
+                Assert.True(dispose.Join(30000));
+            }
         }
     }
 
