@@ -299,9 +299,8 @@ namespace MelleVex.Imml
         private static void _Copy(Web webFrom, Web webTo)
         {
             webTo.Enabled = webFrom.Enabled;
-            // The Physics reference is assigned directly, so both Web elements then point at the
-            // same Physics object.
-            webTo.Physics = webFrom.Physics;
+            // The Physics values are copied into the target's own Physics object.
+            _Copy(webFrom.Physics, webTo.Physics);
             webTo.Source = webFrom.Source;
             _Copy((IVisibleElement)webFrom, (IVisibleElement)webTo);
         }

@@ -126,7 +126,7 @@ namespace MelleVex.Imml.Proxy
                 else if (element is MelleVex.Data.Network)
                 {
                     // This is the only public creator besides CreateProxy. It checks the cache
-                    // itself but does not take the lock.
+                    // itself and takes the lock again.
                     return CreateNetworkProxy(element as MelleVex.Data.Network);
                 }
                 else if (element is MelleVex.Imml.Scene.Timers.ExecuteEvent)
@@ -179,17 +179,20 @@ namespace MelleVex.Imml.Proxy
 
         public static NetworkProxy CreateNetworkProxy(MelleVex.Data.Network network)
         {
-            // This duplicates the cache check so the method also works when called outside
-            // CreateProxy.
-            if (_ProxyCache.ContainsKey(network.ID))
+            // This duplicates the cache check, under the same lock, so the method also works when
+            // called outside CreateProxy.
+            lock (_ProxyLock)
             {
-                // The "as" cast returns null if a proxy of another type was cached under this ID.
-                return _ProxyCache[network.ID] as NetworkProxy;
+                if (_ProxyCache.ContainsKey(network.ID))
+                {
+                    // The "as" cast returns null if a proxy of another type was cached under this ID.
+                    return _ProxyCache[network.ID] as NetworkProxy;
+                }
+                NetworkProxy np = new NetworkProxy();
+                np.InternalElement = network;
+                _ProxyCache.Add(network.ID, np);
+                return np;
             }
-            NetworkProxy np = new NetworkProxy();
-            np.InternalElement = network;
-            _ProxyCache.Add(network.ID, np);
-            return np;
         }
 
         private static TriggerProxy CreateTriggerProxy(global::MelleVex.Data.Trigger trigger)

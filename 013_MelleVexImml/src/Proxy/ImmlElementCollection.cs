@@ -18,7 +18,7 @@ namespace MelleVex.Imml.Proxy
         {
             get
             {
-                return _ElementCollection.HasChildElements;
+                return ElementCollection.HasChildElements;
             }
         }
 
@@ -39,12 +39,12 @@ namespace MelleVex.Imml.Proxy
         }
 
         /// <summary>
-        /// This sets only the typed field and not InternalElement, so the first read of
-        /// ElementCollection replaces it with the result of casting InternalElement.
+        /// Wraps a new, empty collection; the typed field is filled lazily on first use of
+        /// ElementCollection.
         /// </summary>
         public ImmlElementCollection()
         {
-            _ElementCollection = new MelleVex.Data.ImmlElementCollection();
+            InternalElement = new MelleVex.Data.ImmlElementCollection();
         }
 
         /// <summary>

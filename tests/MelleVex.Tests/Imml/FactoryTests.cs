@@ -70,6 +70,20 @@ namespace MelleVex.Tests.Imml
         }
 
         [Fact]
+        public void Clone_OfAWeb_GetsItsOwnPhysics()
+        {
+            Web web = ImmlElementFactory.CreateWeb();
+            web.Physics.Enabled = true;
+
+            Web clone = (Web)ImmlElementFactory.Clone(web);
+            clone.Physics.Enabled = false;
+
+            Assert.NotSame(web.Physics, clone.Physics);
+            Assert.True(web.Physics.Enabled);
+            Assert.Same(web, web.Physics.Parent);
+        }
+
+        [Fact]
         public void Merge_MatchesByName_AddsNewAndRemovesMissing()
         {
             ImmlDocument from = new ImmlDocument();

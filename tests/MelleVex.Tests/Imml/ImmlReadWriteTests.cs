@@ -60,6 +60,8 @@ namespace MelleVex.Tests.Imml
             Assert.DoesNotContain("Spatial", written);
             Assert.DoesNotContain("Position", written);
             Assert.DoesNotContain("GlobalIllumination", new ImmlWriter().Write(new ImmlDocument(), true, false));
+            Assert.DoesNotContain("Type=", new ImmlWriter().Write(new Light(), false));
+            Assert.DoesNotContain("Type=", new ImmlWriter().Write(new Portal(), false));
         }
 
         [Fact]

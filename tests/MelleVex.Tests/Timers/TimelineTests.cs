@@ -119,6 +119,19 @@ namespace MelleVex.Tests.Timers
         }
 
         [Fact]
+        public void AutoTween_ADoubleProperty_IsSetAtItsTime_AndTheTimelineEnds()
+        {
+            Model car = _Park.Add(new Model() { Name = "Car" });
+            _Timeline.AutoTween = true;
+            _Park.Add(_Timeline, new PropertyEvent() { Element = "Car", Target = "DownloadProgress", Value = "1" }, 20);
+
+            _Start();
+            Assert.True(Park.Run(_Timeline, () => !_Timeline.Enabled));
+
+            Assert.Equal(1d, car.DownloadProgress);
+        }
+
+        [Fact]
         public void KeyframeEvents_MoveTheElementThroughElementKeyFramer()
         {
             _Keyframe(150, false, new Vector3(10, 0, 0));

@@ -133,8 +133,7 @@ namespace MelleVex.Imml.Scene.Timers
         #region Internal methods
         /// <summary>
         /// Each call moves the property one step toward its destination. Only float, Vector3 and
-        /// RGB are handled, so int and double targets never set IsComplete and their tween never
-        /// ends.
+        /// RGB are handled; the timeline eases no other type.
         /// </summary>
         internal void Tween(TweenInstruction tweenInstruction)
         {

@@ -356,9 +356,8 @@ namespace MelleVex.Imml.Scene.Timers
                         ImmlMessageCategory.Message,
                         "Timeline started"));
 
-                    // The high-resolution clock sets the origin here, but Pause and Restart use
-                    // DateTime.Now. Mixing the two can shift timing by the difference between the
-                    // clocks.
+                    // The high-resolution clock sets the origin here, as in Pause and Restart, so
+                    // elapsed time is always measured on the one clock.
                     this._StartTime = HighResClock.Now;
                     this._CompletedKeyFramers = 0;
                     this.IsPaused = false;
@@ -409,8 +408,8 @@ namespace MelleVex.Imml.Scene.Timers
         }
 
         /// <summary>
-        /// Only properties holding RGB, Vector3, float, int or double can be eased. Any lookup
-        /// failure, including a missing element, path or engine, counts as not easeable.
+        /// Only properties holding RGB, Vector3 or float can be eased. Any lookup failure,
+        /// including a missing element, path or engine, counts as not easeable.
         /// </summary>
         private bool _IsTweenable(ImmlTimers.TimelineEvent timelineEvent)
         {
@@ -430,9 +429,7 @@ namespace MelleVex.Imml.Scene.Timers
                     object value = pInfo.GetValue(ownerElement, null);
                     if (value is RGB ||
                         value is SlimDX.Vector3 ||
-                        value is float ||
-                        value is int ||
-                        value is double)
+                        value is float)
                     {
                         return true;
                     }
@@ -478,7 +475,7 @@ namespace MelleVex.Imml.Scene.Timers
             // event times do not jump ahead by the length of the pause.
             if (!this.IsPaused)
             {
-                this._PauseTime = DateTime.Now;
+                this._PauseTime = HighResClock.Now;
                 foreach (ElementKeyFramer keyframer in this._KeyFramers.Values)
                 {
                     keyframer.Pause();
@@ -486,7 +483,7 @@ namespace MelleVex.Imml.Scene.Timers
             }
             else
             {
-                this._StartTime = this._StartTime.Add(DateTime.Now - this._PauseTime);
+                this._StartTime = this._StartTime.Add(HighResClock.Now - this._PauseTime);
                 foreach (ElementKeyFramer keyframer in this._KeyFramers.Values)
                 {
                     keyframer.Start();
@@ -506,7 +503,7 @@ namespace MelleVex.Imml.Scene.Timers
                 this._Events.Reset();
                 // Restart keeps IsStarted. Looping key framers run on through their Loop setting;
                 // they are enabled again so that each reports the end of its next pass.
-                this._StartTime = DateTime.Now;
+                this._StartTime = HighResClock.Now;
                 this._Events.MoveNext();
                 this._TweenInstructions.Clear();
                 this._CurrentTweens.Clear();
