@@ -168,7 +168,7 @@ namespace MelleVex.Common.IO
         }
         public static string Load(string path, MelleVex.Data.RequestProgressHandler handler)
         {
-            if (path[1] != Path.VolumeSeparatorChar)
+            if (path[1] != Path.VolumeSeparatorChar && System.IO.File.Exists(path) == false)
             {
                 path = @"//" + path;
             }

@@ -40,9 +40,24 @@ namespace MelleVex.Common.SMTP
             _ProcessEmails = true;
             while (_ProcessEmails)
             {
-                if (_IsSending == false && _MessageQueue.Count != 0)
+                lock (_MessageQueue)
                 {
-                    _Send(_MessageQueue.Dequeue());
+                    if (_IsSending == false && _MessageQueue.Count != 0)
+                    {
+                        EmailItem emailItem = _MessageQueue.Dequeue();
+                        try
+                        {
+                            _Send(emailItem);
+                        }
+                        catch (Exception e)
+                        {
+                            _IsSending = false;
+                            if (emailItem.Delegate != null)
+                            {
+                                emailItem.Delegate(new AsyncCompletedEventArgs(e, false, null));
+                            }
+                        }
+                    }
                 }
 
                 Thread.Sleep(100);
@@ -145,11 +160,14 @@ namespace MelleVex.Common.SMTP
 
         public void SendAsync(Email message, SendMailCompleteHandler sendCompleteDelegate)
         {
-            _MessageQueue.Enqueue(new EmailItem
-                                      {
-                                          Email = message,
-                                          Delegate = sendCompleteDelegate
-                                      });
+            lock (_MessageQueue)
+            {
+                _MessageQueue.Enqueue(new EmailItem
+                                          {
+                                              Email = message,
+                                              Delegate = sendCompleteDelegate
+                                          });
+            }
         }
 
         private class SendData

@@ -124,7 +124,31 @@ namespace MelleVex.Tests.Common
 
                 Assert.True(done.WaitOne(10000));
                 Assert.Null(result.Error);
+                Assert.True(listener.Received.WaitOne(10000));
                 Assert.Contains("RCPT TO:<to@example.org>", listener.Sessions[0]);
+            }
+        }
+
+        [Fact]
+        public void SendAsyncOfAMailThatCannotBeBuiltCallsBackWithTheErrorAndSendsTheNext()
+        {
+            using (SmtpListener listener = new SmtpListener())
+            using (MailManager manager = CreateManager(listener))
+            {
+                AutoResetEvent done = new AutoResetEvent(false);
+                AsyncCompletedEventArgs result = null;
+                Email broken = new Email("from@example.org", "to@example.org", "Sender", "Broken", "Body");
+                broken.AttachmentPaths.Add(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".txt"));
+
+                manager.SendAsync(broken, (args) => { result = args; done.Set(); });
+                Assert.True(done.WaitOne(10000));
+                Assert.IsType<FileNotFoundException>(result.Error);
+
+                manager.SendAsync(new Email("from@example.org", "next@example.org", "Sender", "Next", "Body"), (args) => { result = args; done.Set(); });
+                Assert.True(done.WaitOne(10000));
+                Assert.Null(result.Error);
+                Assert.True(listener.Received.WaitOne(10000));
+                Assert.Contains("RCPT TO:<next@example.org>", listener.Sessions[0]);
             }
         }
     }
