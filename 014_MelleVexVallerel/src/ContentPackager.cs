@@ -98,19 +98,18 @@ namespace MelleVex.Vallerel {
 			_PackageData.Add(modifiedItem, pd);
 
             // Authors with empty names are collected first because a list cannot be changed while
-            // enumerated; only one per asset is kept, and a second blank author in the same asset
-            // throws.
-            Dictionary<global::Vallerel.Asset, global::Vallerel.Author> authorsToRemove = new Dictionary<global::Vallerel.Asset, global::Vallerel.Author>();
+            // enumerated.
+            List<KeyValuePair<global::Vallerel.Asset, global::Vallerel.Author>> authorsToRemove = new List<KeyValuePair<global::Vallerel.Asset, global::Vallerel.Author>>();
             foreach (global::Vallerel.Asset a in modifiedItem.Assets) {
                 foreach (global::Vallerel.Author author in a.Authors) {
                     if (string.IsNullOrEmpty(author.Name)) {
-                        authorsToRemove.Add(a, author);
+                        authorsToRemove.Add(new KeyValuePair<global::Vallerel.Asset, global::Vallerel.Author>(a, author));
                     }
                 }
             }
 
-            foreach (global::Vallerel.Asset a in authorsToRemove.Keys) {
-                a.Authors.Remove(authorsToRemove[a]);
+            foreach (KeyValuePair<global::Vallerel.Asset, global::Vallerel.Author> pair in authorsToRemove) {
+                pair.Key.Authors.Remove(pair.Value);
             }
 			return modifiedItem;
 		}

@@ -307,7 +307,7 @@ namespace MelleVex.Vallerel.VPWS
 
             if (!response.HasError)
             {
-                Profile.User profile = this._ProfileReader.Read(new System.IO.MemoryStream(Encoding.ASCII.GetBytes(node["getprofileresult"].InnerXml)));
+                Profile.User profile = this._ProfileReader.Read(new System.IO.MemoryStream(Encoding.UTF8.GetBytes(node["getprofileresult"].InnerXml)));
                 response.Persona = profile.Personas[0];
             }
 
@@ -439,7 +439,7 @@ namespace MelleVex.Vallerel.VPWS
 
             if (!response.HasError)
             {
-                var container = _VallerelReader.Read(new MemoryStream(Encoding.ASCII.GetBytes(node["getresults"].InnerXml)));
+                var container = _VallerelReader.Read(new MemoryStream(Encoding.UTF8.GetBytes(node["getresults"].InnerXml)));
                 response.Item = container[0];
                 response.Item.UpdateUri = _ServiceUri + "/get.vpws?" + request.ToString();
             }
@@ -510,7 +510,7 @@ namespace MelleVex.Vallerel.VPWS
                 full.DocumentElement.AppendChild(newItem);
             }
 
-            var container = _VallerelReader.Read(new MemoryStream(Encoding.ASCII.GetBytes(full.OuterXml)));
+            var container = _VallerelReader.Read(new MemoryStream(Encoding.UTF8.GetBytes(full.OuterXml)));
             response.Items = container;
 
             return response;
@@ -792,7 +792,7 @@ namespace MelleVex.Vallerel.VPWS
                 doc.LoadXml(xmlStr);
                 inf.Handler(null, doc);
             }
-            catch (WebException)
+            catch (Exception e) when (e is WebException || e is XmlException)
             {
                 inf.Handler(new ErrorMessage()
                 {

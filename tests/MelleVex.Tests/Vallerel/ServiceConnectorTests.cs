@@ -157,6 +157,19 @@ namespace MelleVex.Tests.Vallerel
         }
 
         [Fact]
+        public void NonAsciiNamesReadBackFromGetAndList()
+        {
+            ServiceConnector connector = LoggedIn();
+            connector.Put(new PutRequest() { ItemContainer = Container(NewItem("Café Ø", "Model")) });
+
+            GetResponse get = connector.Get(new GetRequest() { Publisher = "DemoPersona", Name = "Café Ø" });
+            ListResponse list = connector.List(new ListRequest());
+
+            Assert.Equal("Café Ø", get.Item.Name);
+            Assert.Equal(new[] { "Café Ø" }, list.Items.Select(i => i.Name));
+        }
+
+        [Fact]
         public void ListOnAnErrorReplyReturnsTheError()
         {
             ServiceConnector connector = LoggedIn();
@@ -230,6 +243,18 @@ namespace MelleVex.Tests.Vallerel
 
             Assert.True(verifier.VerifyUser("Builder", other.GetHashedSessionKey()));
             Assert.False(verifier.VerifyUser("Builder", verifier.GetHashedSessionKey()));
+        }
+
+        [Fact]
+        public void AsyncReplyThatIsNotXmlIsAConnectionFailure()
+        {
+            // The address serves a plain file, not <vpwsout> XML.
+            ServiceConnector connector = new ServiceConnector(Service.FilesUri + "models/tree.obj?", "ImmlPad", new Version(1, 2, 3));
+
+            LoginResponse login = Wait<LoginResponse>(h => connector.Login(new LoginRequest("demo", ServiceConnector.HashPassword("secret"), "mellevex"), h));
+
+            Assert.Equal(100, login.ErrorMessage.ErrorCode);
+            Assert.False(connector.IsLoggedIn);
         }
 
         [Fact]
