@@ -26,7 +26,10 @@ namespace Vallerel.IO
             // Validation errors are only written to debug output and do not stop the load, so
             // documents that break the schema are still parsed.
             _ReaderSettings.ValidationEventHandler += new ValidationEventHandler(settings_ValidationEventHandler);
-            _ReaderSettings.Schemas.Add(XmlSchema.Read(schemaStream, new ValidationEventHandler(settings_ValidationEventHandler)));
+            using (schemaStream)
+            {
+                _ReaderSettings.Schemas.Add(XmlSchema.Read(schemaStream, new ValidationEventHandler(settings_ValidationEventHandler)));
+            }
             _ReaderSettings.ValidationType = ValidationType.Schema;
         }
 
@@ -209,14 +212,16 @@ namespace Vallerel.IO
         {
             List<Rating> ratings = new List<Rating>();
 
-            // Every child node becomes a Rating, including whitespace or comment nodes. Those
-            // nodes have null Attributes, which makes _ProcessAttributes throw.
+            // Every child element becomes a Rating; comment and text nodes are skipped.
             foreach (XmlNode child in node.ChildNodes)
             {
-                Rating r = new Rating();
-                _ProcessAttributes(child.Attributes, r);
+                if (child.NodeType == XmlNodeType.Element)
+                {
+                    Rating r = new Rating();
+                    _ProcessAttributes(child.Attributes, r);
 
-                ratings.Add(r);
+                    ratings.Add(r);
+                }
             }
 
             return ratings;

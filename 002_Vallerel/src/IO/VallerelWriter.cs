@@ -33,7 +33,10 @@ namespace Vallerel.IO
             _SchemaSet = new XmlSchemaSet();
             // The schema is only attached to each document's Schemas; nothing in this class calls
             // Validate, so output is not checked against it.
-            _SchemaSet.Add(XmlSchema.Read(stream, null));
+            using (stream)
+            {
+                _SchemaSet.Add(XmlSchema.Read(stream, null));
+            }
         }
 
         #endregion Constructors

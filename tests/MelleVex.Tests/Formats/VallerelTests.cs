@@ -76,6 +76,16 @@ namespace MelleVex.Tests.Formats
         }
 
         [Fact]
+        public void ReaderSkipsCommentsAmongRatingEntries()
+        {
+            string xml = "<Vallerel xmlns='http://schemas.mellevex.com/2009/Vallerel/'><Item Name='x'><Asset Source='s'>" +
+                "<Rating><!-- reviewed --><Entry Category='Violence' Value='Medium'/></Rating></Asset></Item></Vallerel>";
+
+            Asset asset = Assert.Single(Assert.Single(new VallerelReader().Read(Encoding.UTF8.GetBytes(xml))).Assets);
+            Assert.Equal(RatingValue.Medium, Assert.Single(asset.Ratings).Value);
+        }
+
+        [Fact]
         public void SchemaAcceptsWhatTheWriterWrites()
         {
             Stream xsd = typeof(VallerelReader).Assembly.GetManifestResourceStream("Vallerel.vallerel.xsd");
