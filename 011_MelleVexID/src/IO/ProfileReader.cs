@@ -105,8 +105,7 @@ namespace MelleVex.ID.IO
                 }
             }           
 
-            // The email read above is not passed on, so the Profile's Email stays unset.
-            return new Profile(alias, profileImageUri, avatarUri, groups, socialCollection);
+            return new Profile(alias, profileImageUri, avatarUri, groups, socialCollection) { Email = email };
         }
 
 

@@ -36,6 +36,7 @@ namespace MelleVex.Tests.Formats
             Assert.Equal(2, profiles.Count);
             Assert.Equal("ann", profiles[0].Alias);
             Assert.Equal("me.png", profiles[0].ProfileImageUri);
+            Assert.Equal("ann@example.org", profiles[0].Email);
             Assert.Equal("ann@mail.example", profiles[0].SocialCollection["GMail"]);
             Assert.Equal("builders", Assert.Single(profiles[0].Groups));
         }
