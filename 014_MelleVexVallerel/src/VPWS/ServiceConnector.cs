@@ -621,7 +621,7 @@ namespace MelleVex.Vallerel.VPWS
             arguments.Add("client", _ClientName);
             arguments.Add("version", _CreateVersionString());
 
-            XmlDocument result = _SendGetRequest(_ServiceUri + "/login.vpws?", arguments);
+            XmlDocument result = _SendPostRequest(_ServiceUri + "/login.vpws?", arguments, 20 * 1000);
 
             Status = ServiceStatus.Online;
             OnStatusChanged(EventArgs.Empty);
@@ -666,7 +666,7 @@ namespace MelleVex.Vallerel.VPWS
             arguments.Add("client", _ClientName);
             arguments.Add("version", _CreateVersionString());
 
-            _BeginSendGetRequest(_ServiceUri + "/login.vpws?", arguments, delegate(ErrorMessage error, XmlDocument result)
+            _BeginSendPostRequest(_ServiceUri + "/login.vpws?", arguments, delegate(ErrorMessage error, XmlDocument result)
             {
                 MelleVex.Vallerel.VPWS.Response.LoginResponse response = new MelleVex.Vallerel.VPWS.Response.LoginResponse();
                 if (error != null)
@@ -776,6 +776,31 @@ namespace MelleVex.Vallerel.VPWS
             request.BeginGetResponse(new AsyncCallback(_GetResponseCallback), new GetRequestData() { Handler = handler, Request = request });
         }
 
+        /// <summary>
+        /// Sends the parameters in the body, so a password stays out of the address and the logs.
+        /// </summary>
+        private void _BeginSendPostRequest(string uri, NameValueCollection parameters, GetRequestHandler handler)
+        {
+            byte[] body = Encoding.UTF8.GetBytes(_CreateRequestString(string.Empty, parameters));
+            HttpWebRequest request = Web.CreateRequest(uri);
+            request.ContentType = "application/x-www-form-urlencoded";
+            request.Method = "POST";
+            request.KeepAlive = true;
+            request.Credentials = CredentialCache.DefaultCredentials;
+            request.ContentLength = body.Length;
+            try
+            {
+                using (Stream requestStream = request.GetRequestStream())
+                    requestStream.Write(body, 0, body.Length);
+            }
+            catch (WebException)
+            {
+                handler(new ErrorMessage() { ErrorCode = 100, ErrorDescription = "Connection failure" }, null);
+                return;
+            }
+            request.BeginGetResponse(new AsyncCallback(_GetResponseCallback), new GetRequestData() { Handler = handler, Request = request });
+        }
+
         void _GetResponseCallback(IAsyncResult result)
         {
             GetRequestData inf = result.AsyncState as GetRequestData;
@@ -833,7 +858,7 @@ namespace MelleVex.Vallerel.VPWS
             }
         }
 
-        private XmlDocument _SendPostRequest(string uri, NameValueCollection nvc)
+        private XmlDocument _SendPostRequest(string uri, NameValueCollection nvc, int timeout = 2000000)
         {
             try
             {
@@ -842,7 +867,7 @@ namespace MelleVex.Vallerel.VPWS
                 writeWebRequest.Method = "POST";
                 writeWebRequest.KeepAlive = true;
                 writeWebRequest.Credentials = CredentialCache.DefaultCredentials;
-                writeWebRequest.Timeout = 2000000;
+                writeWebRequest.Timeout = timeout;
 
                 int i = 0;
                 StringBuilder sb = new StringBuilder();

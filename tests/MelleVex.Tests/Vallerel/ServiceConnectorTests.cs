@@ -15,8 +15,12 @@ namespace MelleVex.Tests.Vallerel
         [Fact]
         public void LoginWithHashedPasswordListsPersonasAndLogoutEndsTheSession()
         {
+            Service.Log = new System.IO.StringWriter();
             ServiceConnector connector = Connect();
             LoginResponse login = connector.Login(new LoginRequest("demo", ServiceConnector.HashPassword("secret"), "mellevex"));
+
+            // the password goes in the body, not the address
+            Assert.Contains("POST /login.vpws 200", Service.Log.ToString());
 
             Assert.False(login.HasError);
             Assert.True(connector.IsLoggedIn);
@@ -262,7 +266,9 @@ namespace MelleVex.Tests.Vallerel
         {
             ServiceConnector connector = Connect();
 
+            Service.Log = new System.IO.StringWriter();
             LoginResponse login = Wait<LoginResponse>(h => connector.Login(new LoginRequest("demo", ServiceConnector.HashPassword("secret"), "mellevex"), h));
+            Assert.Contains("POST /login.vpws 200", Service.Log.ToString());
             GetProfileResponse profile = Wait<GetProfileResponse>(h => connector.GetProfile(new GetProfileRequest() { Persona = "DemoBuilder" }, h));
 
             Assert.False(login.HasError);
