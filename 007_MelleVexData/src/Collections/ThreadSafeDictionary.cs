@@ -69,6 +69,23 @@ namespace MelleVex.Data.Collections
         {
             _SyncRoot.ReleaseReaderLock();
         }
+
+        /// <summary>
+        /// Runs a read of the dictionary under the reader lock, and releases the lock even when the
+        /// read throws.
+        /// </summary>
+        protected T _Read<T>(Func<T> read)
+        {
+            _SyncRoot.AcquireReaderLock(_Timeout);
+            try
+            {
+                return read();
+            }
+            finally
+            {
+                _SyncRoot.ReleaseReaderLock();
+            }
+        }
         #endregion
         #region Construction
 
@@ -278,15 +295,7 @@ namespace MelleVex.Data.Collections
             if(null == key)
                 return false;
 
-            _SyncRoot.AcquireReaderLock(_Timeout);
-            try
-            {
-                return _Dictionary.ContainsKey(key);
-            }
-            finally
-            {
-                _SyncRoot.ReleaseReaderLock();
-            }
+            return _Read(() => _Dictionary.ContainsKey(key));
         }
         #endregion
         #region ContainsValue
@@ -301,15 +310,7 @@ namespace MelleVex.Data.Collections
             // A stored null value is therefore never reported as contained.
             if (null == value)
                 return false;
-            _SyncRoot.AcquireReaderLock(_Timeout);
-            try
-            {
-                return _Dictionary.ContainsValue(value);
-            }
-            finally
-            {
-                _SyncRoot.ReleaseReaderLock();
-            }
+            return _Read(() => _Dictionary.ContainsValue(value));
         }
         #endregion
         #region Count
@@ -319,18 +320,7 @@ namespace MelleVex.Data.Collections
         /// </summary>
         public int Count
         {
-            get
-            {
-                _SyncRoot.AcquireReaderLock(_Timeout);
-                try
-                {
-                    return _Dictionary.Count;
-                }
-                finally
-                {
-                    _SyncRoot.ReleaseReaderLock();
-                }
-            }
+            get { return _Read(() => _Dictionary.Count); }
         }
         #endregion
 

@@ -39,15 +39,7 @@ namespace MelleVex.Data.Collections
         /// </summary>
         public new bool ContainsValue(TValue value)
         {
-            _SyncRoot.AcquireReaderLock(_Timeout);
-            try
-            {
-                return _BiDict.ContainsKey(value);
-            }
-            finally
-            {
-                _SyncRoot.ReleaseReaderLock();
-            }
+            return _Read(() => _BiDict.ContainsKey(value));
         }
 
         /// <summary>
@@ -56,15 +48,7 @@ namespace MelleVex.Data.Collections
         public TKey GetKey(TValue value)
         {
             // An unknown value throws KeyNotFoundException.
-            _SyncRoot.AcquireReaderLock(_Timeout);
-            try
-            {
-                return _BiDict[value];
-            }
-            finally
-            {
-                _SyncRoot.ReleaseReaderLock();
-            }
+            return _Read(() => _BiDict[value]);
         }
 
         #region Add
