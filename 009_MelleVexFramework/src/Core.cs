@@ -92,13 +92,21 @@ namespace MelleVex.Framework
                             if (element.GetInterface(typeof(ISystem).Name) != null)
                             {
                                 string typeString = element.ToString();
-                                ISystem system = (ISystem)available.CreateInstance(typeString);
-                                // The first system found for a type wins. Later ones are
-                                // instantiated and then dropped, which avoids the exception from
-                                // Add.
-                                if (SystemManager.Get(system.SystemType) == null)
+                                try
                                 {
-                                    SystemManager.Add(system);
+                                    ISystem system = (ISystem)available.CreateInstance(typeString);
+                                    // The first system found for a type wins. Later ones are
+                                    // instantiated and then dropped, which avoids the exception from
+                                    // Add.
+                                    if (SystemManager.Get(system.SystemType) == null)
+                                    {
+                                        SystemManager.Add(system);
+                                    }
+                                }
+                                catch (Exception exc)
+                                {
+                                    // one faulty system does not stop the others in its assembly
+                                    LogProvider.Write("System " + typeString + " in " + file + " could not be loaded: " + exc.Message, LogLevel.Warning);
                                 }
                             }
                         }

@@ -94,6 +94,7 @@ namespace MelleVex.Tests.Scene
             Camera camera = new Camera() { Position = new Vector3(5, 0, 0) };
             camera.Add(child);
             Near(new Vector3(1, 0, 0), child.Position);
+            Assert.Equal(2f, child.Matrix.M11, 3);
             child.WorldPosition = new Vector3(8, 0, 0);
             Near(new Vector3(8, 0, 0), child.Matrix.Translation);
         }

@@ -76,6 +76,10 @@ namespace Imml.Scene.Controls.Base
                 // set it up
                 _VisibleParent = value as VisibleElementCollection;
 
+                // the cached matrix and child position were worked out under the old parent
+                _MatrixDirty = true;
+                _ChildPositionCaculated = false;
+
                 // checks
                 if (_VisibleParent != null)
                 {
