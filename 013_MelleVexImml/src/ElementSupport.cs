@@ -49,19 +49,25 @@ namespace MelleVex.Imml
         }
 
         /// <summary>
-        /// A new group replaces the group with the same Id.
+        /// Keeps the appliable's groups in step with the owner's children: a new group replaces the
+        /// group with the same Id, and a refresh empties them.
         /// </summary>
-        internal static void LoadMaterialGroup(ImmlElementCollection owner, IMaterialAppliable appliable, MaterialGroup group)
+        internal static void MaterialGroupsChanged(ImmlElementCollection owner, IMaterialAppliable appliable, ImmlCollectionChangedEventArgs e)
         {
-            if (appliable.MaterialGroups.ContainsKey(group.Id))
-                owner.Remove(appliable.MaterialGroups[group.Id].ID);
-            appliable.MaterialGroups.Add(group.Id, group);
-        }
-
-        internal static void UnloadMaterialGroup(IMaterialAppliable appliable, MaterialGroup group)
-        {
-            if (appliable.MaterialGroups.ContainsKey(group.Id) && appliable.MaterialGroups[group.Id] == group)
-                appliable.MaterialGroups.Remove(group.Id);
+            MaterialGroup group = e.Element as MaterialGroup;
+            if (e.Action == CollectionChangeAction.Add && group != null)
+            {
+                if (appliable.MaterialGroups.ContainsKey(group.Id))
+                    owner.Remove(appliable.MaterialGroups[group.Id].ID);
+                appliable.MaterialGroups.Add(group.Id, group);
+            }
+            else if (e.Action == CollectionChangeAction.Remove && group != null)
+            {
+                if (appliable.MaterialGroups.ContainsKey(group.Id) && appliable.MaterialGroups[group.Id] == group)
+                    appliable.MaterialGroups.Remove(group.Id);
+            }
+            else if (e.Action == CollectionChangeAction.Refresh)
+                appliable.MaterialGroups.Clear();
         }
 
         internal static void Acquire(IParkEngine parkEngine, ImmlElement element, string handler)

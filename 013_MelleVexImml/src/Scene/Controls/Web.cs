@@ -48,13 +48,9 @@ namespace MelleVex.Imml.Scene.Controls
         {
             _Network = ElementSupport.Kept(this, e, _Network);
             _Physics = ElementSupport.Kept(this, e, _Physics);
-            if (e.Action == CollectionChangeAction.Add && e.Element is MaterialGroup)
-                ElementSupport.LoadMaterialGroup(this, this, e.Element as MaterialGroup);
-            else if (e.Action == CollectionChangeAction.Remove && e.Element is MaterialGroup)
-                ElementSupport.UnloadMaterialGroup(this, e.Element as MaterialGroup);
-            else if (e.Action == CollectionChangeAction.Refresh)
+            ElementSupport.MaterialGroupsChanged(this, this, e);
+            if (e.Action == CollectionChangeAction.Refresh)
             {
-                MaterialGroups.Clear();
                 _Network = null;
                 _Physics = null;
             }
