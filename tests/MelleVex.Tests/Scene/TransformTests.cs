@@ -7,7 +7,7 @@ namespace MelleVex.Tests.Scene
 {
     public class TransformTests
     {
-        // What a render engine reports as the mesh size on load (013's Model takes it from GetOriginalSize).
+        // What a render engine reports as the mesh size on load (MelleVex.Imml's Model takes it from GetOriginalSize).
         class LoadedPrimitive : Primitive
         {
             public LoadedPrimitive(Vector3 originalSize)
