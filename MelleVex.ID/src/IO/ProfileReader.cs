@@ -58,7 +58,7 @@ namespace MelleVex.ID.IO
         }
         Profile _BuildProfile(XmlNode profileNode)
         {
-            #region Attibutes
+            #region Attributes
             // Any missing attribute is left as an empty string rather than null.
             var alias = string.Empty;
             var profileImageUri = string.Empty;
