@@ -58,7 +58,7 @@ namespace MelleVex.ID.Design
             this._LoginView.CreateUserRequested += new EventHandler<EventArgs>(this._LoginView_CreateUserRequested);
             this._LoginView.MelleVexIdRequested += new EventHandler<EventArgs>(this._LoginView_MelleVexIdRequested);
             this._PersonaView.PersonaSelected += new EventHandler<EventArgs>(this._PersonaView_PersonaSelected);
-            this._ProfileView.LogoutSucceeded += new EventHandler<EventArgs>(this._ProfileView_LogoutRequested);
+            this._ProfileView.LogoutSucceeded += new EventHandler<EventArgs>(this._ProfileView_LogoutSucceeded);
             this._ProfileView.CloseRequested += new EventHandler<EventArgs>(this._ProfileView_CloseRequested);
             this._CreateAccountView.LoginRequested += new EventHandler<MelleVex.FrameworkBase.ComponentModel.TypedEventArgs<KeyValuePair<string, string>>>(this._CreateAccountView_LoginRequested);
             this._CreateAccountView.MelleVexIdRequested += new EventHandler<EventArgs>(this._CreateAccountView_MelleVexIdRequested);
@@ -113,7 +113,7 @@ namespace MelleVex.ID.Design
         /// The login form is reset, including Remember me, before it is shown, so the previous
         /// user's details do not reappear.
         /// </summary>
-        private void _ProfileView_LogoutRequested(object sender, EventArgs e)
+        private void _ProfileView_LogoutSucceeded(object sender, EventArgs e)
         {
             this._ProfileView.Visibility = Visibility.Hidden;
             this._PersonaView.Visibility = Visibility.Hidden;
