@@ -118,7 +118,7 @@ namespace MelleVex.ID.Design
                 string email = _Email.Text;
                 string password = _Password.Password;
 
-                ThreadPool.QueueUserWorkItem(new WaitCallback((e2) =>
+                ThreadPool.QueueUserWorkItem(new WaitCallback((state) =>
                     {
                         // The username doubles as the profile alias. First and last name are not
                         // asked for, so fixed strings are sent.
