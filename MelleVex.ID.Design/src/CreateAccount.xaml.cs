@@ -151,7 +151,7 @@ namespace MelleVex.ID.Design
         {
             try
             {
-                var addr = new System.Net.Mail.MailAddress(email);
+                new System.Net.Mail.MailAddress(email);
                 return true;
             }
             catch

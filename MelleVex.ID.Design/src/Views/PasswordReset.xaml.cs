@@ -117,7 +117,7 @@ namespace MelleVex.ID.Design.Views
         {
             try
             {
-                System.Net.Mail.MailAddress m = new System.Net.Mail.MailAddress(email);
+                new System.Net.Mail.MailAddress(email);
                 return true;
             }
             catch
