@@ -36,7 +36,7 @@ namespace Imml.Scene.Controls.Base
         /// <summary>
         /// Once this is true, Position returns _ChildPosition instead of the raw stored value.
         /// </summary>
-        private bool _ChildPositionCaculated;
+        private bool _ChildPositionCalculated;
 
 
         #region Declarations
@@ -78,7 +78,7 @@ namespace Imml.Scene.Controls.Base
 
                 // the cached matrix and child position were worked out under the old parent
                 _MatrixDirty = true;
-                _ChildPositionCaculated = false;
+                _ChildPositionCalculated = false;
 
                 // checks
                 if (_VisibleParent != null)
@@ -299,7 +299,7 @@ namespace Imml.Scene.Controls.Base
                         // Cached so that Position reports the position scaled by the parent.
                         _ChildPosition = newpos;
 
-                        _ChildPositionCaculated = true;
+                        _ChildPositionCalculated = true;
                     }
 
 					return transformMatrix;
@@ -321,7 +321,7 @@ namespace Imml.Scene.Controls.Base
                 // it; before that it returns the stored local value.
                 if (_VisibleParent != null)
                 {
-                    if (_ChildPositionCaculated)
+                    if (_ChildPositionCalculated)
                         return _ChildPosition;
                     else
                         return _Position;
