@@ -119,10 +119,7 @@ namespace Imml.Scene.Controls.Base
                 if (_PositionalParent != null)
                 {
                     // post-concatenate the to the parents matrix
-                    Matrix transformMatrix = _CachedMatrix * _PositionalParent.Matrix;
-
-                    // return the transformMatrix
-                    return transformMatrix;
+                    return _CachedMatrix * _PositionalParent.Matrix;
                 }
                 else
                 {
@@ -146,13 +143,9 @@ namespace Imml.Scene.Controls.Base
                 if (_PositionalParent != null)
                 {
                     // Get the position of this control, using the matrix
-                    Matrix transformMatrix = this.Matrix;
                     // Translation of the full local-times-parent matrix, so parent rotation and
                     // scale are included, not just parent position added on.
-                    Vector3 pos = transformMatrix.Translation;
-
-                    // return the position
-                    return pos;
+                    return this.Matrix.Translation;
                 }
                 else
                 {
