@@ -53,7 +53,7 @@ namespace Imml.Scene.Controls.Base
 		} // end RenderMode
 
         /// <summary>
-        /// Get the date from the physics engine and apply this data to the individual elements; the
+        /// Get the data from the physics engine and apply this data to the individual elements; the
         /// base element has no physics engine to read from, so engine-aware elements override this
         /// </summary>
         public virtual void SynchronisePhysicsData()

@@ -105,7 +105,7 @@ namespace Imml.Scene.Controls.Base
                     rotation = (this.Parent as ILayoutProvider).GetRotationOfChild(this);
                 }
 
-                // check the matrix is not dirty
+                // rebuild the matrix if it is dirty
                 if (_MatrixDirty)
                 {
                     // create the matrix FIRST

@@ -83,7 +83,7 @@ namespace Imml.Scene.Controls.Base
                 // checks
                 if (_VisibleParent != null)
                 {
-                    // check if the parent has changed
+                    // note the parent's scale at nesting
                     _ParentsScaleWhenNested = _VisibleParent._Scale;
                 }
             }
@@ -151,7 +151,7 @@ namespace Imml.Scene.Controls.Base
                 // Calculate the TransformationMatrix with the scale
                 Vector3 scale = this._Scale;
 
-				// Check the matrix is not dirty
+				// Rebuild the matrix if it is dirty
 				if(_MatrixDirty)
 				{
                     // The same ILayoutProvider override as in the base class, applied only on a
