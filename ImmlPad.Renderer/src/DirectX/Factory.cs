@@ -15,19 +15,19 @@ namespace ImmlPad.Renderer.DirectX {
         internal MeshEntity Create(Primitive prim) {
             switch (prim.Type) {
                 case MelleVex.Data.PrimitiveType.Box:
-                    var bMesh = Mesh.CreateBox(Device, prim.Size.X, prim.Size.Y, prim.Size.Z);
-                    return new MeshEntity(bMesh);
+                    var boxMesh = Mesh.CreateBox(Device, prim.Size.X, prim.Size.Y, prim.Size.Z);
+                    return new MeshEntity(boxMesh);
                 case MelleVex.Data.PrimitiveType.Cylinder:
-                    var cMesh = Mesh.CreateCylinder(Device, prim.Size.X/2, prim.Size.X/2, prim.Size.Y, 8, 8);
-                    return new MeshEntity(cMesh);
+                    var cylinderMesh = Mesh.CreateCylinder(Device, prim.Size.X/2, prim.Size.X/2, prim.Size.Y, 8, 8);
+                    return new MeshEntity(cylinderMesh);
                 case MelleVex.Data.PrimitiveType.Cone:
                     // The narrow end has radius 0.01, not 0. With Size.X = 2 and Size.Y = 3 this
                     // gives radii 0.01 and 1 and length 3.
-                    var cyMesh = Mesh.CreateCylinder(Device, .01f, prim.Size.X/2, prim.Size.Y, 8, 8);
-                    return new MeshEntity(cyMesh);
+                    var coneMesh = Mesh.CreateCylinder(Device, .01f, prim.Size.X/2, prim.Size.Y, 8, 8);
+                    return new MeshEntity(coneMesh);
                 case MelleVex.Data.PrimitiveType.Sphere:
-                    var sMesh = Mesh.CreateSphere(Device, prim.Size.X/2, 8, 8);
-                    return new MeshEntity(sMesh);
+                    var sphereMesh = Mesh.CreateSphere(Device, prim.Size.X/2, 8, 8);
+                    return new MeshEntity(sphereMesh);
                 default:
                     throw new Exception("Invalid prim");
             }
