@@ -14,13 +14,13 @@ using MelleVex.Vallerel.VPWS.Response;
 namespace ImmlPad.Renderer
 {
     /// <summary>
-    /// Renders an IML document to a RenderEngine
+    /// Renders an IMML document to a RenderEngine
     /// </summary>
     public class ImmlLoader : IDisposable
     {
 
         private IRenderEngine _Renderer;               // The renderer
-        private DownloadEngine _DownloadEngine;        // A download engine for remote IML and 3D models
+        private DownloadEngine _DownloadEngine;        // A download engine for remote IMML and 3D models
 
         private ServiceConnector _ServiceConnector;
 
