@@ -36,7 +36,7 @@ namespace Imml.Scene.Controls.Base
         /// <summary>
         /// Once this is true, Position returns _ChildPosition instead of the raw stored value.
         /// </summary>
-        private bool _ChildPositionCaculated;
+        private bool _ChildPositionCalculated;
 
 
         #region Declarations
@@ -78,12 +78,12 @@ namespace Imml.Scene.Controls.Base
 
                 // the cached matrix and child position were worked out under the old parent
                 _MatrixDirty = true;
-                _ChildPositionCaculated = false;
+                _ChildPositionCalculated = false;
 
                 // checks
                 if (_VisibleParent != null)
                 {
-                    // check if the parent has changed
+                    // note the parent's scale at nesting
                     _ParentsScaleWhenNested = _VisibleParent._Scale;
                 }
             }
@@ -151,7 +151,7 @@ namespace Imml.Scene.Controls.Base
                 // Calculate the TransformationMatrix with the scale
                 Vector3 scale = this._Scale;
 
-				// Check the matrix is not dirty
+				// Rebuild the matrix if it is dirty
 				if(_MatrixDirty)
 				{
                     // The same ILayoutProvider override as in the base class, applied only on a
@@ -299,7 +299,7 @@ namespace Imml.Scene.Controls.Base
                         // Cached so that Position reports the position scaled by the parent.
                         _ChildPosition = newpos;
 
-                        _ChildPositionCaculated = true;
+                        _ChildPositionCalculated = true;
                     }
 
 					return transformMatrix;
@@ -321,7 +321,7 @@ namespace Imml.Scene.Controls.Base
                 // it; before that it returns the stored local value.
                 if (_VisibleParent != null)
                 {
-                    if (_ChildPositionCaculated)
+                    if (_ChildPositionCalculated)
                         return _ChildPosition;
                     else
                         return _Position;
