@@ -9,7 +9,7 @@ using MelleVex.Data.EventArg;
 namespace MelleVex.Common
 {
   /// <summary>
-  /// Whenever the engine encounters an sound element to clipToBone it will add that element to a list of elements to render. When it comes time to render the elements we call render on the entity.
+  /// Whenever the engine encounters an sound element to render it will add that element to a list of elements to render. When it comes time to render the elements we call render on the entity.
   /// </summary>
   public interface ISoundEngine : IDisposable
   {
