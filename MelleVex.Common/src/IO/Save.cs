@@ -40,15 +40,15 @@ namespace MelleVex.Common.IO
 
             using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
             {
-                BinaryWriter _Buffer = new BinaryWriter(fs);
+                BinaryWriter writer = new BinaryWriter(fs);
 
                 for (int i = 0; i < tempBuffer.Length; i++)
                 {
-                    _Buffer.Write(tempBuffer[i]);
+                    writer.Write(tempBuffer[i]);
                 }
 
-                _Buffer.Flush();
-                _Buffer.Close();
+                writer.Flush();
+                writer.Close();
             }
         }
 
@@ -120,15 +120,15 @@ namespace MelleVex.Common.IO
 
             using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
             {
-                BinaryWriter _Buffer = new BinaryWriter(fs);
+                BinaryWriter writer = new BinaryWriter(fs);
 
                 for (int i = 0; i < tempBuffer.Length; i++)
                 {
-                    _Buffer.Write(tempBuffer[i]);
+                    writer.Write(tempBuffer[i]);
                 }
 
-                _Buffer.Flush();
-                _Buffer.Close();
+                writer.Flush();
+                writer.Close();
             }
         }
 
