@@ -63,8 +63,7 @@ namespace MelleVex.Common.IO
         public static T Load<T>(MemoryStream memoryStream, bool compressed, bool encrypted)
         {
             memoryStream.Position = 0;
-            MemoryStream ms = null;
-            ms = compressed ? GZip.Decompress(memoryStream) : memoryStream;
+            MemoryStream ms = compressed ? GZip.Decompress(memoryStream) : memoryStream;
             // Save encrypts before it compresses, so decrypt after decompressing
             ms = encrypted ? new MemoryStream(DESCrypto.Decrypt(ms.ToArray())) : ms;
             ms.Position = 0;
