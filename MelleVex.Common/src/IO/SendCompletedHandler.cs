@@ -3,5 +3,5 @@ namespace MelleVex.Common.IO
   /// <summary>
   /// The argument carries whatever state the sender attached to the send.
   /// </summary>
-  public delegate void SendCompletedHandler(object o);
+  public delegate void SendCompletedHandler(object userState);
 }
