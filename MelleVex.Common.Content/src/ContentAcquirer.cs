@@ -199,9 +199,7 @@ namespace MelleVex.Common.Content
                 // request's handler and through the notifier.
                 if (_ServiceConnector.IsValidServiceRequest(uri))
                 {
-                    ServiceConnectorResult callback = null;
-
-                    _ServiceConnector.GetAsync(new Vallerel.VPWS.Request.GetRequest(uri), callback = (response) =>
+                    _ServiceConnector.GetAsync(new Vallerel.VPWS.Request.GetRequest(uri), (response) =>
                         {
                             // Removing the uri first allows a later request for the same uri to
                             // start a fresh fetch.
