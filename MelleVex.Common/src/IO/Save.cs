@@ -40,15 +40,15 @@ namespace MelleVex.Common.IO
 
             using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
             {
-                BinaryWriter _Buffer = new BinaryWriter(fs);
+                BinaryWriter writer = new BinaryWriter(fs);
 
                 for (int i = 0; i < tempBuffer.Length; i++)
                 {
-                    _Buffer.Write(tempBuffer[i]);
+                    writer.Write(tempBuffer[i]);
                 }
 
-                _Buffer.Flush();
-                _Buffer.Close();
+                writer.Flush();
+                writer.Close();
             }
         }
 
@@ -63,8 +63,7 @@ namespace MelleVex.Common.IO
         public static T Load<T>(MemoryStream memoryStream, bool compressed, bool encrypted)
         {
             memoryStream.Position = 0;
-            MemoryStream ms = null;
-            ms = compressed ? GZip.Decompress(memoryStream) : memoryStream;
+            MemoryStream ms = compressed ? GZip.Decompress(memoryStream) : memoryStream;
             // Save encrypts before it compresses, so decrypt after decompressing
             ms = encrypted ? new MemoryStream(DESCrypto.Decrypt(ms.ToArray())) : ms;
             ms.Position = 0;
@@ -120,15 +119,15 @@ namespace MelleVex.Common.IO
 
             using (FileStream fs = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
             {
-                BinaryWriter _Buffer = new BinaryWriter(fs);
+                BinaryWriter writer = new BinaryWriter(fs);
 
                 for (int i = 0; i < tempBuffer.Length; i++)
                 {
-                    _Buffer.Write(tempBuffer[i]);
+                    writer.Write(tempBuffer[i]);
                 }
 
-                _Buffer.Flush();
-                _Buffer.Close();
+                writer.Flush();
+                writer.Close();
             }
         }
 
