@@ -50,8 +50,8 @@ namespace MelleVex.FrameworkBase.IO
             using (BinaryReader br = new BinaryReader(new FileStream(path, FileMode.Open, FileAccess.Read)))
             {
                 MemoryStream memoryStream = new MemoryStream();
-                byte[] temparray;
-                int temp = 0;
+                byte[] buffer;
+                int totalRead = 0;
                 // The length is taken once at the start. A file that grows while being read can
                 // report over 100.
                 float fileLength = br.BaseStream.Length;
@@ -60,15 +60,15 @@ namespace MelleVex.FrameworkBase.IO
                 {
                     // Reads in 4096-byte chunks. The final zero-byte read still triggers one more
                     // progress call.
-                    temparray = new byte[4096];
-                    count = br.Read(temparray, 0, temparray.Length);
-                    temp += count;
-                    memoryStream.Write(temparray, 0, count);
+                    buffer = new byte[4096];
+                    count = br.Read(buffer, 0, buffer.Length);
+                    totalRead += count;
+                    memoryStream.Write(buffer, 0, count);
                     if (handler != null)
                     {
                         // Progress is a percentage. A 10000-byte file reports 40.96, 81.92, 100,
                         // 100, and an empty file reports NaN (0/0).
-                        handler((float)temp / fileLength * 100);
+                        handler(totalRead / fileLength * 100);
                     }
                 }
                 while (count > 0);
@@ -88,20 +88,20 @@ namespace MelleVex.FrameworkBase.IO
             using (BinaryReader br = new BinaryReader(new FileStream(path, FileMode.Open, FileAccess.Read)))
             {
                 MemoryStream memoryStream = new MemoryStream();
-                byte[] temparray;
-                int temp = 0;
+                byte[] buffer;
+                int totalRead = 0;
                 float fileLength = br.BaseStream.Length;
                 int count = 0;
                 do
                 {
-                    temparray = new byte[4096];
-                    count = br.Read(temparray, 0, temparray.Length);
-                    temp += count;
-                    memoryStream.Write(temparray, 0, count);
+                    buffer = new byte[4096];
+                    count = br.Read(buffer, 0, buffer.Length);
+                    totalRead += count;
+                    memoryStream.Write(buffer, 0, count);
                     if (handler != null)
                     {
                         // Progress calls pass null for the data.
-                        handler((float)temp / fileLength * 100, null);
+                        handler(totalRead / fileLength * 100, null);
                     }
                 }
                 while (count > 0);
