@@ -51,13 +51,13 @@ namespace MelleVex.FrameworkBase.Collections
 		// Take the least recently put element off of the collection, or the most recent for Lifo
 		public T Take()
 		{
-			T input;
-			input = default(T);
+			T item;
+			item = default(T);
 
 			// Poll never blocks, so Take returns default(T) right away when the list is empty.
-			this.Poll( out input, TimeSpan.MaxValue );
+			this.Poll( out item, TimeSpan.MaxValue );
 
-			return input;
+			return item;
 		}
 
 		// Take the least recently put element off of the collection, or the most recent for Lifo

@@ -55,8 +55,8 @@ namespace MelleVex.FrameworkBase.IO
                         stream = new MemoryStream(count);
                         BinaryReader binaryReader = new BinaryReader(fileStream);
                         binaryReader.BaseStream.Position = 0;
-                        byte[] temparray = binaryReader.ReadBytes(count);
-                        stream.Write(temparray, 0, count);
+                        byte[] fileBytes = binaryReader.ReadBytes(count);
+                        stream.Write(fileBytes, 0, count);
                         stream.Position = 0;
 
                         fileStream.Close();

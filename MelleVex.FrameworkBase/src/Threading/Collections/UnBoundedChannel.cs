@@ -51,10 +51,10 @@ namespace MelleVex.FrameworkBase.Threading.Collections
 
         public T Take()
         {
-            T obj;
+            T item;
 
-            Poll(out obj, new TimeSpan(-1L));
-            return obj;
+            Poll(out item, new TimeSpan(-1L));
+            return item;
         }
 
         /// <summary>
