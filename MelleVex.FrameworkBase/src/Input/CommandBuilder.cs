@@ -54,12 +54,12 @@ namespace MelleVex.FrameworkBase.Input
         ///
         /// Used when building a command.
         /// </summary>
-        /// <param name="from">Where you are coming from.</param>
-        /// <param name="to">Where you are going to.</param>
-        public void AddMapping(Type TfromType, Type TtoType)
+        /// <param name="fromType">Where you are coming from.</param>
+        /// <param name="toType">Where you are going to.</param>
+        public void AddMapping(Type fromType, Type toType)
         {
             // Dictionary.Add throws ArgumentException if the same source type is mapped twice.
-            _Mappings.Add(TfromType, TtoType);
+            _Mappings.Add(fromType, toType);
         }
 
         /// <summary>

@@ -11,9 +11,9 @@ namespace MelleVex.FrameworkBase.Input
         /// <summary>
         /// Adds the mapping.
         /// </summary>
-        /// <param name="TfromType">Type of T from type.</param>
-        /// <param name="TtoType">Type of T to type.</param>
-        void AddMapping(Type TfromType, Type TtoType);
+        /// <param name="fromType">The type of the input data.</param>
+        /// <param name="toType">The type of the command to build.</param>
+        void AddMapping(Type fromType, Type toType);
 
         /// <summary>
         /// Builds the specified data.
