@@ -181,12 +181,12 @@ namespace MelleVex.FrameworkBase
         /// Occurs when observers are notified of a change
         /// </summary>
         /// <param name="subject"></param>
-        /// <param name="changeType"></param>
-        public void ChangeOccurred(ISubject subject, List<ChangeType> changeType)
+        /// <param name="changeTypes"></param>
+        public void ChangeOccurred(ISubject subject, List<ChangeType> changeTypes)
         {
             // Only All, Geometry and Graphics reach the scene; other change types stop here.
-            if (changeType.Contains(ChangeType.All) || changeType.Contains(ChangeType.Geometry) || changeType.Contains(ChangeType.Graphics))
-                _Scene.ChangeOccurred(subject, changeType);
+            if (changeTypes.Contains(ChangeType.All) || changeTypes.Contains(ChangeType.Geometry) || changeTypes.Contains(ChangeType.Graphics))
+                _Scene.ChangeOccurred(subject, changeTypes);
         }
 
         /// <summary>

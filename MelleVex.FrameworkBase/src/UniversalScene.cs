@@ -186,7 +186,7 @@ namespace MelleVex.FrameworkBase
                 switch (changeType)
                 {
                     case ChangeType.CreateObject:
-                        var createObjectData = sceneBase.GetCreateObjects();
+                        sceneBase.GetCreateObjects();
                         break;
                     case ChangeType.ExtendObject:
                         var extendObjectData = sceneBase.GetExtendObjects();
@@ -194,10 +194,10 @@ namespace MelleVex.FrameworkBase
                         {
                             // The name in each extension must match an existing object. Extensions
                             // with unknown names are ignored.
-                            var obj = FindObject(e.Name);
-                            if (obj != null)
+                            var universalObject = FindObject(e.Name);
+                            if (universalObject != null)
                             {
-                                obj.Extend(sceneBase.ExtendObject(e.Name, e.CustomData));
+                                universalObject.Extend(sceneBase.ExtendObject(e.Name, e.CustomData));
                             }
                         }
                         break;
