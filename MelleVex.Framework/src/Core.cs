@@ -81,20 +81,20 @@ namespace MelleVex.Framework
             {
                 try
                 {
-                    Assembly available = Assembly.LoadFrom(file);
-                    Type[] types = available.GetTypes();
-                    foreach (Type element in types)
+                    Assembly assembly = Assembly.LoadFrom(file);
+                    Type[] types = assembly.GetTypes();
+                    foreach (Type type in types)
                     {
-                        if (element.IsClass && !element.IsAbstract)
+                        if (type.IsClass && !type.IsAbstract)
                         {
                             // Matches the interface by simple name only, so any interface named
                             // ISystem qualifies.
-                            if (element.GetInterface(typeof(ISystem).Name) != null)
+                            if (type.GetInterface(typeof(ISystem).Name) != null)
                             {
-                                string typeString = element.ToString();
+                                string typeString = type.ToString();
                                 try
                                 {
-                                    ISystem system = (ISystem)available.CreateInstance(typeString);
+                                    ISystem system = (ISystem)assembly.CreateInstance(typeString);
                                     // The first system found for a type wins. Later ones are
                                     // instantiated and then dropped, which avoids the exception from
                                     // Add.

@@ -120,9 +120,9 @@ namespace MelleVex.Framework
             //Lock the scene as we dont want the update loop to access the list whilst we're editing it
             lock (_SceneLock)
             {
-                foreach (ISystemScene system in _ScenesToExecute)
+                foreach (ISystemScene scene in _ScenesToExecute)
                 {
-                    tasksToWaitFor.Add(system.SystemTask);
+                    tasksToWaitFor.Add(scene.SystemTask);
                 }
                 //Remove all the systems from the tasks to execute, so that next loop we dont
                 //execute the same set of systems again

@@ -22,9 +22,9 @@ namespace MelleVex.Framework.Managers
             _Subjects = new Dictionary<int, SubjectData>();
         }
 
-        internal void SetTaskManager(TaskManager taskmanager)
+        internal void SetTaskManager(TaskManager taskManager)
         {
-            _TaskManager = taskmanager;
+            _TaskManager = taskManager;
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace MelleVex.Framework.Managers
 
         }
 
-        public void ChangeOccurred(ISubject subject, List<ChangeType> changeType)
+        public void ChangeOccurred(ISubject subject, List<ChangeType> changeTypes)
         {
         }
     }
