@@ -136,8 +136,8 @@ namespace Vallerel
             {
                 while (!sr.EndOfStream)
                 {
-                    string file = sr.ReadLine();
-                    if (file.ToLower().Contains("animation")) return true;
+                    string line = sr.ReadLine();
+                    if (line.ToLower().Contains("animation")) return true;
                 }
             }
 
