@@ -125,7 +125,7 @@ namespace Vallerel.IO
                         if (!string.IsNullOrEmpty(description))
                         {
                             XmlNode xDescription = xDoc.CreateNode(XmlNodeType.Element, "Description", VALLEREL_NAMESPACE);
-                            xDescription.AppendChild(xDoc.CreateTextNode((string)description));
+                            xDescription.AppendChild(xDoc.CreateTextNode(description));
 
                             xItem.AppendChild(xDescription);
                         }
@@ -298,7 +298,7 @@ namespace Vallerel.IO
                         if (!string.IsNullOrEmpty(license))
                         {
                             XmlNode xLicense = xDoc.CreateNode(XmlNodeType.Element, "License", VALLEREL_NAMESPACE);
-                            xLicense.AppendChild(xDoc.CreateTextNode((string)license));
+                            xLicense.AppendChild(xDoc.CreateTextNode(license));
                         
                             assetNode.AppendChild(xLicense);
                         }
