@@ -501,8 +501,8 @@ namespace MelleVex.Vallerel.VPWS
             XmlElement list = node["listresults"];
 
             XmlDocument full = new XmlDocument();
-            XmlNode vallerele = full.CreateNode(XmlNodeType.Element, "Vallerel", "http://schemas.mellevex.com/2007/Vallerel/");
-            full.AppendChild(vallerele);
+            XmlNode root = full.CreateNode(XmlNodeType.Element, "Vallerel", "http://schemas.mellevex.com/2007/Vallerel/");
+            full.AppendChild(root);
 
             foreach (XmlNode n in list.ChildNodes)
             {
@@ -803,23 +803,23 @@ namespace MelleVex.Vallerel.VPWS
 
         void _GetResponseCallback(IAsyncResult result)
         {
-            GetRequestData inf = result.AsyncState as GetRequestData;
+            GetRequestData requestData = result.AsyncState as GetRequestData;
 
             try
             {
-                WebResponse response = inf.Request.EndGetResponse(result);
+                WebResponse response = requestData.Request.EndGetResponse(result);
                 string xmlStr = new StreamReader(response.GetResponseStream()).ReadToEnd();
                 response.Close();
-                inf.Request = null;
+                requestData.Request = null;
                 response = null;
 
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(xmlStr);
-                inf.Handler(null, doc);
+                requestData.Handler(null, doc);
             }
             catch (Exception e) when (e is WebException || e is XmlException)
             {
-                inf.Handler(new ErrorMessage()
+                requestData.Handler(new ErrorMessage()
                 {
                     ErrorCode = 100,
                     ErrorDescription = "Connection failure"
@@ -883,12 +883,12 @@ namespace MelleVex.Vallerel.VPWS
                 }
 
                 //write parameters
-                byte[] loginData =
+                byte[] postData =
                 Encoding.UTF8.GetBytes(
                 sb.ToString());
-                writeWebRequest.ContentLength = loginData.Length;
+                writeWebRequest.ContentLength = postData.Length;
                 Stream writeStream = writeWebRequest.GetRequestStream();
-                writeStream.Write(loginData, 0, loginData.Length);
+                writeStream.Write(postData, 0, postData.Length);
                 writeStream.Close();
 
                 WebResponse writeWebResponse = writeWebRequest.GetResponse();
