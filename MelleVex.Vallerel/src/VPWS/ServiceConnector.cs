@@ -152,13 +152,11 @@ namespace MelleVex.Vallerel.VPWS
 
         private NameValueCollection _LoadGetGroupStats(MelleVex.Vallerel.VPWS.Request.GetGroupStats request)
         {
-            NameValueCollection arguments = new NameValueCollection
+            return new NameValueCollection
             {
                 {"SessionKey", request.SessionKey},
                 {"GroupName", request.GroupName}
             };
-
-            return arguments;
         }
 
         #endregion
@@ -246,13 +244,11 @@ namespace MelleVex.Vallerel.VPWS
 
         private NameValueCollection _LoadGetPublishInfo(MelleVex.Vallerel.VPWS.Request.GetPublishInfo request)
         {
-            NameValueCollection arguments = new NameValueCollection
+            return new NameValueCollection
             {
                 {"SessionKey", request.SessionKey},
                 {"GroupName", request.GroupName}
             };
-
-            return arguments;
         }
         #endregion
 
@@ -316,13 +312,11 @@ namespace MelleVex.Vallerel.VPWS
 
         private NameValueCollection _LoadGetProfileData(MelleVex.Vallerel.VPWS.Request.GetProfileRequest request)
         {
-            NameValueCollection arguments = new NameValueCollection
+            return new NameValueCollection
             {
                 {"SessionKey", request.SessionKey},
                 {"Alias", request.Persona},
             };
-
-            return arguments;
         }
         #endregion
 
@@ -439,8 +433,8 @@ namespace MelleVex.Vallerel.VPWS
 
             if (!response.HasError)
             {
-                var container = _VallerelReader.Read(new MemoryStream(Encoding.UTF8.GetBytes(node["getresults"].InnerXml)));
-                response.Item = container[0];
+                var items = _VallerelReader.Read(new MemoryStream(Encoding.UTF8.GetBytes(node["getresults"].InnerXml)));
+                response.Item = items[0];
                 response.Item.UpdateUri = _ServiceUri + "/get.vpws?" + request.ToString();
             }
 
@@ -510,8 +504,7 @@ namespace MelleVex.Vallerel.VPWS
                 full.DocumentElement.AppendChild(newItem);
             }
 
-            var container = _VallerelReader.Read(new MemoryStream(Encoding.UTF8.GetBytes(full.OuterXml)));
-            response.Items = container;
+            response.Items = _VallerelReader.Read(new MemoryStream(Encoding.UTF8.GetBytes(full.OuterXml)));
 
             return response;
         }
