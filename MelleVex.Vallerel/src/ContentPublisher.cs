@@ -18,8 +18,8 @@ namespace MelleVex.Vallerel {
 		public PublishStatusHandler StatusHandler { get; set; }
 		public bool UpdateMode { get; set; }
 
-        public PublishData(global::Vallerel.Item i, bool updateMode, PutData putData, PublishStatusHandler statusHandler, PublishResultHandler handler) {
-			Item = i;
+        public PublishData(global::Vallerel.Item item, bool updateMode, PutData putData, PublishStatusHandler statusHandler, PublishResultHandler handler) {
+			Item = item;
 			UpdateMode = updateMode;
 			PutData = putData;
 			ResultHandler = handler;
