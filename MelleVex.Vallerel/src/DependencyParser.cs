@@ -27,9 +27,7 @@ namespace MelleVex.Vallerel
         public List<string> ParseMesh(string path, MelleVex.Data.Manifest.MeshManifest manifest)
         {
             //Performs the task of parsing mesh data for content dependencies (textures) as well as the generation of the manifest file.
-            List<string> pathsToPackage = _RenderEngine.GetModelTextures(path, manifest);
-
-            return pathsToPackage;
+            return _RenderEngine.GetModelTextures(path, manifest);
         }
 
         /// <summary>
@@ -187,9 +185,7 @@ namespace MelleVex.Vallerel
             meshDims.Z = (maxCorner.z - minCorner.z) / 2f;
 
             // offset the min corner by the half dimensions to find the CENTER
-            Vector3 meshCentre = new Vector3(minCorner.x + meshDims.X, minCorner.y + meshDims.Y, minCorner.z + meshDims.Z);
-
-            return meshCentre;
+            return new Vector3(minCorner.x + meshDims.X, minCorner.y + meshDims.Y, minCorner.z + meshDims.Z);
         }
 
         private Vector3 _GetDimensions(TVMesh mesh)
@@ -223,9 +219,7 @@ namespace MelleVex.Vallerel
             meshDims.Y = maxCorner.y - minCorner.y;
             meshDims.Z = maxCorner.z - minCorner.z;
 
-            Vector3 meshCentre = new Vector3(minCorner.x + meshDims.X, minCorner.y + meshDims.Y, minCorner.z + meshDims.Z);
-
-            return meshCentre;
+            return new Vector3(minCorner.x + meshDims.X, minCorner.y + meshDims.Y, minCorner.z + meshDims.Z);
         }
 
         private Vector3 _GetDimensions(TVActor actor)
