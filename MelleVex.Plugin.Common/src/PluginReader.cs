@@ -15,11 +15,11 @@ namespace MelleVex.Plugin.Common
     {
         public PluginReader()
         {
-            Stream _TypeStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("MelleVex.Plugin.Common.MelleVexPlugin.xsd");
+            Stream schemaStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("MelleVex.Plugin.Common.MelleVexPlugin.xsd");
 
             this._ReaderSettings = new XmlReaderSettings();
             this._ReaderSettings.ValidationEventHandler += new ValidationEventHandler(settings_ValidationEventHandler);
-            this._ReaderSettings.Schemas.Add(XmlSchema.Read(_TypeStream, new ValidationEventHandler(this.settings_ValidationEventHandler)));
+            this._ReaderSettings.Schemas.Add(XmlSchema.Read(schemaStream, new ValidationEventHandler(this.settings_ValidationEventHandler)));
             this._ReaderSettings.ValidationType = ValidationType.Schema;
         }
 

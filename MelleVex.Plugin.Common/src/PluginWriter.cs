@@ -18,9 +18,9 @@ namespace MelleVex.Plugin.Common
         private readonly string PLUGIN_NAMESPACE = "http://schemas.mellevex.com/2007/plugin/";
         public PluginWriter()
         {
-            Stream _TypeStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("MelleVex.Plugin.Common.MelleVexPlugin.xsd");
+            Stream schemaStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("MelleVex.Plugin.Common.MelleVexPlugin.xsd");
             // Loaded once per writer, so every document it writes carries the same schema set.
-            this._Schema = XmlSchema.Read(_TypeStream, null);
+            this._Schema = XmlSchema.Read(schemaStream, null);
         }
 
         public void Write(string path, Blueprint blueprint)
