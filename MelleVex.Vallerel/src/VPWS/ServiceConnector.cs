@@ -152,13 +152,11 @@ namespace MelleVex.Vallerel.VPWS
 
         private NameValueCollection _LoadGetGroupStats(MelleVex.Vallerel.VPWS.Request.GetGroupStats request)
         {
-            NameValueCollection arguments = new NameValueCollection
+            return new NameValueCollection
             {
                 {"SessionKey", request.SessionKey},
                 {"GroupName", request.GroupName}
             };
-
-            return arguments;
         }
 
         #endregion
@@ -246,13 +244,11 @@ namespace MelleVex.Vallerel.VPWS
 
         private NameValueCollection _LoadGetPublishInfo(MelleVex.Vallerel.VPWS.Request.GetPublishInfo request)
         {
-            NameValueCollection arguments = new NameValueCollection
+            return new NameValueCollection
             {
                 {"SessionKey", request.SessionKey},
                 {"GroupName", request.GroupName}
             };
-
-            return arguments;
         }
         #endregion
 
@@ -316,13 +312,11 @@ namespace MelleVex.Vallerel.VPWS
 
         private NameValueCollection _LoadGetProfileData(MelleVex.Vallerel.VPWS.Request.GetProfileRequest request)
         {
-            NameValueCollection arguments = new NameValueCollection
+            return new NameValueCollection
             {
                 {"SessionKey", request.SessionKey},
                 {"Alias", request.Persona},
             };
-
-            return arguments;
         }
         #endregion
 
@@ -439,8 +433,8 @@ namespace MelleVex.Vallerel.VPWS
 
             if (!response.HasError)
             {
-                var container = _VallerelReader.Read(new MemoryStream(Encoding.UTF8.GetBytes(node["getresults"].InnerXml)));
-                response.Item = container[0];
+                var items = _VallerelReader.Read(new MemoryStream(Encoding.UTF8.GetBytes(node["getresults"].InnerXml)));
+                response.Item = items[0];
                 response.Item.UpdateUri = _ServiceUri + "/get.vpws?" + request.ToString();
             }
 
@@ -501,8 +495,8 @@ namespace MelleVex.Vallerel.VPWS
             XmlElement list = node["listresults"];
 
             XmlDocument full = new XmlDocument();
-            XmlNode vallerele = full.CreateNode(XmlNodeType.Element, "Vallerel", "http://schemas.mellevex.com/2007/Vallerel/");
-            full.AppendChild(vallerele);
+            XmlNode root = full.CreateNode(XmlNodeType.Element, "Vallerel", "http://schemas.mellevex.com/2007/Vallerel/");
+            full.AppendChild(root);
 
             foreach (XmlNode n in list.ChildNodes)
             {
@@ -510,8 +504,7 @@ namespace MelleVex.Vallerel.VPWS
                 full.DocumentElement.AppendChild(newItem);
             }
 
-            var container = _VallerelReader.Read(new MemoryStream(Encoding.UTF8.GetBytes(full.OuterXml)));
-            response.Items = container;
+            response.Items = _VallerelReader.Read(new MemoryStream(Encoding.UTF8.GetBytes(full.OuterXml)));
 
             return response;
         }
@@ -803,23 +796,23 @@ namespace MelleVex.Vallerel.VPWS
 
         void _GetResponseCallback(IAsyncResult result)
         {
-            GetRequestData inf = result.AsyncState as GetRequestData;
+            GetRequestData requestData = result.AsyncState as GetRequestData;
 
             try
             {
-                WebResponse response = inf.Request.EndGetResponse(result);
+                WebResponse response = requestData.Request.EndGetResponse(result);
                 string xmlStr = new StreamReader(response.GetResponseStream()).ReadToEnd();
                 response.Close();
-                inf.Request = null;
+                requestData.Request = null;
                 response = null;
 
                 XmlDocument doc = new XmlDocument();
                 doc.LoadXml(xmlStr);
-                inf.Handler(null, doc);
+                requestData.Handler(null, doc);
             }
             catch (Exception e) when (e is WebException || e is XmlException)
             {
-                inf.Handler(new ErrorMessage()
+                requestData.Handler(new ErrorMessage()
                 {
                     ErrorCode = 100,
                     ErrorDescription = "Connection failure"
@@ -883,12 +876,12 @@ namespace MelleVex.Vallerel.VPWS
                 }
 
                 //write parameters
-                byte[] loginData =
+                byte[] postData =
                 Encoding.UTF8.GetBytes(
                 sb.ToString());
-                writeWebRequest.ContentLength = loginData.Length;
+                writeWebRequest.ContentLength = postData.Length;
                 Stream writeStream = writeWebRequest.GetRequestStream();
-                writeStream.Write(loginData, 0, loginData.Length);
+                writeStream.Write(postData, 0, postData.Length);
                 writeStream.Close();
 
                 WebResponse writeWebResponse = writeWebRequest.GetResponse();
