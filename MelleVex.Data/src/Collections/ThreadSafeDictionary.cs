@@ -435,13 +435,13 @@ namespace MelleVex.Data.Collections
         /// </summary>
         IEnumerator<TValue> IEnumerable<TValue>.GetEnumerator()
         {
-            return (IEnumerator<TValue>)_Dictionary.Values.GetEnumerator();
+            return _Dictionary.Values.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
             // The non-generic form yields KeyValuePair items, not values.
-            return (IEnumerator)_Dictionary.GetEnumerator();
+            return _Dictionary.GetEnumerator();
         }
 
         #endregion
