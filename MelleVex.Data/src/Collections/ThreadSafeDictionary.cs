@@ -36,7 +36,7 @@ namespace MelleVex.Data.Collections
         /// Milliseconds to wait for the lock. -1 waits without limit. With any other value, a lock
         /// not obtained in time makes ReaderWriterLock throw ApplicationException.
         /// </summary>
-        protected int _Timeout = -1;
+        protected int _Timeout = Timeout.Infinite;
 
         #endregion
 

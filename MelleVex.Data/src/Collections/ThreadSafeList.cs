@@ -27,7 +27,7 @@ namespace MelleVex
                 /// </summary>
                 private ReaderWriterLock _SyncRoot;
                 // The time delay period the thread will wait for access
-                private int _Timeout = -1;
+                private int _Timeout = Timeout.Infinite;
                 
                 /// <summary>
                 /// Creates and initializes an instance of the locking lists

@@ -40,7 +40,7 @@ namespace MelleVex.Data.Collections
     /// <summary>
     /// Time to wait for thread lock to be freed.
     /// </summary>
-    private int _Timeout = -1;
+    private int _Timeout = Timeout.Infinite;
 
     #region Constructor
     /// <summary>

@@ -12,7 +12,7 @@ namespace MelleVex.Data.Collections
     {
         private SortedList<TKey, TValue> _List;
         private ReaderWriterLock _SyncRoot;
-        private int _Timeout = -1;
+        private int _Timeout = Timeout.Infinite;
         /// <summary>
         /// Index of the cursor: -1 before the first entry, Count after the last.
         /// </summary>
