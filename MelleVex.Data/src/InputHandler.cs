@@ -81,7 +81,7 @@ namespace MelleVex.Data
         /// Returns the custom key currently mapped to this default key. It returns Key.None when no
         /// key mapping exists, including when the key was rebound to a mouse button.
         /// </summary>
-        public Key GetDefaultBinding(Key key)
+        public Key GetCustomBinding(Key key)
         {
             if (_DefaultKeyToCustomKeyBinding.ContainsKey(key))
             {
@@ -254,7 +254,7 @@ namespace MelleVex.Data
                 return false;
             }
 
-            if (inputState.KeyboardState.IsKeyPressed(GetDefaultBinding(key)))
+            if (inputState.KeyboardState.IsKeyPressed(GetCustomBinding(key)))
             {
                 return true;
             }
