@@ -46,7 +46,7 @@ namespace MelleVex.Data
             // ToLower means letters come out lower-case, and modifiers such as Shift are not
             // applied, despite the Character summary.
             string keyVal = new KeyConverter().ConvertToString(key).ToLower();
-            // Only single-character key names produce a Character. Keys such as "Space" or "D1"
+            // Only single-character key names produce a Character. Keys such as "Space" or "F1"
             // leave Character null and both flags false.
             if (keyVal.Length == 1)
             {
