@@ -36,7 +36,7 @@ namespace MelleVex.Data.Collections
         /// Milliseconds to wait for the lock. -1 waits without limit. With any other value, a lock
         /// not obtained in time makes ReaderWriterLock throw ApplicationException.
         /// </summary>
-        protected int _Timeout = -1;
+        protected int _Timeout = Timeout.Infinite;
 
         #endregion
 
@@ -435,13 +435,13 @@ namespace MelleVex.Data.Collections
         /// </summary>
         IEnumerator<TValue> IEnumerable<TValue>.GetEnumerator()
         {
-            return (IEnumerator<TValue>)_Dictionary.Values.GetEnumerator();
+            return _Dictionary.Values.GetEnumerator();
         }
 
         IEnumerator IEnumerable.GetEnumerator()
         {
             // The non-generic form yields KeyValuePair items, not values.
-            return (IEnumerator)_Dictionary.GetEnumerator();
+            return _Dictionary.GetEnumerator();
         }
 
         #endregion
