@@ -17,7 +17,7 @@ using MelleVex.Data;
 namespace MelleVex.Imml
 {
     /// <summary>
-    /// ImmlElementFactor is a static class that provides 
+    /// ImmlElementFactory is a static class that provides 
     /// methods for creating Imml elements.
     /// </summary>
     public static partial class ImmlElementFactory
@@ -113,7 +113,6 @@ namespace MelleVex.Imml
         /// </summary>
         public static Camera Clone(Camera cameraToClone)
         {
-            Camera toCameraToClone = cameraToClone;
             Camera toCamera = new Camera() { Name = "UserCamera", ID = cameraToClone.ID };
             toCamera.ChaseLookAtOffset = cameraToClone.ChaseLookAtOffset;
             toCamera.ChasePositionOffset = cameraToClone.ChasePositionOffset;
@@ -122,7 +121,7 @@ namespace MelleVex.Imml
 
             toCamera.Position = cameraToClone.Position;
             toCamera.Rotation = cameraToClone.Rotation;
-            foreach (ImmlElement e in toCameraToClone.Elements)
+            foreach (ImmlElement e in cameraToClone.Elements)
             {
                 toCamera.Add(Clone(e));
             }
@@ -531,11 +530,11 @@ namespace MelleVex.Imml
             }
 
             // Each child is cloned rather than moved, so the source tree keeps its own children.
-            foreach (ImmlElement doneWithThis in elementToCopyFrom.Elements)
+            foreach (ImmlElement child in elementToCopyFrom.Elements)
             {
-                if (_IsAddValid(doneWithThis, elementToCopyTo))
+                if (_IsAddValid(child, elementToCopyTo))
                 {
-                    ImmlElement toAdd = Clone(doneWithThis);
+                    ImmlElement toAdd = Clone(child);
                     elementToCopyTo.Add(toAdd);
                 }
             }
@@ -600,23 +599,23 @@ namespace MelleVex.Imml
                 // while it is being enumerated.
                 List<ImmlElement> toRemoveLater = new List<ImmlElement>();
 
-                foreach (ImmlElement doneWithThis in elementToCopyTo.Elements)
+                foreach (ImmlElement child in elementToCopyTo.Elements)
                 {
                     // Network, Physics, Material, Shader and Video children are always kept, even
                     // when the source has no child with that name. Every other child survives only
                     // if the source contains its name.
-                    if (!(doneWithThis is Network ||doneWithThis is Physics || doneWithThis is Material ||
-                    doneWithThis is Shader || doneWithThis is Video || elementToCopyFrom.ContainsName(doneWithThis.Name)))
+                    if (!(child is Network ||child is Physics || child is Material ||
+                    child is Shader || child is Video || elementToCopyFrom.ContainsName(child.Name)))
                     {
-                        toRemoveLater.Add(doneWithThis);
+                        toRemoveLater.Add(child);
                     }
                 }
 
-                foreach (ImmlElement doneWithThis in toRemoveLater)
+                foreach (ImmlElement child in toRemoveLater)
                 {
                     // Removal goes by ID, so the collected element must still carry the ID it had
                     // when it was listed.
-                    elementToCopyTo.Remove(doneWithThis.ID);
+                    elementToCopyTo.Remove(child.ID);
                 }
             }
         }
@@ -773,8 +772,7 @@ namespace MelleVex.Imml
         /// <returns>A <see cref="Shader"/> elment with default settings applied.</returns>
         public static ImmlElement CreateShader()
         {
-            Shader s = new Shader();
-            return s;
+            return new Shader();
         }
 
 
@@ -799,9 +797,7 @@ namespace MelleVex.Imml
         /// <returns>A <see cref="Script"/> elment with default settings applied.</returns>
         public static Script CreateScript()
         {
-            Script s =  new Script();
-
-            return s;
+            return new Script();
         } 
 
 
@@ -834,8 +830,7 @@ namespace MelleVex.Imml
         /// <returns>A <see cref="Video"/> elment with default settings applied.</returns>
         public static Video CreateVideo()
         {
-            Video v = new Video();
-            return v;
+            return new Video();
         }
         
         /// <summary>
@@ -1142,8 +1137,8 @@ namespace MelleVex.Imml
         }
         #endregion
         /// <summary>
-        /// This decides whether a property value equals its format default, presumably so the value
-        /// can be left out. Checks by value type come before checks by name. A Vector3 counts as
+        /// This decides whether a property value equals its format default, so that ImmlWriter can
+        /// leave the value out. Checks by value type come before checks by name. A Vector3 counts as
         /// default when it is zero, except for a property named "Value". A RenderMode is default
         /// when it equals RenderMode.Fill, and a BoundingType when it equals Box.
         /// </summary>
