@@ -183,7 +183,7 @@ namespace MelleVex.Imml.Scene.Controls
                 if (_Animation == value)
                     return;
 
-                string copy = _Animation;
+                string oldValue = _Animation;
 
                 _Animation = value;
 
@@ -191,7 +191,7 @@ namespace MelleVex.Imml.Scene.Controls
                 // render engine has reported the model's animations.
                 if(!_IsLoaded)
                 {
-                    base.RaisePropertyChanged("Animation", copy, _Animation);
+                    base.RaisePropertyChanged("Animation", oldValue, _Animation);
                     return;
                 }
 
@@ -214,7 +214,7 @@ namespace MelleVex.Imml.Scene.Controls
                     return;
                 }
 
-                base.RaisePropertyChanged("Animation", copy, _Animation);
+                base.RaisePropertyChanged("Animation", oldValue, _Animation);
             }
         }
 

@@ -32,7 +32,7 @@ namespace MelleVex.Imml.Scene.Controls
         public override void ApplyTransform()
         {
             IsTransforming = true;
-            _ParkEngine.RenderEngine.Update((IPositionalElement)this);
+            _ParkEngine.RenderEngine.Update(this);
             ElementSupport.ApplyChildTransforms(_PositionalElements);
             IsTransforming = false;
         }

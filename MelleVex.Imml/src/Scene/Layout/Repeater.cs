@@ -45,20 +45,20 @@ namespace MelleVex.Imml.Scene.Layout
             {
                 // The child is written to markup once, and each pass reads that same string back,
                 // so every copy is a separate element with identical markup.
-                var s = _ParkEngine.ImmlWriter.Write(_BaseElement, false);
+                var markup = _ParkEngine.ImmlWriter.Write(_BaseElement, false);
 
                 //Add repeated elements. Begin at 1 so we do not count last added as virtual element
                 for (int i = 1; i < Count; i++)
                 {
                     // With Count of 4 the loop runs for i = 1, 2 and 3, giving three copies; the
                     // child itself is the fourth. A Count of 1 or less adds none.
-                    var q = _ParkEngine.ImmlReader.Read(s);
-                    _VirtualElements.Add(q);
+                    var copy = _ParkEngine.ImmlReader.Read(markup);
+                    _VirtualElements.Add(copy);
                     // Only copies that are Primitive reach the renderer; other copies are kept in
                     // the list but are never rendered here.
-                    if (q is MelleVex.Imml.Scene.Controls.Primitive)
+                    if (copy is MelleVex.Imml.Scene.Controls.Primitive)
                     {
-                        _ParkEngine.RenderEngine.Load(q as MelleVex.Imml.Scene.Controls.Primitive);
+                        _ParkEngine.RenderEngine.Load(copy as MelleVex.Imml.Scene.Controls.Primitive);
                     }
                 }
             }

@@ -34,7 +34,7 @@ namespace MelleVex.Imml.Scene.Timers
         private List<KeyframeEvent> _KeyframeEvents;
         private DateTime _StartTime;
         /// <summary>
-        /// Cleared on stop and restart, but never filled by the code shown here.
+        /// Cleared on stop and restart, but never filled.
         /// </summary>
         private ThreadSafeDictionary<ImmlTimers.TimelineEvent, TweenInstruction> _TweenInstructions;
         /// <summary>
@@ -285,7 +285,7 @@ namespace MelleVex.Imml.Scene.Timers
                         this._Remove(e.Element as ImmlTimers.TimelineEvent);
                     }
                     else if ((e.Element is Network)
-                        && ((object)e.Element == (object)this.Network))
+                        && (e.Element == this.Network))
                     {
                         this._NetworkData = new Network();
                     }
@@ -368,7 +368,7 @@ namespace MelleVex.Imml.Scene.Timers
 
                     // Bad names are gathered and removed after the loop, because the dictionary
                     // cannot change while its keys are being enumerated.
-                    List<string> _badKeyFramers = new List<string>();
+                    List<string> badKeyFramers = new List<string>();
                     foreach (string elementName in this._KeyFramers.Keys)
                     {
                         if (!this._ParkEngine.Context.ContainsName(elementName))
@@ -378,7 +378,7 @@ namespace MelleVex.Imml.Scene.Timers
                                 ElementType.Timeline,
                                 ImmlMessageCategory.Error,
                                 "Element '" + elementName + "' doesn't exist in the current document"));
-                            _badKeyFramers.Add(elementName);
+                            badKeyFramers.Add(elementName);
                             continue;
                         }
 
@@ -390,7 +390,7 @@ namespace MelleVex.Imml.Scene.Timers
                                 ElementType.Timeline,
                                 ImmlMessageCategory.Error,
                                 "The specified Element is not valid in this context"));
-                            _badKeyFramers.Add(elementName);
+                            badKeyFramers.Add(elementName);
                             continue;
                         }
 
@@ -398,7 +398,7 @@ namespace MelleVex.Imml.Scene.Timers
                         this._KeyFramers[elementName].Enabled = true;
                         this._KeyFramers[elementName].Start();
                     }
-                    foreach (string item in _badKeyFramers)
+                    foreach (string item in badKeyFramers)
                     {
                         this._KeyFramers.Remove(item);
                     }
@@ -885,9 +885,9 @@ namespace MelleVex.Imml.Scene.Timers
         {
             // The text is parsed into a temporary timeline and then copied over, so this timeline
             // stays unchanged if reading throws.
-            Timeline _temp = new Timeline();
-            this._ParkEngine.ImmlReader.Read(imml, _temp);
-            ImmlElementFactory.Copy((ImmlElement)_temp, this);
+            Timeline other = new Timeline();
+            this._ParkEngine.ImmlReader.Read(imml, other);
+            ImmlElementFactory.Copy((ImmlElement)other, this);
         }
         #endregion
 
