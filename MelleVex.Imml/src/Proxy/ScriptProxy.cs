@@ -53,9 +53,9 @@ namespace MelleVex.Imml.Proxy
             _Script.BeginExecute();
         }
 
-        public void BeginExecute(object param1, object argsData)
+        public void BeginExecute(object sender, object argsData)
         {
-            _Script.BeginExecute(param1, argsData);
+            _Script.BeginExecute(sender, argsData);
         }
 
         public void Execute()
@@ -63,9 +63,9 @@ namespace MelleVex.Imml.Proxy
             _Script.Execute();
         }
 
-        public void Execute(object param1, object argsData)
+        public void Execute(object sender, object argsData)
         {
-            _Script.Execute(param1, argsData);
+            _Script.Execute(sender, argsData);
         }
 
 
