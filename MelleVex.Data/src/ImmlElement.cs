@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace MelleVex.Data
 {
     /// <summary>
-    /// Represents an immlElement within the infoObjectStorage
+    /// Represents an immlElement within an IMML document
     /// </summary>
     public class ImmlElement : BindableObject, IRuntimeReferencable, ICloneable, IDisposable
     {

@@ -43,7 +43,7 @@ namespace MelleVex.Data
         }
 
         /// <summary>
-        /// The full domestad url to the uploaded file (ie. VirtualPath + Filename)
+        /// The full url to the uploaded file (ie. VirtualPath + Filename)
         /// </summary>
         public string DestinationFilename
         {

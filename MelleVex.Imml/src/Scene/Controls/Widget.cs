@@ -98,7 +98,7 @@ namespace MelleVex.Imml.Scene.Controls {
                         // This relies on the list made when the trigger was added; a trigger that
                         // was never indexed has no entry here.
                         Triggers[trigger.Event].Remove(trigger);
-                        // remove the collection on the dictionary too as we no more contain this element vast_event_type
+                        // remove the collection on the dictionary too as we no more contain this element
                         if (Triggers[trigger.Event].Count == 0) Triggers.Remove(trigger.Event);
                     }
                     break;
