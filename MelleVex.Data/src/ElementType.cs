@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace MelleVex.Data
 {
     /// <summary>
-    /// Represents an element type in PresentationImml.
+    /// Represents an element type in IMML.
     /// </summary>
     public enum ElementType
     {

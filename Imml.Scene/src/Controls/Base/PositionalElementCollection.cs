@@ -131,7 +131,7 @@ namespace Imml.Scene.Controls.Base
 
         /// <summary>
         /// Note that changing the position just means the pivot is a different position
-        /// Need to also include the position of the VisiblePolyhedronCollection!!
+        /// Need to also include the position of the VisibleElementCollection!!
         ///     WorldPosition will return local as its top parent!
         /// Also: changing the worldPosition is just changing pivot!!
         /// </summary>

@@ -169,7 +169,7 @@ namespace Imml.Scene.Controls.Base
                         rotation = (this.Parent as ILayoutProvider).GetRotationOfChild(this);
                     }
 
-                    // Check to see if this child is nested into a parent virtualPolyhedron	
+                    // Check to see if this child is nested into a visible parent	
                     if (_VisibleParent != null)
 					{
                         // calulate the scale between when the __occupying__ entity was noted as when it actually is currently

@@ -9,7 +9,7 @@ namespace MelleVex.FrameworkBase.Threading.Collections
     public interface IChannel<T>
     {
         /// <summary>
-        /// Puts the specified object in the channel waitingPoolOutput.
+        /// Puts the specified object in the channel.
         /// If the channel already has the maximum amount of objects in it this method
         /// blocks until an empty space is available in the channel.
         /// </summary>
