@@ -70,7 +70,7 @@ namespace MelleVex.Common
     IImmlWriter ImmlWriter { get; }
 
     /// <summary>
-    /// Streams inception markup language.
+    /// Reads IMML markup.
     /// </summary>
     IImmlReader ImmlReader { get; }
 
